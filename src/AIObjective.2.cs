@@ -2,7 +2,7 @@ using System;
 
 
 
-using Facebook.MiniJSON;
+
 
 using UnityEngine;
 

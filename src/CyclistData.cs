@@ -5,7 +5,7 @@ using System.Collections;
 
 using UnityEngine;
 
-using Facebook.MiniJSON;
+
 
 
 

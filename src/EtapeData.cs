@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Facebook.MiniJSON;
+
 
 /// <summary>
 /// One race stage: its map, finish and gates keyed by map tile position, plus runtime gate results

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Facebook.MiniJSON;
+
 
 /// <summary>
 /// A message shown on the stage at a map tile position, with its text looked up by localization

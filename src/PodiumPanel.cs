@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Linq;
-using board.pedometer;
+
 
 /*****************************************
  * PodiumPanel.cs

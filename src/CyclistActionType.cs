@@ -1,0 +1,16 @@
+/// <summary>
+/// A rider's actions; 1..7 are the columns of the cyclistLogic table.
+/// </summary>
+public enum CyclistActionType
+{
+    SLOW_PACE = 1,
+    RIDE_ALONG = 2,
+    FAST_PACE = 3,
+    ATTACK = 4,
+    TEAM_ATTACK = 5,
+    TEAM_ATTACK_SUPPORT = 6,
+    SPRINT = 7,
+    PACE_OUT_GROUP = ATTACK,
+    MOVE_IN_PACE = TEAM_ATTACK,
+    MOVE_OUT_PACE = SPRINT
+}

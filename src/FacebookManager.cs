@@ -1,0 +1,1 @@
+public class FacebookManager : UnityEngine.MonoBehaviour { }

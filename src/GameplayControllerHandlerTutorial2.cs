@@ -1,0 +1,1 @@
+public class GameplayControllerHandlerTutorial2 : GameplayControllerHandlerGeneric { }

@@ -1,0 +1,1 @@
+public class GlowAnimation : UnityEngine.MonoBehaviour { }

@@ -1,0 +1,1 @@
+public class GroupManager : UnityEngine.MonoBehaviour { }

@@ -1,0 +1,1 @@
+public class HelpController : UnityEngine.MonoBehaviour { }

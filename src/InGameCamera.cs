@@ -1,0 +1,1 @@
+public class InGameCamera : UnityEngine.MonoBehaviour { }

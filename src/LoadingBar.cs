@@ -1,0 +1,1 @@
+public class LoadingBar : UnityEngine.MonoBehaviour { }

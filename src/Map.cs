@@ -1,0 +1,1 @@
+public class Map : UnityEngine.MonoBehaviour { }

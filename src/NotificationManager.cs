@@ -1,0 +1,1 @@
+public class NotificationManager : UnityEngine.MonoBehaviour { }

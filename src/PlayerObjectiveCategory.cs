@@ -1,0 +1,9 @@
+/// <summary>
+/// Tour objective category.
+/// </summary>
+public enum PlayerObjectiveCategory
+{
+    PRIMARY,
+    SECONDARY,
+    BONUS
+}

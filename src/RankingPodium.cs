@@ -1,0 +1,1 @@
+public class RankingPodium : UnityEngine.MonoBehaviour { }

@@ -1,0 +1,1 @@
+public class RiderDetailsPopup : UnityEngine.MonoBehaviour { }

@@ -1,0 +1,1 @@
+public class ShopPanel : UnityEngine.MonoBehaviour { }

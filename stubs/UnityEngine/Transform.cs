@@ -1,0 +1,97 @@
+// Stand-in for the Unity engine's Transform: the hierarchy and positions. World position is the parent's
+// position plus the local position (rotation and scale are kept, not composed).
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        internal readonly List<Transform> children = new List<Transform>();
+        Transform parentField;
+
+        public Vector3 localPosition;
+        public Vector3 localScale = Vector3.one;
+        public Quaternion localRotation = Quaternion.identity;
+        public Vector3 localEulerAngles;
+
+        internal void CopyFrom(Transform other)
+        {
+            localPosition = other.localPosition;
+            localScale = other.localScale;
+            localRotation = other.localRotation;
+            localEulerAngles = other.localEulerAngles;
+        }
+
+        public Transform parent
+        {
+            get { return parentField; }
+            set
+            {
+                Vector3 world = position;
+                AttachTo(value);
+                position = world;
+            }
+        }
+
+        internal void AttachTo(Transform newParent)
+        {
+            bool wasActive = gameObject.activeInHierarchy;
+            List<Behaviour> before = gameObject.Behaviours(true);
+            if (parentField != null) parentField.children.Remove(this);
+            parentField = newParent;
+            if (newParent != null) newParent.children.Add(this);
+            bool isActive = gameObject.activeInHierarchy;
+            if (isActive && !wasActive) gameObject.Activate();
+            else if (!isActive && wasActive) foreach (Behaviour b in before) b.Deactivated();
+        }
+
+        public Vector3 position
+        {
+            get { return parentField == null ? localPosition : parentField.position + localPosition; }
+            set { localPosition = parentField == null ? value : value - parentField.position; }
+        }
+        public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
+        public Vector3 eulerAngles { get { return localEulerAngles; } set { localEulerAngles = value; } }
+        public Vector3 lossyScale
+        {
+            get
+            {
+                Vector3 s = localScale;
+                for (Transform t = parentField; t != null; t = t.parentField) s = Vector3.Scale(s, t.localScale);
+                return s;
+            }
+        }
+
+        public Transform root { get { Transform t = this; while (t.parentField != null) t = t.parentField; return t; } }
+        public int childCount { get { return children.Count; } }
+        public Transform GetChild(int index) { return children[index]; }
+
+        /// <summary>Finds a child by name, or a descendant by a "a/b" path; inactive children count.</summary>
+        public Transform Find(string path)
+        {
+            Transform current = this;
+            foreach (string part in path.Split('/'))
+            {
+                Transform next = null;
+                foreach (Transform child in current.children)
+                    if (child.name == part && !child.destroyed) { next = child; break; }
+                if (next == null) return null;
+                current = next;
+            }
+            return current;
+        }
+        public Transform FindChild(string path) { return Find(path); }
+
+        public bool IsChildOf(Transform other)
+        {
+            for (Transform t = this; t != null; t = t.parentField) if (t == other) return true;
+            return false;
+        }
+
+        public void Translate(Vector3 translation) { localPosition += translation; }
+        public void Translate(float x, float y, float z) { localPosition += new Vector3(x, y, z); }
+
+        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
+    }
+}
