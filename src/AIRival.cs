@@ -1,1 +1,11 @@
-public interface AIRival {}
+/// <summary>
+/// A rider that a computer rider's strategy watches (Cyclist implements it).
+/// </summary>
+public interface AIRival
+{
+    bool IsLeaderFromCyclist(Cyclist c);
+
+    bool IsPreparingToAttack();
+
+    bool IsOffensive();
+}

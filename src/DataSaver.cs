@@ -32,7 +32,7 @@ public static class DataSaver
 	/// The player record is written only when a player exists, but challenges and current
 	/// objectives are saved on every call.
 	/// </summary>
-	public static void SavePlayer(bool resetTour)
+	public static void SavePlayer(bool resetTour = false)
 	{
 		if (GameDataManager.Instance.Player != null)
 		{

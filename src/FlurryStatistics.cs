@@ -9,6 +9,12 @@ using System.Collections.Generic;
 /// </summary>
 public class FlurryStatistics : Singleton<FlurryStatistics>
 {
+    /// <summary>Panel numbers of VisitedPanels for the Tour menu's tabs and buttons.</summary>
+    public class PanelID
+    {
+        public enum Enum { BACK = 0, TOGGLE_BIKES = 1, CHALLENGE_SCREEN = 2, STAGE_LIST = 3, RANKING_STAGE = 4, BUY_MORE = 13, TOGGLE_TEAM = 30 }
+    }
+
     private int _StagesPlayed;
     public int StagesPlayed
     {

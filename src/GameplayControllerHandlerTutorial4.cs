@@ -12,6 +12,7 @@ public class GameplayControllerHandlerTutorial4: GameplayControllerHandlerGeneri
 	
 	public enum Tutorial4Steps {
 		WELCOME_MESSAGE,
+		WAITING_TO_OPEN_INFOBOX = WELCOME_MESSAGE,
 
 		WAITING_TO_OPEN_GROUPS_VIEW,
 		WAITING_TO_SWITCH_VIEW_TO_PELETON,

@@ -66,7 +66,7 @@ public class GameplayUITutorial3 : GameplayUIGeneric
 		CyclistBoxes.Add(CreateCyclistBox(Tutorial.MainCyclist.data));
 		
 		CyclistBoxes[0].BoxSlot = 0;
-		CyclistBoxes[0].Select(delayCameraJump:false);
+		CyclistBoxes[0].Select();
 		
 		CyclistBoxes[0].SetEnergyBarFull();
     }

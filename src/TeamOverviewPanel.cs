@@ -124,7 +124,7 @@ public class TeamOverviewPanel : MonoBehaviour
         if (ChallengesToggle.value)
         {
             SoundManager.Instance.PlaySound("MENU_SELECT", false);
-            FlurryStatistics.Instance.PanelVisited(FlurryStatistics.PanelID.Enum.CHALLENGE_SCREEN);
+            FlurryStatistics.Instance.PanelVisited((int)FlurryStatistics.PanelID.Enum.CHALLENGE_SCREEN);
             Dictionary<string, string> FlurryParams = new Dictionary<string, string>();
             // The tour id is "tour", the first letter of the league category name, "stage", then
             // CurrentEtapeId minus 4; for example, a category whose name starts with "A" at etape
@@ -147,7 +147,7 @@ public class TeamOverviewPanel : MonoBehaviour
                 SoundManager.Instance.PlaySound("MENU_SELECT", false);
             isPlayedFirstTime = false;
 
-            FlurryStatistics.Instance.PanelVisited(FlurryStatistics.PanelID.Enum.TOGGLE_TEAM);
+            FlurryStatistics.Instance.PanelVisited((int)FlurryStatistics.PanelID.Enum.TOGGLE_TEAM);
             Dictionary<string, string> FlurryParams = new Dictionary<string, string>();
             if (GameDataManager.Instance.Player != null)
                 FlurryParams.Add("stage_tour_ID", "tour" + GameDataManager.Instance.Player.CurrentLeagueCategory.ToString()[0] + "stage" + (GameDataManager.Instance.Player.CurrentEtapeId - 4).ToString());
@@ -168,7 +168,7 @@ public class TeamOverviewPanel : MonoBehaviour
             if (!isPlayedFirstTime)
                 SoundManager.Instance.PlaySound("MENU_SELECT", false);
             isPlayedFirstTime = false;
-            FlurryStatistics.Instance.PanelVisited(FlurryStatistics.PanelID.Enum.TOGGLE_BIKES);
+            FlurryStatistics.Instance.PanelVisited((int)FlurryStatistics.PanelID.Enum.TOGGLE_BIKES);
             Dictionary<string, string> FlurryParams = new Dictionary<string, string>();
             FlurryParams.Add("stage_tour_ID", "tour" + GameDataManager.Instance.Player.CurrentLeagueCategory.ToString()[0] + "stage" + (GameDataManager.Instance.Player.CurrentEtapeId - 4).ToString());
             FlurryParams.Add("stages_played_till_first_time", FlurryStatistics.Instance.VisitedPanels[(int)(FlurryStatistics.PanelID.Enum.TOGGLE_BIKES)].ToString());
@@ -186,7 +186,7 @@ public class TeamOverviewPanel : MonoBehaviour
                 SoundManager.Instance.PlaySound("MENU_SELECT", false);
             StageButtonAnim.Stop();
             isPlayedFirstTime = false;
-            FlurryStatistics.Instance.PanelVisited(FlurryStatistics.PanelID.Enum.STAGE_LIST);
+            FlurryStatistics.Instance.PanelVisited((int)FlurryStatistics.PanelID.Enum.STAGE_LIST);
             Dictionary<string, string> FlurryParams = new Dictionary<string, string>();
             if (GameDataManager.Instance.Player != null)
                 FlurryParams.Add("stage_tour_ID", "tour" + GameDataManager.Instance.Player.CurrentLeagueCategory.ToString()[0] + "stage" + (GameDataManager.Instance.Player.CurrentEtapeId - 4).ToString());
@@ -208,7 +208,7 @@ public class TeamOverviewPanel : MonoBehaviour
         // itself and back cannot return to it.
         if (CurrentPanel == ShopPanel) return;
 
-        FlurryStatistics.Instance.PanelVisited(FlurryStatistics.PanelID.Enum.BUY_MORE);
+        FlurryStatistics.Instance.PanelVisited((int)FlurryStatistics.PanelID.Enum.BUY_MORE);
 
         Dictionary<string, string> FlurryParams = new Dictionary<string, string>();
 
@@ -238,12 +238,12 @@ public class TeamOverviewPanel : MonoBehaviour
     public void BackFromEtapeDetails()
     {
         SoundManager.Instance.PlaySound("MENU_SELECT", false);
-        FlurryStatistics.Instance.PanelVisited(FlurryStatistics.PanelID.Enum.BACK);
+        FlurryStatistics.Instance.PanelVisited((int)FlurryStatistics.PanelID.Enum.BACK);
         Dictionary<string, string> FlurryParams = new Dictionary<string, string>();
         FlurryParams.Add("last_nav_event", "nav_" + CurrentPanel.name.ToLower());
         // With no league category, a stage id of "0" is logged so that the category's first letter
         // is not read.
-        if (GameDataManager.Instance.Player != null && GameDataManager.Instance.Player.CurrentLeagueCategory != LEAGUE_CATEGORY.NONE)
+        if (GameDataManager.Instance.Player != null && GameDataManager.Instance.Player.CurrentLeagueCategory != LeagueCategory.NONE)
             FlurryParams.Add("stage_tour_ID", "tour" + GameDataManager.Instance.Player.CurrentLeagueCategory.ToString()[0] + "stage" + (GameDataManager.Instance.Player.CurrentEtapeId - 4).ToString());
         else
             FlurryParams.Add("stage_tour_ID", "0");
@@ -259,9 +259,9 @@ public class TeamOverviewPanel : MonoBehaviour
         if (RankingToggle.value)
         {
             SoundManager.Instance.PlaySound("MENU_SELECT", false);
-            FlurryStatistics.Instance.PanelVisited(FlurryStatistics.PanelID.Enum.RANKING_STAGE);
+            FlurryStatistics.Instance.PanelVisited((int)FlurryStatistics.PanelID.Enum.RANKING_STAGE);
             Dictionary<string, string> FlurryParams = new Dictionary<string, string>();
-            if (GameDataManager.Instance.Player != null && GameDataManager.Instance.Player.CurrentLeagueCategory != LEAGUE_CATEGORY.NONE)
+            if (GameDataManager.Instance.Player != null && GameDataManager.Instance.Player.CurrentLeagueCategory != LeagueCategory.NONE)
                 FlurryParams.Add("stage_tour_ID", "tour" + GameDataManager.Instance.Player.CurrentLeagueCategory.ToString()[0] + "stage" + (GameDataManager.Instance.Player.CurrentEtapeId - 4).ToString());
             else
                 FlurryParams.Add("stage_tour_ID", "0");
@@ -293,10 +293,10 @@ public class TeamOverviewPanel : MonoBehaviour
     public void BackClicked()
     {
         SoundManager.Instance.PlaySound("MENU_SELECT", false);
-        FlurryStatistics.Instance.PanelVisited(FlurryStatistics.PanelID.Enum.BACK);
+        FlurryStatistics.Instance.PanelVisited((int)FlurryStatistics.PanelID.Enum.BACK);
         Dictionary<string, string> FlurryParams = new Dictionary<string, string>();
         FlurryParams.Add("last_nav_event", "nav_" + CurrentPanel.name.ToLower());
-        if (GameDataManager.Instance.Player != null && GameDataManager.Instance.Player.CurrentLeagueCategory != LEAGUE_CATEGORY.NONE)
+        if (GameDataManager.Instance.Player != null && GameDataManager.Instance.Player.CurrentLeagueCategory != LeagueCategory.NONE)
             FlurryParams.Add("stage_tour_ID", "tour" + GameDataManager.Instance.Player.CurrentLeagueCategory.ToString()[0] + "stage" + (GameDataManager.Instance.Player.CurrentEtapeId - 4).ToString());
         else
             FlurryParams.Add("stage_tour_ID", "0");

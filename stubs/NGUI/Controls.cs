@@ -74,7 +74,7 @@ public class UIButtonMessage : MonoBehaviour
 
     void OnClick()
     {
-        if (!string.IsNullOrEmpty(functionName))
+        if (enabled && !string.IsNullOrEmpty(functionName))
             (target ?? gameObject).SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
     }
 }

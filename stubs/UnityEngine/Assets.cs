@@ -105,21 +105,43 @@ namespace UnityEngine
 
     public class Animation : Behaviour, IEnumerable
     {
+        readonly List<AnimationState> states = new List<AnimationState>();
         public WrapMode wrapMode;
+        public bool playAutomatically = true;
         public AnimationClip clip;
-        internal string playing;
+        public string playing;
 
+        public void AddClip(AnimationClip clip, string newName) { states.Add(new AnimationState { name = newName, clip = clip }); }
+        public AnimationClip GetClip(string name)
+        {
+            foreach (AnimationState state in states) if (state.name == name) return state.clip;
+            return null;
+        }
         public bool isPlaying { get { return playing != null; } }
         public bool Play() { playing = clip == null ? "" : clip.name; return true; }
         public bool Play(string animation) { playing = animation; return true; }
         public void Stop() { playing = null; }
         public void Rewind() { }
-        public IEnumerator GetEnumerator() { return new AnimationState[0].GetEnumerator(); }
+        public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
     }
 
     public class Animator : Behaviour
     {
         public float speed = 1f;
         public void Play(string stateName) { }
+    }
+}
+
+namespace UnityEngine
+{
+    /// <summary>Plays an AudioClip; the stand-in keeps what plays and makes no sound.</summary>
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public bool loop;
+        public float volume = 1f;
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = clip != null; }
+        public void Stop() { isPlaying = false; }
     }
 }

@@ -30,6 +30,8 @@ public class tk2dBaseSprite : MonoBehaviour
         Collection = collection;
         spriteName = name;
     }
+
+    public void SetSprite(string name) { spriteName = name; }
 }
 
 public class tk2dSprite : tk2dBaseSprite { }
