@@ -18,6 +18,19 @@ namespace UnityEngine
 
         class InvokeEntry { public MonoBehaviour owner; public string method; public float due; public float rate; }
 
+        /// <summary>What scripts threw during frames; each is logged and the frame goes on, as in Unity.</summary>
+        public static readonly List<Exception> Errors = new List<Exception>();
+
+        static void Safe(Action action)
+        {
+            try { action(); }
+            catch (Exception e)
+            {
+                Errors.Add(e);
+                Debug.LogError(e);
+            }
+        }
+
         /// <summary>True once Application.Quit was called: the host ends its loop.</summary>
         public static bool QuitRequested { get; internal set; }
 
@@ -28,7 +41,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
-            objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); loads.Clear();
+            objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); loads.Clear(); Errors.Clear();
             Time.Reset();
             Application.loadedLevelName = null;
             QuitRequested = false;
@@ -47,13 +60,13 @@ namespace UnityEngine
         {
             Behaviour[] current = behaviours.ToArray();
             foreach (Behaviour b in current)
-                if (b.isActiveAndEnabled && !b.started) { b.started = true; b.Send("Start"); }
+                if (b.isActiveAndEnabled && !b.started) { b.started = true; Safe(() => b.Send("Start")); }
             foreach (Behaviour b in current)
-                if (b.started && b.isActiveAndEnabled) b.Send("Update");
+                if (b.started && b.isActiveAndEnabled) Safe(() => b.Send("Update"));
             RunCoroutines();
             RunInvokes();
             foreach (Behaviour b in current)
-                if (b.started && b.isActiveAndEnabled) b.Send("LateUpdate");
+                if (b.started && b.isActiveAndEnabled) Safe(() => b.Send("LateUpdate"));
             EndOfFrame();
             Time.Advance();
         }
@@ -61,14 +74,14 @@ namespace UnityEngine
         static void EndOfFrame()
         {
             foreach (KeyValuePair<Object, float> pair in toDestroy.ToArray())
-                if (pair.Value <= Time.time) { toDestroy.Remove(pair); DestroyNow(pair.Key); }
+                if (pair.Value <= Time.time) { toDestroy.Remove(pair); Safe(() => DestroyNow(pair.Key)); }
             foreach (AsyncOperation op in loads.ToArray())
             {
                 if (op.progress < 0.9f) op.progress = Math.Min(0.9f, op.progress + 0.3f);
                 else if (op.allowSceneActivation)
                 {
                     loads.Remove(op);
-                    Load(op.sceneName, op.additive);
+                    Safe(() => Load(op.sceneName, op.additive));
                     op.progress = 1f;
                     op.isDone = true;
                 }
@@ -170,13 +183,16 @@ namespace UnityEngine
         static void RunCoroutines()
         {
             foreach (Coroutine co in coroutines.ToArray())
-                if (!co.stopped && !co.done && co.Ready()) Step(co);
+                if (!co.stopped && !co.done && co.Ready()) Safe(() => Step(co));
             coroutines.RemoveAll(co => co.stopped || co.done);
         }
 
         static void Step(Coroutine co)
         {
-            if (co.routine.MoveNext())
+            bool more;
+            try { more = co.routine.MoveNext(); }
+            catch { co.done = true; throw; }
+            if (more)
             {
                 co.waitFor = co.routine.Current;
                 co.resumeFrame = Time.frameCount + 1;
@@ -205,7 +221,7 @@ namespace UnityEngine
             {
                 if (entry.due > Time.time || !invokes.Contains(entry)) continue;
                 if (entry.rate > 0) entry.due += entry.rate; else invokes.Remove(entry);
-                if (entry.owner.go.activeInHierarchy) entry.owner.Message(entry.method, null);
+                if (entry.owner.go.activeInHierarchy) Safe(() => entry.owner.Message(entry.method, null));
             }
         }
     }

@@ -1,0 +1,108 @@
+// The host's commands: what a player does on the device, typed. Each command runs one frame after it acts
+// (run N runs N frames).
+//   run N                 run N frames (1/30 s each)
+//   call Type.Method [a]  a button or toggle wired in the scene: calls that public method on the active
+//                         component of that type; a GameObject parameter takes the active object named a
+//   click Name            tap the active object of that name (OnClick)
+//   press Name            press and release it (OnPress true, then false)
+//   key Escape            the back key
+//   show                  each active label as "path: text"
+//   scene                 the loaded scene's name
+//   quit                  end
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public static class Host
+{
+    /// <summary>Starts afresh: destroys everything, registers the scenes and loads Loading.</summary>
+    public static void Boot()
+    {
+        Engine.Reset();
+        Scenes.Register();
+        Application.LoadLevel("Loading");
+        Run(1);
+    }
+
+    public static void Run(int frames)
+    {
+        for (int i = 0; i < frames && !Engine.QuitRequested; i++) Engine.Frame();
+    }
+
+    public static string Execute(string line)
+    {
+        string[] parts = line.Trim().Split(new[] { ' ' }, 2);
+        string arg = parts.Length > 1 ? parts[1].Trim() : null;
+        string output = "";
+        switch (parts[0])
+        {
+            case "run": Run(int.Parse(arg)); return "";
+            case "call": Call(arg); break;
+            case "click": Find(arg).SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver); break;
+            case "press":
+                GameObject pressed = Find(arg);
+                pressed.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+                pressed.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+                break;
+            case "key": Input.Tap((KeyCode)Enum.Parse(typeof(KeyCode), arg)); break;
+            case "show": return Show();
+            case "scene": return Application.loadedLevelName;
+            case "quit": Application.Quit(); return "";
+            default: throw new ArgumentException("unknown command " + parts[0]);
+        }
+        Run(1);
+        return output;
+    }
+
+    static GameObject Find(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        if (go == null) throw new ArgumentException("no active object named " + name);
+        return go;
+    }
+
+    static void Call(string arg)
+    {
+        string[] parts = arg.Split(new[] { ' ' }, 2);
+        int dot = parts[0].LastIndexOf('.');
+        string typeName = parts[0].Substring(0, dot), methodName = parts[0].Substring(dot + 1);
+        Type type = typeof(GameDataManager).Assembly.GetType(typeName) ?? typeof(UILabel).Assembly.GetType(typeName);
+        if (type == null) throw new ArgumentException("no type " + typeName);
+        UnityEngine.Object target = UnityEngine.Object.FindObjectOfType(type);
+        if (target == null) throw new ArgumentException("no active " + typeName);
+        MethodInfo method = type.GetMethod(methodName, BindingFlags.Public | BindingFlags.Instance);
+        if (method == null) throw new ArgumentException("no method " + methodName);
+        ParameterInfo[] ps = method.GetParameters();
+        object[] values = new object[ps.Length];
+        for (int i = 0; i < ps.Length; i++)
+        {
+            string value = parts.Length > 1 ? parts[1] : null;
+            if (ps[i].ParameterType == typeof(GameObject)) values[i] = value == null ? null : Find(value);
+            else if (value == null) values[i] = ps[i].HasDefaultValue ? ps[i].DefaultValue : null;
+            else if (ps[i].ParameterType.IsEnum) values[i] = Enum.Parse(ps[i].ParameterType, value);
+            else values[i] = Convert.ChangeType(value, ps[i].ParameterType);
+        }
+        try { method.Invoke(target, values); }
+        catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+    }
+
+    /// <summary>The screen: each active, visible label as "path: text".</summary>
+    public static string Show()
+    {
+        StringBuilder sb = new StringBuilder();
+        foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
+        {
+            UILabel label = (UILabel)o;
+            if (!label.enabled || string.IsNullOrEmpty(label.text)) continue;
+            sb.AppendLine(Path(label.transform) + ": " + label.text.Replace("\n", " / "));
+        }
+        return sb.ToString().TrimEnd();
+    }
+
+    public static string Path(Transform t)
+    {
+        return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+    }
+}

@@ -1,0 +1,19 @@
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class DataFormatTests
+{
+    [Fact]
+    public void CsvGridIsColumnByRowWithQuotesUnescapedAndMissingCellsNull()
+    {
+        string[,] grid = CsvReader.SplitCsvGrid("Name,Value\r\n\"\"Big\"\" Ride,3\nShort");
+
+        Assert.Equal("Name", grid[0, 0]);
+        Assert.Equal("\"Big\" Ride", grid[0, 1]);
+        Assert.Equal("3", grid[1, 1]);
+        Assert.Equal("Short", grid[0, 2]);
+        Assert.Null(grid[1, 2]);
+        Assert.Equal(3, grid.GetUpperBound(1));
+    }
+}
