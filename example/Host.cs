@@ -36,6 +36,11 @@ public static class Host
         string[] parts = line.Trim().Split(new[] { ' ' }, 2);
         string arg = parts.Length > 1 ? parts[1].Trim() : null;
         string output = "";
+        if ((parts[0] == "call" || parts[0] == "click" || parts[0] == "press") && !TouchOn())
+        {
+            Run(1);
+            return "(touch is off: the screen is fading)";
+        }
         switch (parts[0])
         {
             case "run": Run(int.Parse(arg)); return "";
@@ -54,6 +59,13 @@ public static class Host
         }
         Run(1);
         return output;
+    }
+
+    /// <summary>NGUI's camera takes no taps while the game has switched touch off.</summary>
+    static bool TouchOn()
+    {
+        UICamera camera = UnityEngine.Object.FindObjectOfType<UICamera>();
+        return camera == null || camera.useTouch;
     }
 
     static GameObject Find(string name)

@@ -19,6 +19,7 @@ public static class Program
             catch (Exception e)
             {
                 Console.WriteLine("error: " + (e.InnerException ?? e).Message);
+                Console.Error.WriteLine(e);
             }
         }
         return 0;

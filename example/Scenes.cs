@@ -12,6 +12,7 @@ public static partial class Scenes
     {
         Engine.RegisterScene("Loading", Loading);
         Engine.RegisterScene("Blank", Blank);
+        Engine.RegisterScene("OutTour", OutTour);
     }
 
     static void Loading()
@@ -49,12 +50,56 @@ public static partial class Scenes
         return Child(parent, name).AddComponent<T>();
     }
 
+    /// <summary>A prefab: kept out of the scene (never active itself); Instantiate makes live copies.</summary>
+    public static GameObject Prefab(string name)
+    {
+        GameObject go = new GameObject(name);
+        go.isPrefab = true;
+        return go;
+    }
+
+    public static T Add<T>(GameObject parent, string name, Action<T> setup) where T : Component
+    {
+        T c = Add<T>(parent, name);
+        setup(c);
+        return c;
+    }
+
+    public static UILabel Label(GameObject parent, string name, string text = "")
+    {
+        UILabel label = Add<UILabel>(parent, name);
+        label.text = text;
+        return label;
+    }
+
+    /// <summary>A button whose tap (click Name) sends function to target, as NGUI's UIButtonMessage.</summary>
+    public static GameObject Button(GameObject parent, string name, GameObject target, string function)
+    {
+        UIButtonMessage message = Add<UIButtonMessage>(parent, name);
+        message.target = target;
+        message.functionName = function;
+        return message.gameObject;
+    }
+
+    /// <summary>A toggle that calls handler when its value changes (its tap turns it on).</summary>
+    public static UIToggle Toggle(GameObject parent, string name, bool value, int group, EventDelegate.Callback handler)
+    {
+        UIToggle toggle = Add<UIToggle>(parent, name);
+        toggle.group = group;
+        toggle.value = value;
+        toggle.activeSprite = Add<UISprite>(toggle.gameObject, "Active");
+        if (handler != null) EventDelegate.Add(toggle.onChange, handler);
+        return toggle;
+    }
+
     /// <summary>
     /// Fills the null public fields of the game's components under root, as a saved scene would: a
-    /// component field takes the scene's component of that type, else a new child named after the field
-    /// carrying one (filled the same way); a GameObject field a new child named after the field.
+    /// field of one of the game's component types takes the scene's component of that type, else (in a
+    /// scene, not in a prefab) a new child named after the field carrying one, filled the same way; a
+    /// GameObject, Transform or plug-in component field a new child named after the field. Fields
+    /// named in leaveNull ("Type.Field") stay null.
     /// </summary>
-    public static void Fill(GameObject root)
+    public static void Fill(GameObject root, bool isPrefab = false, params string[] leaveNull)
     {
         Queue<Component> pending = new Queue<Component>(root.GetComponentsInChildren<Component>(true));
         while (pending.Count > 0)
@@ -63,13 +108,18 @@ public static partial class Scenes
             if (c.GetType().Assembly != typeof(GameDataManager).Assembly) continue;
             foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
             {
-                if (f.GetValue(c) != null && !(f.GetValue(c) is UnityEngine.Object && !(UnityEngine.Object)f.GetValue(c))) continue;
+                object value = f.GetValue(c);
+                if (value != null && !(value is UnityEngine.Object && !(UnityEngine.Object)value)) continue;
+                if (Array.IndexOf(leaveNull, f.DeclaringType.Name + "." + f.Name) >= 0) continue;
                 if (f.FieldType == typeof(GameObject))
                     f.SetValue(c, Child(c.gameObject, f.Name));
-                else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && f.FieldType != typeof(Transform))
+                else if (f.FieldType == typeof(Transform))
+                    f.SetValue(c, Child(c.gameObject, f.Name).transform);
+                else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
                 {
-                    Component existing = Existing(root, f.FieldType);
-                    if (existing == null)
+                    bool own = f.FieldType.Assembly == typeof(GameDataManager).Assembly;
+                    Component existing = own ? Existing(root, f.FieldType) : null;
+                    if (existing == null && (!own || !isPrefab))
                     {
                         existing = Child(c.gameObject, f.Name).AddComponent(f.FieldType);
                         pending.Enqueue(existing);

@@ -15,14 +15,12 @@ public class LeagueButton : MonoBehaviour
     }
 
     /// <summary>
-    /// Re-reads the lock state from the player.
+    /// Re-reads the lock state from the player (loading the game's data if nothing has yet).
     /// </summary>
     public void Reset()
     {
-        Player player = GameDataManager.Instance.Player;
-        if (player == null)
-            return;
-        bool unlocked = player.UnlockedLeagues[Category];
+        GameDataManager.Instance.Load();
+        bool unlocked = GameDataManager.Instance.Player.UnlockedLeagues[Category];
         UIButtonMessage message = GetComponent<UIButtonMessage>();
         if (message != null)
             message.enabled = unlocked;

@@ -115,7 +115,7 @@ public class TeamSelectionPanel : MonoBehaviour
     {
         if (teams.Count == 0) return;
         // Stores the dictionary's instance for the chosen id.
-        GameDataManager.Instance.Player.Team = GameDataManager.Instance.TeamDataDictionary[teams[currentTeam].TeamId];
+        GameDataManager.Instance.Player.Team = GameDataManager.Instance.TeamDataDictionary[teams[CenterOnChild.centeredObject.GetComponent<TeamContainer>().ContainerIndex].TeamId];
 
         DataSaver.SavePlayer();
 

@@ -84,9 +84,17 @@ public class UIPanel : UIRect
     public void Refresh() { }
 }
 
+/// <summary>Scales the UI so that its height in pixels spans two world units, as NGUI does.</summary>
 public class UIRoot : MonoBehaviour
 {
     public int minimumHeight = 320;
+
+    void Awake() { Update(); }
+
+    void Update()
+    {
+        transform.localScale = Vector3.one * (2f / Mathf.Max(minimumHeight, Screen.height));
+    }
 }
 
 public class UICamera : Behaviour

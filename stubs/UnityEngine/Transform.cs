@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Transform: the hierarchy and positions. World position is the parent's
-// position plus the local position (rotation and scale are kept, not composed).
+// position plus the local position scaled by the parents' scale (rotation is kept, not composed).
 using System.Collections;
 using System.Collections.Generic;
 
@@ -48,8 +48,13 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { return parentField == null ? localPosition : parentField.position + localPosition; }
-            set { localPosition = parentField == null ? value : value - parentField.position; }
+            get { return parentField == null ? localPosition : parentField.TransformPoint(localPosition); }
+            set
+            {
+                if (parentField == null) { localPosition = value; return; }
+                Vector3 scale = parentField.lossyScale, d = value - parentField.position;
+                localPosition = new Vector3(d.x / scale.x, d.y / scale.y, d.z / scale.z);
+            }
         }
         public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
         public Vector3 eulerAngles { get { return localEulerAngles; } set { localEulerAngles = value; } }
@@ -57,9 +62,7 @@ namespace UnityEngine
         {
             get
             {
-                Vector3 s = localScale;
-                for (Transform t = parentField; t != null; t = t.parentField) s = Vector3.Scale(s, t.localScale);
-                return s;
+                return parentField == null ? localScale : Vector3.Scale(localScale, parentField.lossyScale);
             }
         }
 

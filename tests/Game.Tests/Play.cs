@@ -1,0 +1,40 @@
+using System.IO;
+using UnityEngine;
+
+/// <summary>Plays the game as the program does: a fresh start on a save folder, then typed commands.</summary>
+public static class Play
+{
+    public static string Saves;
+
+    /// <summary>Starts the program afresh, on a new save folder unless one is given (a later run).</summary>
+    public static void Start(string saves = null)
+    {
+        Saves = saves ?? Path.Combine(Path.GetTempPath(), "saves-" + Path.GetRandomFileName());
+        Application.persistentDataPath = Saves;
+        Globals.SCENE_TO_LOAD = null;
+        Globals.SUBSCREEN_TO_LOAD = "";
+        Globals.FIRST_LOADING_DONE = false;
+        Globals.DISPLAY_INTERSTICIAL = false;
+        Debug.Quiet = true;
+        Host.Boot();
+    }
+
+    /// <summary>Runs each command as typed; returns what the last one printed.</summary>
+    public static string Do(params string[] commands)
+    {
+        string output = "";
+        foreach (string command in commands) output = Host.Execute(command);
+        return output;
+    }
+
+    public static string Scene { get { return Application.loadedLevelName; } }
+
+    /// <summary>The main menu, its first-run tutorial closed (three Next taps).</summary>
+    public static void ToMainMenu(string saves = null)
+    {
+        Start(saves);
+        Do("run 100");
+        if (GameObject.Find("InfoBoxWindow") != null && GameObject.Find("TutorialBlockArea") != null)
+            Do("press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15");
+    }
+}
