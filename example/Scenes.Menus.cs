@@ -13,6 +13,20 @@ public static partial class Scenes
         camera.AddComponent<UICamera>();
     }
 
+    /// <summary>The help pages over a scene's UI, one per page number, each with a close button.</summary>
+    static void Help(GameObject ui)
+    {
+        HelpController help = Add<HelpController>(ui, "Help");
+        for (int i = 0; i < 12; i++)
+        {
+            GameObject page = Child(help.gameObject, "HelpPage" + i);
+            Label(page, "Text", "ID_HELP_" + i);
+            Button(page, "HelpCloseButton", help.gameObject, "HidePanel");
+            page.SetActive(false);
+            help.HelpPanels.Add(page);
+        }
+    }
+
     static GameObject UIRoot(GameObject root)
     {
         UIRoot ui = Add<UIRoot>(root, "UI Root");
@@ -119,6 +133,7 @@ public static partial class Scenes
         controller.MainPanel = main;
         controller.OuttourView = view;
         controller.ConfirmationPopup = ConfirmationPopup(ui);
+        Help(ui);
 
         // The tabs: a toggle group, each calling its handler on the view.
         GameObject tabs = Child(v, "MainMenuTabs");

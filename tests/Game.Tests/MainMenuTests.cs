@@ -71,6 +71,19 @@ public class MainMenuTests
     }
 
     [Fact]
+    public void HelpShowsThePageOfThePanelAndCloses()
+    {
+        Play.ToMainMenu();
+        Play.Do("click HelpButton");
+        Assert.Contains("HelpPage0/Text: ID_HELP_0", Play.Do("show"));
+        Play.Do("key Escape", "run 1");
+        Assert.False(Active("ConfirmationPopup"));
+
+        Play.Do("click HelpCloseButton", "click LeagueBronze", "run 5", "click HelpButton");
+        Assert.Contains("HelpPage3/Text: ID_HELP_3", Play.Do("show"));
+    }
+
+    [Fact]
     public void EscapeAsksToQuitAndYesQuits()
     {
         Play.ToMainMenu();
