@@ -13,6 +13,7 @@ public static partial class Scenes
         Engine.RegisterScene("Loading", Loading);
         Engine.RegisterScene("Blank", Blank);
         Engine.RegisterScene("OutTour", OutTour);
+        Engine.RegisterScene("Tour", Tour);
     }
 
     static void Loading()
@@ -96,7 +97,8 @@ public static partial class Scenes
     /// Fills the null public fields of the game's components under root, as a saved scene would: a
     /// field of one of the game's component types takes the scene's component of that type, else (in a
     /// scene, not in a prefab) a new child named after the field carrying one, filled the same way; a
-    /// GameObject, Transform or plug-in component field a new child named after the field. Fields
+    /// GameObject, Transform or plug-in component field a new child named after the field; a list or
+    /// array is empty, as Unity's serialization leaves it. Fields
     /// named in leaveNull ("Type.Field") stay null.
     /// </summary>
     public static void Fill(GameObject root, bool isPrefab = false, params string[] leaveNull)
@@ -111,7 +113,11 @@ public static partial class Scenes
                 object value = f.GetValue(c);
                 if (value != null && !(value is UnityEngine.Object && !(UnityEngine.Object)value)) continue;
                 if (Array.IndexOf(leaveNull, f.DeclaringType.Name + "." + f.Name) >= 0) continue;
-                if (f.FieldType == typeof(GameObject))
+                if (f.FieldType.IsArray && value == null)
+                    f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && value == null)
+                    f.SetValue(c, Activator.CreateInstance(f.FieldType));
+                else if (f.FieldType == typeof(GameObject))
                     f.SetValue(c, Child(c.gameObject, f.Name));
                 else if (f.FieldType == typeof(Transform))
                     f.SetValue(c, Child(c.gameObject, f.Name).transform);

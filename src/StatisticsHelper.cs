@@ -9,6 +9,19 @@ public class StatisticsHelper : Singleton<StatisticsHelper>
 {
     private const string ISSUE = "Race a stage (TourMap and Gameplay scenes): map, riders, groups, gates and points, player controls, end ranking, back to the Tour";
 
+    /// <summary>Points by 1-based rank: an intermediate sprint, and the finish of a flat, a medium
+    /// mountain and a high mountain or time-trial stage.</summary>
+    private static readonly int[] SPRINT_POINTS = { 20, 17, 15, 13, 11, 10, 9, 8, 7, 6, 5, 4, 3, 2, 1 };
+    private static readonly int[] FLAT_FINISH_POINTS = { 50, 30, 20, 18, 16, 14, 12, 10, 8, 7, 6, 5, 4, 3, 2 };
+    private static readonly int[] MEDIUM_FINISH_POINTS = { 30, 25, 22, 19, 17, 15, 13, 11, 9, 7, 6, 5, 4, 3, 2 };
+    /// <summary>Mountain points by 1-based rank for a climb of category HC, 1, 2, 3 and 4; doubled on a
+    /// summit finish.</summary>
+    private static readonly int[] HC_POINTS = { 20, 15, 12, 10, 8, 6, 4, 2 };
+    private static readonly int[] CAT1_POINTS = { 10, 8, 6, 4, 2, 1 };
+    private static readonly int[] CAT2_POINTS = { 5, 3, 2, 1 };
+    private static readonly int[] CAT3_POINTS = { 2, 1 };
+    private static readonly int[] CAT4_POINTS = { 1 };
+
     public Cyclist[] YellowRanking = new Cyclist[0];
     public Cyclist[] GreenRanking = new Cyclist[0];
     public Cyclist[] PolkaRanking = new Cyclist[0];
@@ -22,8 +35,46 @@ public class StatisticsHelper : Singleton<StatisticsHelper>
     public void UpdateCyclistJerseys() { throw new NotImplementedException(ISSUE); }
     public void ReorderGreenRanking(Cyclist c) { throw new NotImplementedException(ISSUE); }
     public void ReorderPolkaRanking(Cyclist c) { throw new NotImplementedException(ISSUE); }
-    public int GreenPointForGate(EtapeData etape, EtapeGateData gate, int rank) { throw new NotImplementedException(ISSUE); }
-    public int PolkaPointForGate(EtapeData etape, EtapeGateData gate, int rank) { throw new NotImplementedException(ISSUE); }
+    private static int PointsForRank(int[] points, int rank)
+    {
+        return rank >= 1 && rank <= points.Length ? points[rank - 1] : 0;
+    }
+
+    /// <summary>
+    /// Green (points) classification points for the rider crossing gate at the 1-based rank: the
+    /// intermediate sprints and the finish, by the stage's finish type.
+    /// </summary>
+    public int GreenPointForGate(EtapeData etape, EtapeGateData gate, int rank)
+    {
+        if (gate.Type == EtapeGateType.GATE_TYPE_INTERMEDIATE_SPRINT)
+            return PointsForRank(SPRINT_POINTS, rank);
+        if (!gate.IsFinishLine && gate.Type != EtapeGateType.GATE_TYPE_FINISH_LINE)
+            return 0;
+        if (etape.Type == EtapeType.ETAPE_TIME_TRIAL || etape.FinishType == EtapeFinishType.ETAPE_FINISH_HIGH_MOUNTAIN)
+            return PointsForRank(SPRINT_POINTS, rank);
+        if (etape.FinishType == EtapeFinishType.ETAPE_FINISH_MEDIUM_MOUNTAIN)
+            return PointsForRank(MEDIUM_FINISH_POINTS, rank);
+        return PointsForRank(FLAT_FINISH_POINTS, rank);
+    }
+
+    /// <summary>
+    /// Polka (mountain) classification points for the rider crossing gate at the 1-based rank, by the
+    /// climb's category.
+    /// </summary>
+    public int PolkaPointForGate(EtapeData etape, EtapeGateData gate, int rank)
+    {
+        int[] points;
+        switch (gate.Type)
+        {
+            case EtapeGateType.GATE_TYPE_POLKA_HC: points = HC_POINTS; break;
+            case EtapeGateType.GATE_TYPE_POLKA_1: points = CAT1_POINTS; break;
+            case EtapeGateType.GATE_TYPE_POLKA_2: points = CAT2_POINTS; break;
+            case EtapeGateType.GATE_TYPE_POLKA_3: points = CAT3_POINTS; break;
+            case EtapeGateType.GATE_TYPE_POLKA_4: points = CAT4_POINTS; break;
+            default: return 0;
+        }
+        return PointsForRank(points, rank) * (gate.IsFinishLine ? 2 : 1);
+    }
     public Cyclist GetYellowJersey(int index) { throw new NotImplementedException(ISSUE); }
     public int GetYellowIndex(Cyclist c) { throw new NotImplementedException(ISSUE); }
     public Cyclist GetPolkaJersey(int index) { throw new NotImplementedException(ISSUE); }
