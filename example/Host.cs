@@ -107,10 +107,19 @@ public static class Host
         foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
         {
             UILabel label = (UILabel)o;
-            if (!label.enabled || string.IsNullOrEmpty(label.text)) continue;
+            if (!label.enabled || string.IsNullOrEmpty(label.text) || Alpha(label.transform) < 0.01f) continue;
             sb.AppendLine(Path(label.transform) + ": " + label.text.Replace("\n", " / "));
         }
         return sb.ToString().TrimEnd();
+    }
+
+    /// <summary>What shows of a widget: its alpha times that of the panels and widgets above it.</summary>
+    static float Alpha(Transform t)
+    {
+        float alpha = 1f;
+        for (; t != null; t = t.parent)
+            foreach (UIRect rect in t.GetComponents<UIRect>()) alpha *= rect.alpha;
+        return alpha;
     }
 
     public static string Path(Transform t)

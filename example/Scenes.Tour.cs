@@ -66,6 +66,9 @@ public static partial class Scenes
         panel.GameCenterButton = Add<UIButton>(card, "GameCenterButton");
         panel.GameCenterButton.gameObject.AddComponent<UISprite>();
         panel.StageButtonAnim = Add<GlowAnimation>(card, "StageButtonAnim");
+        panel.DetailsButton = Child(card, "StageDetailsButton");
+        panel.StartButton = Child(card, "StageStartButton");
+        panel.ReplayButton = Child(card, "StageReplayButton");
         Fill(card, true);
         etapes.EtapePanelPrefab = card;
 
@@ -152,6 +155,7 @@ public static partial class Scenes
         Button(b.PanelButtonBuy.gameObject, "BuyButton", p, "ButtonBuyClicked");
         b.PanelMaxLevel = Panel(b.PanelSelected.gameObject, "PanelMaxLevel");
         Button(b.PanelSelected.gameObject, "CloseButton", p, "ClosePanelSelected");
+        Button(p, "TestAddMoneyButton", p, "Test_AddExtraMoney");
         b.ButtonFullUpgrade = Add<UIWidget>(p, "ButtonFullUpgrade");
         Button(b.ButtonFullUpgrade.gameObject, "FullUpgradeButton", p, "FullUpgradeButtonClicked");
         b.PanelParts = Panel(p, "PanelParts");
@@ -179,8 +183,8 @@ public static partial class Scenes
 
         BikesUpgradePopup popup = Panel(p, "BikesUpgradePopup").gameObject.AddComponent<BikesUpgradePopup>();
         popup.GetComponent<UIPanel>().alpha = 0f;
-        Button(popup.gameObject, "BuyButton", popup.gameObject, "BuyButtonClicked");
-        Button(popup.gameObject, "CloseButton", popup.gameObject, "CloseButtonClicked");
+        Button(popup.gameObject, "ConfirmBuyButton", popup.gameObject, "BuyButtonClicked");
+        Button(popup.gameObject, "CancelBuyButton", popup.gameObject, "CloseButtonClicked");
         for (int i = 0; i < 4; i++)
         {
             popup.LabelPoints.Add(Label(popup.gameObject, stats[i] + "Points"));

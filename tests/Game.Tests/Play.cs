@@ -29,6 +29,13 @@ public static class Play
 
     public static string Scene { get { return Application.loadedLevelName; } }
 
+    /// <summary>The Tour menu of a player who took the first bronze team, its first tutorial closed.</summary>
+    public static void ToTour()
+    {
+        ToMainMenu();
+        Do("click LeagueBronze", "run 30", "click SelectTeamButton", "run 250", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15");
+    }
+
     /// <summary>The main menu, its first-run tutorial closed (three Next taps).</summary>
     public static void ToMainMenu(string saves = null)
     {
