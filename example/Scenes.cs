@@ -83,11 +83,11 @@ public static partial class Scenes
     }
 
     /// <summary>A toggle that calls handler when its value changes (its tap turns it on).</summary>
-    public static UIToggle Toggle(GameObject parent, string name, bool value, int group, EventDelegate.Callback handler)
+    public static UIToggle Toggle(GameObject parent, string name, bool startsActive, int group, EventDelegate.Callback handler)
     {
         UIToggle toggle = Add<UIToggle>(parent, name);
         toggle.group = group;
-        toggle.value = value;
+        toggle.startsActive = startsActive;
         toggle.activeSprite = Add<UISprite>(toggle.gameObject, "Active");
         if (handler != null) EventDelegate.Add(toggle.onChange, handler);
         return toggle;

@@ -25,7 +25,14 @@ public class UIToggle : MonoBehaviour
     public int group;
     public UIWidget activeSprite;
     public List<EventDelegate> onChange = new List<EventDelegate>();
+    /// <summary>Switched on, calling its handlers, when the toggle starts.</summary>
+    public bool startsActive;
     bool current;
+
+    void Start()
+    {
+        if (startsActive) Set(true);
+    }
 
     public bool value
     {

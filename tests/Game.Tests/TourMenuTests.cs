@@ -1,0 +1,136 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The Tour menu (Tour scene) between stages, as a player uses it.</summary>
+public class TourMenuTests
+{
+    static GameDataManager Data { get { return GameDataManager.Instance; } }
+
+    /// <summary>The Tour menu after a stage: energy points to give and riders below full energy.</summary>
+    static void ToTourWithEnergyToGive(int points)
+    {
+        Play.ToTour();
+        Data.Player.EnergyPointsAvailable = points;
+        foreach (CyclistData rider in Data.Player.Team.CyclistsDataList)
+        {
+            rider.Energy = 7000f;
+            DataSaver.SaveCyclist(rider);
+        }
+        DataSaver.SavePlayer();
+        Play.ToMainMenu(Play.Saves);
+        Play.Do("click LeagueBronze", "run 250");
+    }
+
+    [Fact]
+    public void APointGoesToTheTappedRiderAndAutoAssignSpendsTheRest()
+    {
+        ToTourWithEnergyToGive(5);
+        Play.Do("click TeamTab", "run 5", "click AddEnergyButton", "run 5");
+        var riders = Data.Player.Team.CyclistsDataList;
+        Assert.Equal(8000f, riders[0].Energy);
+        Assert.Equal(4, Data.Player.EnergyPointsAvailable);
+
+        Play.Do("click AutoAssignButton", "run 5");
+        Assert.Equal(0, Data.Player.EnergyPointsAvailable);
+        Assert.Equal(new[] { 8000f, 8000f, 8000f, 8000f, 8000f }, riders.Select(r => r.Energy));
+        Assert.Contains("\"EnergyPointsAvailable\":\"0\"", DataLoader.LoadData("PlayerInfo"));
+        Assert.Contains("\"Energy\":\"8000\"", DataLoader.LoadData("CyclistInfo_" + riders[4].CyclistId));
+    }
+
+    [Fact]
+    public void TheRiderDetailsPopupShowsTheRiderAndCloses()
+    {
+        Play.ToTour();
+        Play.Do("click TeamTab", "run 5", "click DetailsButton", "run 5");
+        string screen = Play.Do("show");
+        Assert.Contains("RiderDetailPopup/NameLabel: Rider 1-1", screen);
+        Assert.Contains("RiderDetailPopup/EnergyLabel: 100%", screen);
+
+        Play.Do("click CloseButton", "run 1");
+        Assert.Null(GameObject.Find("RiderDetailPopup"));
+        Assert.False(Object.FindObjectOfType<TeamPanel>().IsDetailsPopupVisible());
+    }
+
+    [Fact]
+    public void BuyingABikeLevelCostsItsPriceAndIsKeptForTheNextRun()
+    {
+        Play.ToTour();
+        Play.Do("click BikesTab", "run 20", "click TestAddMoneyButton", "click WHEEL", "run 40", "click BuyButton", "run 5", "click ConfirmBuyButton", "run 60");
+        Assert.Equal(10000 - 600, Data.Player.Money);
+        Assert.Equal(2, Data.Bike.GetCurrentLevel(BikePartType.WHEEL));
+
+        Play.Start(Play.Saves);
+        Play.Do("run 100");
+        Assert.Equal(9400, Data.Player.Money);
+        Assert.Equal(2, Data.Bike.GetCurrentLevel(BikePartType.WHEEL));
+    }
+
+    [Fact]
+    public void WithoutTheMoneyABikeLevelAsksToGetMoreAndBuysNothing()
+    {
+        Play.ToTour();
+        Play.Do("click BikesTab", "run 20", "click FRAME", "run 40", "click BuyButton", "run 5");
+        Assert.Contains("ConfirmationPopup/LabelTitle: ID_NOT_ENOUGH_MONEY", Play.Do("show"));
+        Play.Do("click No");
+        Assert.Equal(1, Data.Bike.GetCurrentLevel(BikePartType.FRAME));
+        Assert.Equal(0, Data.Player.Money);
+    }
+
+    [Fact]
+    public void AStagesDetailsListItsGatesAndTheirPoints()
+    {
+        Play.ToTour();
+        Play.Do("click StagesTab", "run 40", "click StageDetailsButton", "run 60");
+        string screen = Play.Do("show");
+        Assert.Contains("EtapeDetails/stageLabel: ID_ETAPE_DETAILS_STAGE 1", screen);
+        Assert.Contains("GateCell/Name: Sprint City", screen);
+        Assert.Contains("GateCell/Name: Cote 1", screen);
+        Assert.Contains("EtapeDetails/greenPoints: 70", screen);
+        Assert.Contains("EtapeDetails/redPoints: 1", screen);
+    }
+
+    [Fact]
+    public void AnAchievedChallengeIsClaimedForItsReward()
+    {
+        Play.ToTour();
+        Play.Do("click BikesTab", "run 20", "click TestAddMoneyButton", "click WHEEL", "run 40", "click BuyButton", "run 5", "click ConfirmBuyButton", "run 60");
+        Assert.Contains("NotificationManager/Notification: ID_CHALLENGE_UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_2", Play.Do("show"));
+
+        Play.Do("click ChallengesTab", "run 60", "click Arrow", "run 60", "click ClaimButton", "run 150");
+        Assert.Equal(9400 + 300, Data.Player.Money);
+        Challenge claimed = ChallengeManager.Instance.ChallengesList.First(c => c.ChallengeType == ChallengeType.UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_2);
+        Assert.True(claimed.IsClaimed());
+    }
+
+    [Fact]
+    public void TheRankingsTabListsEveryRider()
+    {
+        Play.ToTour();
+        Play.Do("click RankingTab", "run 60");
+        string screen = Play.Do("show");
+        Assert.Contains("RankingList/Grid/00000/Rider: Rider 1-1", screen);
+        Assert.Contains("RankingList/Grid/00000/TimeLabel: 0h00m00s", screen);
+        Assert.Equal(45, Object.FindObjectOfType<RankingList>().Ranks.Count);
+    }
+
+    [Fact]
+    public void TheFirstTourTutorialTalksAboutChallengesOnce()
+    {
+        Play.ToMainMenu();
+        Play.Do("click LeagueBronze", "run 30", "click SelectTeamButton", "run 250");
+        Assert.Contains("ID_TUTORIAL_OUTGAME_1_TEXT_6", Play.Do("show"));
+        Play.Do("press InfoBoxWindow", "run 15");
+        Assert.Contains("ID_TUTORIAL_OUTGAME_1_TEXT_7", Play.Do("show"));
+        Play.Do("press InfoBoxWindow", "run 15");
+        Assert.True(DataLoader.HasSavedData("TutorialOutTour2"));
+    }
+
+    [Fact]
+    public void BackGoesToTheMainMenu()
+    {
+        Play.ToTour();
+        Play.Do("click BackButton", "run 250");
+        Assert.Equal("OutTour", Play.Scene);
+    }
+}
