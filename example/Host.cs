@@ -68,11 +68,21 @@ public static class Host
         return camera == null || camera.useTouch;
     }
 
+    /// <summary>
+    /// The active object of that name, else what shows that text: the first object with a collider
+    /// at or above an active label reading it (where a tap on the text lands).
+    /// </summary>
     static GameObject Find(string name)
     {
         GameObject go = GameObject.Find(name);
-        if (go == null) throw new ArgumentException("no active object named " + name);
-        return go;
+        if (go != null) return go;
+        foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
+        {
+            if (((UILabel)o).text != name) continue;
+            for (Transform t = ((UILabel)o).transform; t != null; t = t.parent)
+                if (t.GetComponent<BoxCollider>() != null) return t.gameObject;
+        }
+        throw new ArgumentException("no active object named " + name);
     }
 
     static void Call(string arg)

@@ -89,10 +89,9 @@ public static partial class Scenes
     static ChallengesPanel ChallengesPanel(UIPanel panel)
     {
         ChallengesPanel c = panel.gameObject.AddComponent<ChallengesPanel>();
-        EventDelegate.Callback onToggle = () => c.OnTogglePanels();
-        c.ObjectivesToggle = Toggle(panel.gameObject, "ObjectivesButton", false, 20, onToggle);
-        c.ChallengesToggle = Toggle(panel.gameObject, "ChallengesButton", false, 20, onToggle);
-        c.CompletedToggle = Toggle(panel.gameObject, "CompletedButton", false, 20, onToggle);
+        c.ObjectivesToggle = Toggle(panel.gameObject, "ObjectivesButton", false, 20, c, "OnTogglePanels");
+        c.ChallengesToggle = Toggle(panel.gameObject, "ChallengesButton", false, 20, c, "OnTogglePanels");
+        c.CompletedToggle = Toggle(panel.gameObject, "CompletedButton", false, 20, c, "OnTogglePanels");
         c.ObjectivesButton = c.ObjectivesToggle.gameObject;
         c.ChallengesButton = c.ChallengesToggle.gameObject;
         c.CompletedButton = c.CompletedToggle.gameObject;
@@ -137,14 +136,14 @@ public static partial class Scenes
 
         // The tabs: a toggle group, each calling its handler on the view.
         GameObject tabs = Child(v, "MainMenuTabs");
-        view.LeaguesToggle = Toggle(tabs, "LeaguesTab", true, 1, () => view.LeaguesClicked());
-        view.OptionsToggle = Toggle(tabs, "OptionsTab", false, 1, () => view.OptionsClicked());
-        view.PartnersToggle = Toggle(tabs, "PartnersTab", false, 1, () => view.PartnersClicked());
-        view.ProfileToggle = Toggle(tabs, "ProfileTab", false, 1, () => view.ProfileClicked());
+        view.LeaguesToggle = Toggle(tabs, "LeaguesTab", true, 1, view, "LeaguesClicked");
+        view.OptionsToggle = Toggle(tabs, "OptionsTab", false, 1, view, "OptionsClicked");
+        view.PartnersToggle = Toggle(tabs, "PartnersTab", false, 1, view, "PartnersClicked");
+        view.ProfileToggle = Toggle(tabs, "ProfileTab", false, 1, view, "ProfileClicked");
         view.MainMenuTabs = new[] { view.LeaguesToggle.gameObject, view.OptionsToggle.gameObject, view.PartnersToggle.gameObject, view.ProfileToggle.gameObject };
-        view.TeamToggle = Toggle(tabs, "TeamTab", false, 1, () => view.TeamClicked());
-        view.ChallengeToggle = Toggle(tabs, "ChallengeTab", false, 1, () => view.ChallengeClicked());
-        view.BikesToggle = Toggle(tabs, "BikesTab", false, 1, null);
+        view.TeamToggle = Toggle(tabs, "TeamTab", false, 1, view, "TeamClicked");
+        view.ChallengeToggle = Toggle(tabs, "ChallengeTab", false, 1, view, "ChallengeClicked");
+        view.BikesToggle = Toggle(tabs, "BikesTab", false, 1, null, null);
         view.TeamMenuTabs = new[] { view.TeamToggle.gameObject, view.ChallengeToggle.gameObject };
         view.TeamToggle.gameObject.SetActive(false);
         view.ChallengeToggle.gameObject.SetActive(false);

@@ -36,14 +36,14 @@ public static partial class Scenes
         overview.StageButtonAnim.gameObject.AddComponent<UISprite>();
 
         // The tabs: a toggle group; the stages tab also takes the stage list back from a stage's details.
-        overview.TeamsToggle = Toggle(overview.BottomUI, "TeamTab", false, 2, () => overview.TeamClicked());
-        overview.BikesToggle = Toggle(overview.BottomUI, "BikesTab", false, 2, () => overview.BikesClicked());
-        overview.StagesToggle = Toggle(overview.BottomUI, "StagesTab", false, 2, () => overview.EtapesClicked());
+        overview.TeamsToggle = Toggle(overview.BottomUI, "TeamTab", false, 2, overview, "TeamClicked");
+        overview.BikesToggle = Toggle(overview.BottomUI, "BikesTab", false, 2, overview, "BikesClicked");
+        overview.StagesToggle = Toggle(overview.BottomUI, "StagesTab", false, 2, overview, "EtapesClicked");
         UIButtonMessage back = overview.StagesToggle.gameObject.AddComponent<UIButtonMessage>();
         back.target = o;
         back.functionName = "BackFromEtapeDetails";
-        overview.RankingToggle = Toggle(overview.BottomUI, "RankingTab", false, 2, () => overview.RankingClicked());
-        overview.ChallengesToggle = Toggle(overview.BottomUI, "ChallengesTab", false, 2, () => overview.ChallengesClicked());
+        overview.RankingToggle = Toggle(overview.BottomUI, "RankingTab", false, 2, overview, "RankingClicked");
+        overview.ChallengesToggle = Toggle(overview.BottomUI, "ChallengesTab", false, 2, overview, "ChallengesClicked");
 
         overview.TeamPanel = Panel(o, "TeamPanel", false);
         TeamPanel(overview.TeamPanel);
@@ -117,15 +117,15 @@ public static partial class Scenes
         GameObject top = Child(p, "RankingTopCell");
         top.AddComponent<UIWidget>();
         Label(Child(top, "TimeContainer"), "TimeLabel");
-        r.YellowToggle = Toggle(p, "YellowRanking", true, 3, () => r.YellowRankClicked());
-        r.GreenToggle = Toggle(p, "GreenRanking", false, 3, () => r.GreenRankClicked());
-        r.PolkaToggle = Toggle(p, "PolkaRanking", false, 3, () => r.PolkaRankClicked());
-        r.WhiteToggle = Toggle(p, "WhiteRanking", false, 3, () => r.WhiteRankClicked());
-        r.TeamToggle = Toggle(p, "TeamRanking", false, 3, () => r.TeamRankClicked());
-        r.StageRankingToggle = Toggle(p, "StageRanking", false, 4, () => r.StageRankingClicked());
-        r.SelectionToggle = Toggle(p, "Selection", false, 0, null);
+        r.YellowToggle = Toggle(p, "YellowRanking", true, 3, r, "YellowRankClicked");
+        r.GreenToggle = Toggle(p, "GreenRanking", false, 3, r, "GreenRankClicked");
+        r.PolkaToggle = Toggle(p, "PolkaRanking", false, 3, r, "PolkaRankClicked");
+        r.WhiteToggle = Toggle(p, "WhiteRanking", false, 3, r, "WhiteRankClicked");
+        r.TeamToggle = Toggle(p, "TeamRanking", false, 3, r, "TeamRankClicked");
+        r.StageRankingToggle = Toggle(p, "StageRanking", false, 4, r, "StageRankingClicked");
+        r.SelectionToggle = Toggle(p, "Selection", false, 0, null, null);
         Button(p, "SelectionButton", p, "SelectionButtonClicked");
-        r.PodiumToggle = Toggle(p, "Podium", false, 0, () => r.PodiumButtonClicked());
+        r.PodiumToggle = Toggle(p, "Podium", false, 0, r, "PodiumButtonClicked");
         r.ContinueButton = Button(p, "ContinueButton", p, "ContinueButtonClicked");
         r.BackButton = Child(p, "BackButton");
         r.GameCenterButton = Add<UIButton>(p, "GameCenterButton");

@@ -14,6 +14,8 @@ public static partial class Scenes
         Engine.RegisterScene("Blank", Blank);
         Engine.RegisterScene("OutTour", OutTour);
         Engine.RegisterScene("Tour", Tour);
+        Engine.RegisterScene("TourMap", TourMap);
+        Engine.RegisterScene("Gameplay", Gameplay);
     }
 
     static void Loading()
@@ -82,14 +84,14 @@ public static partial class Scenes
         return message.gameObject;
     }
 
-    /// <summary>A toggle that calls handler when its value changes (its tap turns it on).</summary>
-    public static UIToggle Toggle(GameObject parent, string name, bool startsActive, int group, EventDelegate.Callback handler)
+    /// <summary>A toggle that calls method on target when its value changes (its tap turns it on).</summary>
+    public static UIToggle Toggle(GameObject parent, string name, bool startsActive, int group, MonoBehaviour target, string method)
     {
         UIToggle toggle = Add<UIToggle>(parent, name);
         toggle.group = group;
         toggle.startsActive = startsActive;
         toggle.activeSprite = Add<UISprite>(toggle.gameObject, "Active");
-        if (handler != null) EventDelegate.Add(toggle.onChange, handler);
+        if (target != null) toggle.onChange.Add(new EventDelegate(target, method));
         return toggle;
     }
 

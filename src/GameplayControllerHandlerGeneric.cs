@@ -553,7 +553,7 @@ public class GameplayControllerHandlerGeneric
                 }
             }
 
-            Adapter.MiniMap.UpdateGroups();
+            GameplayUI.Instance.InGameHUD.Minimap.UpdateGroups();
         }
     }
 

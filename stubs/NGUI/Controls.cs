@@ -9,14 +9,27 @@ public class EventDelegate
     public delegate void Callback();
 
     readonly Callback callback;
+    MonoBehaviour target;
+    string methodName;
 
     public EventDelegate(Callback callback) { this.callback = callback; }
+
+    /// <summary>Calls methodName on target (a copy made by Instantiate calls it on the copied target).</summary>
+    public EventDelegate(MonoBehaviour target, string methodName)
+    {
+        this.target = target;
+        this.methodName = methodName;
+    }
 
     public static void Add(List<EventDelegate> list, Callback callback) { list.Add(new EventDelegate(callback)); }
 
     public static void Execute(List<EventDelegate> list)
     {
-        foreach (EventDelegate d in list.ToArray()) d.callback();
+        foreach (EventDelegate d in list.ToArray())
+        {
+            if (d.callback != null) d.callback();
+            else if (d.target != null) d.target.SendMessage(d.methodName, null, SendMessageOptions.RequireReceiver);
+        }
     }
 }
 

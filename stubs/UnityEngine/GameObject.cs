@@ -125,10 +125,18 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
         }
 
+        /// <summary>The first active object of that name; a "a/b" path names b under an object named a.</summary>
         public static GameObject Find(string name)
         {
+            int slash = name.IndexOf('/');
+            string first = slash < 0 ? name : name.Substring(0, slash);
             foreach (GameObject go in Engine.AllObjects())
-                if (go.name == name && go.activeInHierarchy) return go;
+            {
+                if (go.name != first || !go.activeInHierarchy) continue;
+                if (slash < 0) return go;
+                Transform t = go.transform.Find(name.Substring(slash + 1));
+                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+            }
             return null;
         }
     }

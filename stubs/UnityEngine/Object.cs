@@ -114,7 +114,7 @@ namespace UnityEngine
                 bool stub = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized) continue;
+                    if ((f.IsInitOnly && !stub) || f.IsNotSerialized) continue;
                     if (!stub && !f.IsPublic) continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }
@@ -137,6 +137,15 @@ namespace UnityEngine
                 IList l = (IList)Activator.CreateInstance(value.GetType());
                 foreach (object e in (IList)value) l.Add(Remap(e, map));
                 return l;
+            }
+            // A plug-in's own plain object (an NGUI EventDelegate) is copied with its references.
+            Type type = value.GetType();
+            if (type.IsClass && !(value is Delegate) && type.Assembly == typeof(Object).Assembly && !(value is Object))
+            {
+                object copy = type.GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+                foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (!f.IsInitOnly || f.FieldType.IsClass) f.SetValue(copy, Remap(f.GetValue(value), map));
+                return copy;
             }
             return value;
         }
