@@ -128,9 +128,10 @@ public static partial class Scenes
         r.PodiumToggle = Toggle(p, "Podium", false, 0, r, "PodiumButtonClicked");
         r.ContinueButton = Button(p, "ContinueButton", p, "ContinueButtonClicked");
         r.BackButton = Child(p, "BackButton");
-        r.GameCenterButton = Add<UIButton>(p, "GameCenterButton");
+        r.GameCenterButton = Add<UIButton>(Add<UIWidget>(p, "TopBar").gameObject, "GameCenterButton");
         r.GameCenterButton.gameObject.AddComponent<UISprite>();
         r.Ranking = Add<RankingList>(p, "RankingList");
+        r.Ranking.LoadingBar = Add<LoadingBar>(r.Ranking.gameObject, "LoadingBar");
         r.Ranking.gameObject.AddComponent<UIScrollView>();
         r.Ranking.TopCell = top;
         r.Ranking.Grid = Add<UIGrid>(r.Ranking.gameObject, "Grid");
