@@ -36,6 +36,19 @@ public static class Play
         Do("click LeagueBronze", "run 30", "click SelectTeamButton", "run 250", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15");
     }
 
+    /// <summary>The first tour stage started from the Tour menu (tutorials skipped), the race begun.</summary>
+    public static void ToRace()
+    {
+        ToTour();
+        Do("click StagesTab", "run 40", "click 5/StageStartButton", "run 5", "click Yes", "run 250", "click StartRaceButton", "run 30");
+    }
+
+    /// <summary>Opens the action wheel on the rider whose box shows that name and picks the action button.</summary>
+    public static void Choose(string rider, string actionButton)
+    {
+        Do("click " + rider, "run 2", "click " + rider, "run 2", "click " + actionButton, "run 2");
+    }
+
     /// <summary>The main menu, its first-run tutorial closed (three Next taps).</summary>
     public static void ToMainMenu(string saves = null)
     {
