@@ -5,6 +5,7 @@
 //                         component of that type; a GameObject parameter takes the active object named a
 //   click Name            tap the active object of that name (OnClick)
 //   press Name            press and release it (OnPress true, then false)
+//   type Name text        type text into the active input field of that name and enter it
 //   key Escape            the back key
 //   show                  each active label as "path: text"
 //   scene                 the loaded scene's name
@@ -36,7 +37,7 @@ public static class Host
         string[] parts = line.Trim().Split(new[] { ' ' }, 2);
         string arg = parts.Length > 1 ? parts[1].Trim() : null;
         string output = "";
-        if ((parts[0] == "call" || parts[0] == "click" || parts[0] == "press") && !TouchOn())
+        if ((parts[0] == "call" || parts[0] == "click" || parts[0] == "press" || parts[0] == "type") && !TouchOn())
         {
             Run(1);
             return "(touch is off: the screen is fading)";
@@ -52,6 +53,12 @@ public static class Host
                 pressed.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
                 break;
             case "key": Input.Tap((KeyCode)Enum.Parse(typeof(KeyCode), arg)); break;
+            case "type":
+                string[] typed = arg.Split(new[] { ' ' }, 2);
+                UIInput input = Find(typed[0]).GetComponent<UIInput>();
+                input.value = typed.Length > 1 ? typed[1] : "";
+                input.Submit();
+                break;
             case "show": return Show();
             case "scene": return Application.loadedLevelName;
             case "quit": Application.Quit(); return "";

@@ -145,7 +145,12 @@ public static partial class Scenes
         Button(ui, "HelpButton", ui, "ShowHelp");
         Help(ui);
         g.AIDebugWindow = Child(ui, "AIDebugWindow");
-        g.AIDebugWindow.AddComponent<AIDebugWindow>();
+        AIDebugWindow debug = g.AIDebugWindow.AddComponent<AIDebugWindow>();
+        debug.Input = Add<UIInput>(g.AIDebugWindow, "AIDebugInput");
+        debug.Input.onSubmit.Add(new EventDelegate(debug, "onInputSubmit"));
+        debug.PanelInfo = Panel(g.AIDebugWindow, "PanelInfo");
+        debug.PauseBtn = Add<UIButtonMessage>(g.AIDebugWindow, "AIPauseButton");
+        debug.SpeedBtn = Add<UIButtonMessage>(g.AIDebugWindow, "AISpeedButton");
         Button(ui, "AIDebugButton", ui, "ShowHideAIWindow");
         Fill(ui, true);
         return ui;

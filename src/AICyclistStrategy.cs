@@ -312,6 +312,8 @@ public class AICyclistStrategy : CyclistStrategy
             }
         }
         
+        Singleton<AIDebugManager>.Instance.AddNeuralInfo(cyclist.data.CyclistId, inputStr, outputStr);
+
         // Falls back to RIDE when the network is close to silent, with outputs summing to 0.1 or
         // less.
         int actionType = 1;
@@ -339,6 +341,8 @@ public class AICyclistStrategy : CyclistStrategy
                 }
             }
         }
+
+        Singleton<AIDebugManager>.Instance.AddMessage(cyclist.data.CyclistId, objective.Type + ": " + (AICyclistActionType)actionType);
 
         // Apply action type
         switch ((AICyclistActionType)actionType)

@@ -47,7 +47,7 @@ public class AIDebugManager : Singleton<AIDebugManager>
         
         AddMessage("[" + string.Format("{0:000}", cyclistId) + "] " + msg, logs);
 		
-		// Window must be assigned before any message arrives, or this throws.
+		// Window is the race's debug window, which registers itself when it starts.
 		Window.UpdateForCyclist(cyclistId);
 	}
 	

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// Debug panel: selects a cyclist by id, "#position" or name part, follows it with the camera and
@@ -36,6 +37,7 @@ public class AIDebugWindow : MonoBehaviour
     
     private void Start()
     {
+        Singleton<AIDebugManager>.Instance.Window = this;
         this.Output.text = string.Empty;
         this.PanelInfo.alpha = 0;
         this.currentCyclist = null;
@@ -138,10 +140,18 @@ public class AIDebugWindow : MonoBehaviour
         }
     }
     
+    /// <summary>
+    /// Shows the log and the last network input and output of the rider shown (all riders' log for
+    /// id 0); news of another rider leaves a rider's view as it is.
+    /// </summary>
     public void UpdateForCyclist(int cyclistId)
     {
-        if (!this.gameObject.activeSelf)
+        if (!this.gameObject.activeSelf || (cyclistId != currentCyclistId && currentCyclistId != 0))
             return;
+        Output.text = Singleton<AIDebugManager>.Instance.GetLogsForCyclist(currentCyclistId);
+        List<string> neural = Singleton<AIDebugManager>.Instance.GetNeuralLogsForCyclist(currentCyclistId);
+        LabelNeuralInput.text = neural != null ? neural[0] : string.Empty;
+        LabelNeuralOutput.text = neural != null ? neural[1] : string.Empty;
     }
     
     public void SetCyclistInfo()

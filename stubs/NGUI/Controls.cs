@@ -126,4 +126,8 @@ public class UISlider : UIProgressBar { }
 public class UIInput : MonoBehaviour
 {
     public string value = "";
+    public List<EventDelegate> onSubmit = new List<EventDelegate>();
+
+    /// <summary>The typed text is entered: the submit handlers are called.</summary>
+    public void Submit() { EventDelegate.Execute(onSubmit); }
 }

@@ -43,6 +43,7 @@ namespace UnityEngine
             foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); loads.Clear(); Errors.Clear();
             Time.Reset();
+            Random.seed = 0;
             Application.loadedLevelName = null;
             QuitRequested = false;
         }
