@@ -1,5 +1,6 @@
 // Stand-in for the NGUI user-interface plug-in: layout. UIGrid lays its active children out in cells;
-// UICenterOnChild keeps the centred child and reports when it has a new target and when it got there.
+// UICenterOnChild centres its panel on a child through SpringPanel and reports when it has a new target
+// and when it got there.
 using System;
 using UnityEngine;
 
@@ -36,29 +37,44 @@ public class UIScrollView : MonoBehaviour
     public void UpdateScrollbars(bool recalculateBounds) { }
 }
 
+/// <summary>Moves its panel to target over a few frames, then calls onFinished.</summary>
 public class SpringPanel : MonoBehaviour
 {
-    public Vector3 target;
-}
-
-public class UICenterOnChild : MonoBehaviour
-{
-    public Action onTarget;
+    public float strength = 8f;
     public Action onFinished;
-    public GameObject centeredObject;
+    Vector3 targetField;
     bool moving;
 
-    public void CenterOn(Transform target)
+    public Vector3 target
     {
-        centeredObject = target.gameObject;
-        moving = true;
-        if (onTarget != null) onTarget();
+        get { return targetField; }
+        set { targetField = value; moving = true; }
     }
 
     void Update()
     {
         if (!moving) return;
+        transform.localPosition = Vector3.Lerp(transform.localPosition, targetField, strength * RealTime.deltaTime);
+        if (Vector3.Distance(transform.localPosition, targetField) > 1f) return;
+        transform.localPosition = targetField;
         moving = false;
         if (onFinished != null) onFinished();
+    }
+}
+
+/// <summary>Centres its scroll panel on a child: the panel springs there, then onFinished is called.</summary>
+public class UICenterOnChild : MonoBehaviour
+{
+    public Action onTarget;
+    public Action onFinished;
+    public GameObject centeredObject;
+
+    public void CenterOn(Transform target)
+    {
+        centeredObject = target.gameObject;
+        SpringPanel spring = GetComponent<SpringPanel>() ?? gameObject.AddComponent<SpringPanel>();
+        spring.onFinished = onFinished;
+        spring.target = new Vector3(-target.localPosition.x, transform.localPosition.y, transform.localPosition.z);
+        if (onTarget != null) onTarget();
     }
 }
