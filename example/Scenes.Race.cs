@@ -43,6 +43,38 @@ public static partial class Scenes
         root.SetActive(true);
     }
 
+    /// <summary>The end of the tour: the jersey winners and the winning team, the final rankings and the
+    /// end-of-tour challenges.</summary>
+    static void Podium()
+    {
+        GameObject root = Root("Podium");
+        MainCamera(root);
+        GameObject ui = UIRoot(root);
+        Add<UISprite>(ui, "Background");
+        CoinAnimation coins = Add<CoinAnimation>(ui, "CoinAnimation");
+        coins.endingCoin = Add<UISprite>(ui, "EndingCoin").gameObject;
+        ConfirmationPopup(ui);
+        Help(ui);
+        PodiumPanel podium = Add<PodiumPanel>(ui, "PodiumPanel");
+        GameObject p = podium.gameObject;
+        podium.PodiumContainer = Child(p, "PodiumContainer");
+        Button(podium.PodiumContainer, "FinalStatsButton", p, "FinalStatsClicked");
+        Button(podium.PodiumContainer, "EndOfTourButton", p, "EndOfTourClicked");
+        podium.BackButton = Button(p, "BackButton", p, "BackButtonClicked");
+        podium.BackButton.SetActive(false);
+        podium.TopUI = Child(p, "TopUI");
+        podium.TopUI.SetActive(false);
+        podium.LeftChallengeBorder = Child(p, "LeftChallengeBorder");
+        podium.LeftChallengeBorder.SetActive(false);
+        UIPanel ranking = Panel(p, "RankingPanel", false);
+        RankingPanel(ranking);
+        podium.RankingPanel = ranking.gameObject;
+        podium.ChallengesPanel = Panel(p, "ChallengesPanel");
+        ChallengesPanel(podium.ChallengesPanel);
+        Fill(root);
+        root.SetActive(true);
+    }
+
     /// <summary>A rider: its animation layers, name label, selection mark, trail, shadow and points pop-up.</summary>
     static GameObject CyclistPrefab()
     {

@@ -125,7 +125,7 @@ public static partial class Scenes
         r.StageRankingToggle = Toggle(p, "StageRanking", false, 4, r, "StageRankingClicked");
         r.SelectionToggle = Toggle(p, "Selection", false, 0, null, null);
         Button(p, "SelectionButton", p, "SelectionButtonClicked");
-        r.PodiumToggle = Toggle(p, "Podium", false, 0, r, "PodiumButtonClicked");
+        r.PodiumToggle = Toggle(p, "PodiumToggle", false, 0, r, "PodiumButtonClicked");
         r.ContinueButton = Button(p, "ContinueButton", p, "ContinueButtonClicked");
         r.BackButton = Child(p, "BackButton");
         r.GameCenterButton = Add<UIButton>(Add<UIWidget>(p, "TopBar").gameObject, "GameCenterButton");
@@ -141,7 +141,13 @@ public static partial class Scenes
         Fill(rankCell, true);
         r.Ranking.RankingCellPrefab = rankCell;
         r.RankingPodium = Add<RankingPodium>(p, "RankingPodium");
+        for (int i = 1; i <= 3; i++)
+        {
+            r.RankingPodium.Names.Add(Label(r.RankingPodium.gameObject, "Place" + i + "Name"));
+            r.RankingPodium.Teams.Add(Label(r.RankingPodium.gameObject, "Place" + i + "Team"));
+        }
         r.PodiumView = r.RankingPodium.gameObject;
+        r.PodiumView.SetActive(false);
         return r;
     }
 

@@ -16,6 +16,7 @@ public static partial class Scenes
         Engine.RegisterScene("Tour", Tour);
         Engine.RegisterScene("TourMap", TourMap);
         Engine.RegisterScene("Gameplay", Gameplay);
+        Engine.RegisterScene("Podium", Podium);
     }
 
     static void Loading()

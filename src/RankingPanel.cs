@@ -241,7 +241,7 @@ public class RankingPanel : MonoBehaviour
                 TimeOrPointsLabel.text = Localization.Localize(GameplayController.Instance != null && !GameplayController.Instance.EtapeFinished ? "ID_RANKINGS_ESTIM_TIME" : "ID_RANKINGS_TIME");
                 Ranking.LoadTeamRanking(Singleton<GameDataManager>.Instance.TeamDataDictionary.Values.OrderBy(team => team.TotalTime()).ToList(), displayAll);
             }
-            else if (StageRankingToggle != null && StageRankingToggle.value)
+            else if (StageRankingToggle != null && StageRankingToggle.value && GameplayController.Instance != null)
             {
                 if (GameplayController.Instance.EtapeFinished)
                 {

@@ -43,6 +43,18 @@ public static class Play
         Do("click StagesTab", "run 40", "click 5/StageStartButton", "run 5", "click Yes", "run 250", "click StartRaceButton", "run 30");
     }
 
+    /// <summary>A tour stage started from the Tour menu of a player who has come to it (tutorials skipped).</summary>
+    public static void ToStage(int etapeId)
+    {
+        ToTour();
+        Player player = GameDataManager.Instance.Player;
+        player.CurrentEtapeId = etapeId;
+        player.TutorialSkipped = true;
+        DataSaver.SavePlayer();
+        ToMainMenu(Saves);
+        Do("click LeagueBronze", "run 250", "click StagesTab", "run 60", "click " + etapeId + "/StageStartButton", "run 250", "click StartRaceButton", "run 30");
+    }
+
     /// <summary>Opens the action wheel on the rider whose box shows that name and picks the action button.</summary>
     public static void Choose(string rider, string actionButton)
     {

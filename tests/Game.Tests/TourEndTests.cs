@@ -1,0 +1,51 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The time-trial stage, and the end of the tour on the podium.</summary>
+public class TourEndTests
+{
+    static GameDataManager Data { get { return GameDataManager.Instance; } }
+
+    [Fact]
+    public void TheTimeTrialRidesTheBestRiderAloneAndMakesUpTheOthersTimes()
+    {
+        Play.ToStage(6);
+        Assert.True(GameplayController.Instance.IsTimeTrial);
+        Cyclist rider = Assert.Single(GameplayController.Instance.Cyclists);
+        CyclistData best = Data.Player.Team.CyclistsDataList.OrderByDescending(c => c.CardioParam + c.StaminaParam + c.SpeedParam + c.StrengthParam).First();
+        Assert.Same(best, rider.data);
+
+        Play.Do("run 2500");
+        Assert.True(GameplayController.Instance.EtapeFinished);
+        EtapeData stage = Data.EtapeDataList[5];
+        Assert.Equal(45, stage.LastGate.Ranking.Count);
+        Assert.All(stage.LastGate.CyclistsTime, t => Assert.InRange(t, 1000f, 6000f));
+        Assert.Single(Data.CyclistDataList, c => c.IsYellowJersey);
+        Assert.All(Data.Player.Team.CyclistsDataList, c => Assert.Equal(best.Energy, c.Energy));
+        Assert.True(best.Energy < 10000f);
+
+        Play.Do("click ContinueButton", "run 250");
+        Assert.Equal("Tour", Play.Scene);
+        Assert.Equal(7, Data.Player.CurrentEtapeId);
+    }
+
+    [Fact]
+    public void AfterTheLastStageThePodiumShowsTheWinnersAndTheNextLeagueOpens()
+    {
+        Play.ToStage(12);
+        Play.Do("run 2500", "click ContinueButton", "run 250");
+        Assert.Equal("Podium", Play.Scene);
+        Assert.True(Data.Player.UnlockedLeagues[LeagueCategory.SILVER]);
+
+        string screen = Play.Do("show");
+        CyclistData yellow = Data.CyclistDataList.OrderBy(c => c.TotalTime).First();
+        Assert.Contains("PodiumPanel/YellowRiderName: " + yellow.FullName, screen);
+        Assert.Contains("PodiumPanel/WinningTeamName: " + Data.TeamDataDictionary.Values.OrderBy(t => t.TotalTime()).First().FullName, screen);
+
+        Play.Do("click FinalStatsButton", "run 60", "click PodiumToggle", "run 30");
+        Assert.Contains("RankingPodium/Place1Name: " + yellow.FullName, Play.Do("show"));
+        Play.Do("click BackButton", "click EndOfTourButton", "run 30");
+        Assert.NotNull(GameObject.Find("ChallengesPanel"));
+    }
+}
