@@ -158,6 +158,12 @@ public static partial class Scenes
         }
         hud.ButtonMap = Toggle(hud.gameObject, "MapButton", true, 5, hud, "MinimapViewShouldChange");
         hud.ButtonGroups = Toggle(hud.gameObject, "GroupsButton", false, 5, hud, "MinimapViewShouldChange");
+        UIButtonMessage mapTap = hud.ButtonMap.gameObject.AddComponent<UIButtonMessage>();
+        mapTap.target = ui;
+        mapTap.functionName = "MinimapButtonClicked";
+        UIButtonMessage groupsTap = hud.ButtonGroups.gameObject.AddComponent<UIButtonMessage>();
+        groupsTap.target = ui;
+        groupsTap.functionName = "GroupsButtonClicked";
 
         g.EndRankingPanel = Panel(ui, "EndRankingPanel", false).gameObject;
         RankingPanel(g.EndRankingPanel.GetComponent<UIPanel>());

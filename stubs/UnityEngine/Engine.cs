@@ -59,9 +59,15 @@ namespace UnityEngine
         /// <summary>Runs one frame: Start, Update, coroutines, Invoke, LateUpdate, then the end of the frame.</summary>
         public static void Frame()
         {
+            // Start runs before the first Update, also for what another Start has just created.
+            bool starting = true;
+            while (starting)
+            {
+                starting = false;
+                foreach (Behaviour b in behaviours.ToArray())
+                    if (b.isActiveAndEnabled && !b.started) { b.started = starting = true; Safe(() => b.Send("Start")); }
+            }
             Behaviour[] current = behaviours.ToArray();
-            foreach (Behaviour b in current)
-                if (b.isActiveAndEnabled && !b.started) { b.started = true; Safe(() => b.Send("Start")); }
             foreach (Behaviour b in current)
                 if (b.started && b.isActiveAndEnabled) Safe(() => b.Send("Update"));
             RunCoroutines();
