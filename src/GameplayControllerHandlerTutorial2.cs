@@ -95,7 +95,9 @@ public class GameplayControllerHandlerTutorial2 : GameplayControllerHandlerGener
     private void SetupStep(Tutorial2Steps step)
     {
         MainCyclist.CyclistBoxUI.GlowOpened.gameObject.SetActive(false);
-        TeammateCyclist.CyclistBoxUI.GlowOpened.gameObject.SetActive(false);
+        // The teammate's box shows (and knows its rider) from the attack step on.
+        if (TeammateCyclist.CyclistBoxUI != null)
+            TeammateCyclist.CyclistBoxUI.GlowOpened.gameObject.SetActive(false);
         Step = step;
         switch (step)
         {

@@ -55,6 +55,16 @@ public static class Play
         Do("click LeagueBronze", "run 250", "click StagesTab", "run 60", "click " + etapeId + "/StageStartButton", "run 250", "click StartRaceButton", "run 30");
     }
 
+    /// <summary>A tutorial stage started from the Tour menu, the first message shown (5 s in).</summary>
+    public static void ToTutorial(int id)
+    {
+        ToTour();
+        GameDataManager.Instance.Player.CurrentTutorialId = id - 1;
+        DataSaver.SavePlayer();
+        ToMainMenu(Saves);
+        Do("click LeagueBronze", "run 250", "click StagesTab", "run 60", "click " + id + "/StageStartButton", "run 250", "click StartRaceButton", "run 170");
+    }
+
     /// <summary>Opens the action wheel on the rider whose box shows that name and picks the action button.</summary>
     public static void Choose(string rider, string actionButton)
     {
