@@ -27,6 +27,14 @@ public static partial class Scenes
         }
     }
 
+    static ShopPanel ShopPanel(UIPanel panel)
+    {
+        ShopPanel shop = panel.gameObject.AddComponent<ShopPanel>();
+        shop.ProductPrefab = Prefab("ShopProduct");
+        Label(shop.ProductPrefab, "Name");
+        return shop;
+    }
+
     static GameObject UIRoot(GameObject root)
     {
         UIRoot ui = Add<UIRoot>(root, "UI Root");
@@ -209,7 +217,7 @@ public static partial class Scenes
         view.ChallengePanel = Panel(v, "ChallengePanel", false);
         ChallengesPanel(view.ChallengePanel);
         view.ShopPanel = Panel(v, "ShopPanel", false);
-        view.ShopPanel.gameObject.AddComponent<ShopPanel>();
+        ShopPanel(view.ShopPanel);
 
         view.BackButton = Button(v, "BackButton", v, "BackButtonClicked");
         view.BackButton.SetActive(false);

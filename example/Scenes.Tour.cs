@@ -103,7 +103,7 @@ public static partial class Scenes
         overview.BikesPanel = Panel(o, "BikesPanel", false);
         BikesPanel(overview.BikesPanel);
         overview.ShopPanel = Panel(o, "ShopPanel", false);
-        overview.ShopPanel.gameObject.AddComponent<ShopPanel>();
+        ShopPanel(overview.ShopPanel);
 
         Fill(root, false, "TeamOverviewPanel.CurrentPanel", "TeamOverviewPanel.PreviousPanel");
         root.SetActive(true);
