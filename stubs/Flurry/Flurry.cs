@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum FlurryAdPlacement { BANNER_TOP, BOTTOM_CENTER, FULLSCREEN }
+public enum FlurryAdPlacement { BOTTOM_CENTER, FULLSCREEN }
 
 public static class FlurryAndroidManager
 {

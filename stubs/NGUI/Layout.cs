@@ -1,4 +1,4 @@
-// Stand-in for the NGUI user-interface plug-in: layout. UIGrid lays its active children out in cells;
+// Stand-in for the NGUI user-interface plug-in: layout. UIGrid lays its active children out in a column;
 // UICenterOnChild centres its panel on a child through SpringPanel and reports when it has a new target
 // and when it got there.
 using System;
@@ -6,10 +6,6 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
-
-    public Arrangement arrangement = Arrangement.Vertical;
-    public float cellWidth = 200f;
     public float cellHeight = 200f;
     public bool repositionNow;
 
@@ -19,7 +15,7 @@ public class UIGrid : MonoBehaviour
         foreach (Transform child in transform)
         {
             if (!child.gameObject.activeSelf) continue;
-            child.localPosition = arrangement == Arrangement.Horizontal ? new Vector3(i * cellWidth, 0, 0) : new Vector3(0, -i * cellHeight, 0);
+            child.localPosition = new Vector3(0, -i * cellHeight, 0);
             i++;
         }
         repositionNow = false;

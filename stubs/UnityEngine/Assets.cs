@@ -41,7 +41,6 @@ namespace UnityEngine
             blank.name = name;
             return blank;
         }
-        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
         static string FindFile(string path)
         {
@@ -76,7 +75,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
-        public float orthographicSize = 1f;
     }
 
     public class BoxCollider : Component
@@ -99,7 +97,6 @@ namespace UnityEngine
     {
         public string name;
         public AnimationClip clip;
-        public float time;
         public float speed = 1f;
     }
 
@@ -108,8 +105,6 @@ namespace UnityEngine
         readonly List<AnimationState> states = new List<AnimationState>();
         public WrapMode wrapMode;
         public bool playAutomatically = true;
-        public AnimationClip clip;
-        public string playing;
 
         public void AddClip(AnimationClip clip, string newName) { states.Add(new AnimationState { name = newName, clip = clip }); }
         public AnimationClip GetClip(string name)
@@ -117,31 +112,24 @@ namespace UnityEngine
             foreach (AnimationState state in states) if (state.name == name) return state.clip;
             return null;
         }
-        public bool isPlaying { get { return playing != null; } }
-        public bool Play() { playing = clip == null ? "" : clip.name; return true; }
-        public bool Play(string animation) { playing = animation; return true; }
-        public void Stop() { playing = null; }
+        public bool Play() { return true; }
+        public bool Play(string animation) { return true; }
+        public void Stop() { }
         public void Rewind() { }
         public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
     }
 
-    public class Animator : Behaviour
-    {
-        public float speed = 1f;
-        public void Play(string stateName) { }
-    }
+    public class Animator : Behaviour { }
 }
 
 namespace UnityEngine
 {
-    /// <summary>Plays an AudioClip; the stand-in keeps what plays and makes no sound.</summary>
+    /// <summary>Plays an AudioClip; the stand-in makes no sound.</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public bool loop;
-        public float volume = 1f;
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = clip != null; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
     }
 }

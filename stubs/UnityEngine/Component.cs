@@ -114,29 +114,14 @@ namespace UnityEngine
         }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = Find(GetType(), methodName);
-            IEnumerator routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
-            return Engine.StartCoroutine(this, routine, methodName);
-        }
-        public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
 
-        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
+        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
 
         internal override void Deactivated()
         {
             base.Deactivated();
             if (!go.activeInHierarchy || destroyed) StopAllCoroutines();
         }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -16,7 +16,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
 
-        class InvokeEntry { public MonoBehaviour owner; public string method; public float due; public float rate; }
+        class InvokeEntry { public MonoBehaviour owner; public string method; public float due; }
 
         /// <summary>What scripts threw during frames; each is logged and the frame goes on, as in Unity.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
@@ -209,17 +209,9 @@ namespace UnityEngine
             else co.done = true;
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
-            invokes.Add(new InvokeEntry { owner = owner, method = method, due = Time.time + time, rate = rate });
-        }
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        }
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Exists(i => i.owner == owner && i.method == method);
+            invokes.Add(new InvokeEntry { owner = owner, method = method, due = Time.time + time });
         }
 
         static void RunInvokes()
@@ -227,7 +219,7 @@ namespace UnityEngine
             foreach (InvokeEntry entry in invokes.ToArray())
             {
                 if (entry.due > Time.time || !invokes.Contains(entry)) continue;
-                if (entry.rate > 0) entry.due += entry.rate; else invokes.Remove(entry);
+                invokes.Remove(entry);
                 if (entry.owner.go.activeInHierarchy) Safe(() => entry.owner.Message(entry.method, null));
             }
         }

@@ -1,4 +1,4 @@
-// Stand-ins for the Unity engine's value types and maths: Vector2, Vector3, Quaternion, Color, Color32,
+// Stand-ins for the Unity engine's value types and maths: Vector2, Vector3, Vector4, Color, Color32,
 // Mathf and a seedable Random.
 using System;
 
@@ -42,18 +42,6 @@ namespace UnityEngine
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
         public override string ToString() { return "(" + x + ", " + y + ", " + z + ")"; }
-    }
-
-    public struct Quaternion
-    {
-        public float x, y, z, w;
-        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-        public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
-        public static Quaternion Euler(float x, float y, float z)
-        {
-            double r = z * Math.PI / 360.0;
-            return new Quaternion(0, 0, (float)Math.Sin(r), (float)Math.Cos(r));
-        }
     }
 
     public struct Color

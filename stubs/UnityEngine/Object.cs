@@ -76,13 +76,6 @@ namespace UnityEngine
             copy.Activate();
             return original is Component ? (Object)map[original] : copy;
         }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object o = Instantiate(original);
-            GameObject go = o as GameObject ?? (o as Component)?.gameObject;
-            go.transform.position = position;
-            return o;
-        }
 
         static GameObject CloneHierarchy(GameObject go, Transform parent, Dictionary<object, object> map)
         {

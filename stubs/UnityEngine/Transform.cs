@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Transform: the hierarchy and positions. World position is the parent's
-// position plus the local position scaled by the parents' scale (rotation is kept, not composed).
+// position plus the local position scaled by the parents' scale (rotation angles are kept, not composed).
 using System.Collections;
 using System.Collections.Generic;
 
@@ -12,14 +12,12 @@ namespace UnityEngine
 
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
-        public Quaternion localRotation = Quaternion.identity;
         public Vector3 localEulerAngles;
 
         internal void CopyFrom(Transform other)
         {
             localPosition = other.localPosition;
             localScale = other.localScale;
-            localRotation = other.localRotation;
             localEulerAngles = other.localEulerAngles;
         }
 
@@ -56,8 +54,6 @@ namespace UnityEngine
                 localPosition = new Vector3(d.x / scale.x, d.y / scale.y, d.z / scale.z);
             }
         }
-        public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
-        public Vector3 eulerAngles { get { return localEulerAngles; } set { localEulerAngles = value; } }
         public Vector3 lossyScale
         {
             get
@@ -85,12 +81,6 @@ namespace UnityEngine
             return current;
         }
         public Transform FindChild(string path) { return Find(path); }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.parentField) if (t == other) return true;
-            return false;
-        }
 
         public Vector3 TransformPoint(Vector3 point) { return position + Vector3.Scale(point, lossyScale); }
 
