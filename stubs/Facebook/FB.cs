@@ -3,8 +3,6 @@ using System;
 
 public static class FB
 {
-    public static bool IsLoggedIn { get { return false; } }
-
     public static void Login(string scope, Action<bool> onLoggedIn)
     {
         Console.Error.WriteLine("Facebook: login (" + scope + ") -> not logged in");

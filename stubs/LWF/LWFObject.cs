@@ -1,13 +1,12 @@
 // Stand-in for the LWF animation plug-in: LWFObject loads an animation's data through Resources and keeps
-// the playing label and frame rate; it draws nothing.
+// its frame rate; it draws nothing.
 using UnityEngine;
 
 namespace LWF
 {
     public class Movie
     {
-        public string currentLabel;
-        public void GotoAndPlay(string label) { currentLabel = label; }
+        public void GotoAndPlay(string label) { }
     }
 
     public class LWF

@@ -63,8 +63,6 @@ namespace UnityEngine
         }
 
         public Transform root { get { Transform t = this; while (t.parentField != null) t = t.parentField; return t; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
 
         /// <summary>Finds a child by name, or a descendant by a "a/b" path; inactive children count.</summary>
         public Transform Find(string path)

@@ -1,5 +1,5 @@
-// Stand-in for the tk2d 2D-toolkit plug-in: sprites that keep the collection, sprite name, colour, anchor
-// and size set on them, an animator that keeps its frame, and sprite collections loaded through Resources.
+// Stand-in for the tk2d 2D-toolkit plug-in: sprites that keep the sprite name, colour, anchor and size set
+// on them, an animator that draws nothing, and sprite collections loaded through Resources.
 using UnityEngine;
 
 public class tk2dSpriteCollectionData : Object { }
@@ -22,12 +22,10 @@ public class tk2dBaseSprite : MonoBehaviour
     public Color color = Color.white;
     public Anchor anchor = Anchor.MiddleCenter;
     public Vector3 scale = Vector3.one;
-    public tk2dSpriteCollectionData Collection;
     public string spriteName;
 
     public void SetSprite(tk2dSpriteCollectionData collection, string name)
     {
-        Collection = collection;
         spriteName = name;
     }
 
@@ -43,12 +41,8 @@ public class tk2dTiledSprite : tk2dBaseSprite
 
 public class tk2dSpriteAnimator : MonoBehaviour
 {
-    public bool Playing;
-    public bool Paused;
-    public int CurrentFrame;
-
-    public void Play() { Playing = true; Paused = false; }
-    public void Pause() { Paused = true; }
-    public void Resume() { Paused = false; }
-    public void SetFrame(int frame) { CurrentFrame = frame; }
+    public void Play() { }
+    public void Pause() { }
+    public void Resume() { }
+    public void SetFrame(int frame) { }
 }
