@@ -1,12 +1,13 @@
 // Stand-in for the LWF animation plug-in: LWFObject loads an animation's data through Resources and keeps
-// its frame rate; it draws nothing.
+// the playing label and frame rate; it draws nothing.
 using UnityEngine;
 
 namespace LWF
 {
     public class Movie
     {
-        public void GotoAndPlay(string label) { }
+        public string currentLabel;
+        public void GotoAndPlay(string label) { currentLabel = label; }
     }
 
     public class LWF

@@ -1,5 +1,5 @@
 // Stand-in for the tk2d 2D-toolkit plug-in: sprites that keep the sprite name, colour, anchor and size set
-// on them, an animator that draws nothing, and sprite collections loaded through Resources.
+// on them, an animator that keeps its frame, and sprite collections loaded through Resources.
 using UnityEngine;
 
 public class tk2dSpriteCollectionData : Object { }
@@ -41,8 +41,10 @@ public class tk2dTiledSprite : tk2dBaseSprite
 
 public class tk2dSpriteAnimator : MonoBehaviour
 {
+    public int CurrentFrame;
+
     public void Play() { }
     public void Pause() { }
     public void Resume() { }
-    public void SetFrame(int frame) { }
+    public void SetFrame(int frame) { CurrentFrame = frame; }
 }
