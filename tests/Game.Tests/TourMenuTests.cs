@@ -67,6 +67,18 @@ public class TourMenuTests
     }
 
     [Fact]
+    public void TheFullUpgradeBuysEveryRemainingLevelAtOnce()
+    {
+        Play.ToTour();
+        Play.Do("click BikesTab", "run 20");
+        for (int i = 0; i < 6; i++) Play.Do("click TestAddMoneyButton");
+        int price = Data.Bike.GetFullUpgradeValue();
+        Play.Do("click FullUpgradeButton", "run 5", "click Yes", "run 60");
+        Assert.Equal(60000 - price, Data.Player.Money);
+        Assert.Equal(0, Data.Bike.GetNumberOfRemainingParts());
+    }
+
+    [Fact]
     public void WithoutTheMoneyABikeLevelAsksToGetMoreAndBuysNothing()
     {
         Play.ToTour();
