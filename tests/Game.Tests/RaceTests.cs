@@ -31,6 +31,7 @@ public class RaceTests
         Play.Do("run 2500");
         Assert.True(GameplayController.Instance.EtapeFinished);
         Assert.NotNull(GameObject.Find("EndRankingPanel"));
+        Assert.Contains("InfoBox/InfoBoxMessageLabel: ID_SPEECH_BOX_", Play.Do("show"));
         EtapeData stage = Data.EtapeDataList[4];
         Assert.Equal(45, stage.LastGate.Ranking.Count);
         Assert.Single(Data.CyclistDataList, c => c.IsYellowJersey);
@@ -62,7 +63,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void PauseStopsTheRaceUntilItIsTappedAgain()
+    public void PauseTheIntermediateRankingAndFastForwardDriveTheRaceClock()
     {
         Play.ToRace();
         float start = GameplayController.Instance.GetCurrentRaceTime();
@@ -71,5 +72,13 @@ public class RaceTests
         Play.Do("click PauseButton", "run 30");
         float normal = GameplayController.Instance.GetCurrentRaceTime() - start;
         Assert.True(normal > 0f);
+
+        Play.Do("click RankingButton", "run 5");
+        Assert.Contains("EndRankingPanel/TitleLabel: ID_RANKINGS_CURRENT_RANKINGS", Play.Do("show"));
+        float shown = GameplayController.Instance.GetCurrentRaceTime();
+        Play.Do("run 30");
+        Assert.Equal(shown, GameplayController.Instance.GetCurrentRaceTime());
+        Play.Do("click BackFromRankingButton", "click FastForwardButton", "run 30");
+        Assert.InRange(GameplayController.Instance.GetCurrentRaceTime() - shown, 1.9f * normal, 2.1f * normal);
     }
 }
