@@ -36,7 +36,6 @@ public static class Host
     {
         string[] parts = line.Trim().Split(new[] { ' ' }, 2);
         string arg = parts.Length > 1 ? parts[1].Trim() : null;
-        string output = "";
         if ((parts[0] == "call" || parts[0] == "click" || parts[0] == "press" || parts[0] == "type") && !TouchOn())
         {
             Run(1);
@@ -65,7 +64,7 @@ public static class Host
             default: throw new ArgumentException("unknown command " + parts[0]);
         }
         Run(1);
-        return output;
+        return "";
     }
 
     /// <summary>NGUI's camera takes no taps while the game has switched touch off.</summary>

@@ -17,8 +17,7 @@ public static partial class Scenes
         ConfirmationPopup(ui);
         Help(ui);
         CoinAnimation coins = Add<CoinAnimation>(ui, "CoinAnimation");
-        coins.endingCoin = Child(ui, "EndingCoin");
-        coins.endingCoin.AddComponent<UISprite>();
+        coins.endingCoin = Add<UISprite>(ui, "EndingCoin").gameObject;
 
         TeamOverviewPanel overview = Panel(menu.MainPanel.gameObject, "TeamOverview").gameObject.AddComponent<TeamOverviewPanel>();
         GameObject o = overview.gameObject;

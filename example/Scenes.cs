@@ -62,13 +62,6 @@ public static partial class Scenes
         return go;
     }
 
-    public static T Add<T>(GameObject parent, string name, Action<T> setup) where T : Component
-    {
-        T c = Add<T>(parent, name);
-        setup(c);
-        return c;
-    }
-
     public static UILabel Label(GameObject parent, string name, string text = "")
     {
         UILabel label = Add<UILabel>(parent, name);

@@ -1,5 +1,5 @@
-// Stand-in for the app store's billing service: it offers no products and answers every request unpaid.
-// Only a test's own call may make the store reachable (Available); a purchase is still never paid.
+// Stand-in for the app store's billing service: it offers no products, so nothing is ever paid for.
+// Only a test's own call may make the store reachable (Available).
 using System;
 using System.Collections.Generic;
 
@@ -16,11 +16,5 @@ public static class Billing
     public static List<string> GetProducts()
     {
         return new List<string>();
-    }
-
-    public static void Purchase(string productId, Action<bool> onPurchased)
-    {
-        Console.Error.WriteLine("Billing: purchase " + productId + " -> unpaid");
-        onPurchased(false);
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the NGUI user-interface plug-in: NGUITools helpers, RealTime (unscaled frame time) and
 // Localization, which returns the loaded language's text for a key, or the key itself where none is loaded.
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 
 public static class NGUITools
@@ -15,7 +14,6 @@ public static class NGUITools
         go.transform.parent = parent.transform;
         go.transform.localPosition = Vector3.zero;
         go.transform.localScale = Vector3.one;
-        go.layer = parent.layer;
         return go;
     }
 
@@ -57,7 +55,7 @@ public class Localization
             texts.Clear();
             TextAsset asset = Resources.Load("Localization/" + value, typeof(TextAsset)) as TextAsset;
             if (asset == null) return;
-            foreach (string line in new StringReader(asset.text).ReadToEnd().Split('\n'))
+            foreach (string line in asset.text.Split('\n'))
             {
                 int eq = line.IndexOf('=');
                 if (eq > 0) texts[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim().Replace("\\n", "\n");

@@ -13,9 +13,9 @@ public abstract class UITweener : MonoBehaviour
     public List<EventDelegate> onFinished = new List<EventDelegate>();
     float elapsed;
 
-    protected static T Begin<T>(GameObject go, float duration) where T : UITweener
+    /// <summary>Starts tween (its target already set) from where its value is now.</summary>
+    protected static T Begin<T>(T tween, float duration) where T : UITweener
     {
-        T tween = go.GetComponent<T>() ?? go.AddComponent<T>();
         tween.duration = duration;
         tween.delay = 0f;
         tween.elapsed = 0f;
@@ -53,7 +53,7 @@ public class TweenAlpha : UITweener
     {
         TweenAlpha tween = go.GetComponent<TweenAlpha>() ?? go.AddComponent<TweenAlpha>();
         tween.to = alpha;
-        return Begin<TweenAlpha>(go, duration);
+        return Begin(tween, duration);
     }
 
     protected override void Capture() { UIRect rect = GetComponent<UIRect>(); from = rect != null ? rect.alpha : 1f; }
@@ -68,7 +68,7 @@ public class TweenColor : UITweener
     {
         TweenColor tween = go.GetComponent<TweenColor>() ?? go.AddComponent<TweenColor>();
         tween.to = color;
-        return Begin<TweenColor>(go, duration);
+        return Begin(tween, duration);
     }
 
     protected override void Capture() { UIWidget w = GetComponent<UIWidget>(); from = w != null ? w.color : Color.white; }
@@ -83,7 +83,7 @@ public class TweenPosition : UITweener
     {
         TweenPosition tween = go.GetComponent<TweenPosition>() ?? go.AddComponent<TweenPosition>();
         tween.to = pos;
-        return Begin<TweenPosition>(go, duration);
+        return Begin(tween, duration);
     }
 
     protected override void Capture() { from = transform.localPosition; }
@@ -98,7 +98,7 @@ public class TweenScale : UITweener
     {
         TweenScale tween = go.GetComponent<TweenScale>() ?? go.AddComponent<TweenScale>();
         tween.to = scale;
-        return Begin<TweenScale>(go, duration);
+        return Begin(tween, duration);
     }
 
     protected override void Capture() { from = transform.localScale; }

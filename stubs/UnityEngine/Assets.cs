@@ -59,7 +59,6 @@ namespace UnityEngine
         readonly Dictionary<string, object> properties = new Dictionary<string, object>();
         public Shader shader;
         public Texture mainTexture;
-        public Color color = Color.white;
         public void SetColor(string property, Color value) { properties[property] = value; }
         public void SetTexture(string property, Texture value) { properties[property] = value; }
     }
@@ -68,7 +67,6 @@ namespace UnityEngine
     {
         Material materialField;
         public bool isVisible = true;
-        public bool enabled = true;
         public Material material { get { return materialField ?? (materialField = new Material()); } set { materialField = value; } }
     }
 

@@ -171,19 +171,19 @@ namespace UnityEngine
                 if (b is MonoBehaviour && !b.destroyed) ((MonoBehaviour)b).Message(message, value);
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine co = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            Coroutine co = new Coroutine { owner = owner, routine = routine };
             if (!owner.go.activeInHierarchy) { co.done = true; Debug.LogError("Coroutine couldn't be started because " + owner.name + " is inactive"); return co; }
             coroutines.Add(co);
             Step(co);
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, string methodName)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in coroutines)
-                if (co.owner == owner && (methodName == null || co.methodName == methodName)) co.stopped = true;
+                if (co.owner == owner) co.stopped = true;
             coroutines.RemoveAll(co => co.stopped);
         }
 
@@ -231,7 +231,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName;
         internal object waitFor;
         internal int resumeFrame;
         internal float resumeTime;

@@ -11,9 +11,6 @@ namespace UnityEngine
         internal bool keepOnLoad;
         readonly Transform _transform;
 
-        public string tag = "Untagged";
-        public int layer;
-
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
         internal GameObject(string name, bool register)
@@ -113,9 +110,6 @@ namespace UnityEngine
             foreach (Transform child in go._transform.children) AddInChildren(child.gameObject, list, includeInactive);
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool received = false;

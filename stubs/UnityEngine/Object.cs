@@ -81,8 +81,6 @@ namespace UnityEngine
         {
             GameObject copy = new GameObject(go.name, false);
             copy.activeSelfField = go.activeSelf;
-            copy.tag = go.tag;
-            copy.layer = go.layer;
             map[go] = copy;
             map[go.transform] = copy.transform;
             copy.transform.CopyFrom(go.transform);

@@ -82,7 +82,6 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 point) { return position + Vector3.Scale(point, lossyScale); }
 
-        public void Translate(Vector3 translation) { localPosition += translation; }
         public void Translate(float x, float y, float z) { localPosition += new Vector3(x, y, z); }
 
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }

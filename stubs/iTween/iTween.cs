@@ -43,7 +43,7 @@ public class iTween : MonoBehaviour
         tween.args = args;
         tween.scaling = scaling;
         tween.from = scaling ? target.transform.localScale : target.transform.position;
-        tween.to = Axes(args, to);
+        tween.to = to;
         tween.unscaled = args.Contains("ignoretimescale") && (bool)args["ignoretimescale"];
         if (args.Contains("time")) tween.duration = System.Convert.ToSingle(args["time"]);
         else if (args.Contains("speed")) tween.duration = Vector3.Distance(tween.from, tween.to) / System.Convert.ToSingle(args["speed"]);
