@@ -3,11 +3,12 @@
 //   run N                 run N frames (1/30 s each)
 //   call Type.Method [a]  a button or toggle wired in the scene: calls that public method on the active
 //                         component of that type; a GameObject parameter takes the active object named a
-//   click Name            tap the active object of that name (OnClick)
+//   click Name            tap the active object of that name (OnClick); "text/Name" names the object Name
+//                         beside a label reading text; a tap on a covered object lands on its cover
 //   press Name            press and release it (OnPress true, then false)
 //   type Name text        type text into the active input field of that name and enter it
 //   key Escape            the back key
-//   show                  each active label as "path: text"
+//   show                  each label on screen as "path: text", then the objects a tap reaches
 //   scene                 the loaded scene's name
 //   quit                  end
 using System;
@@ -45,9 +46,9 @@ public static class Host
         {
             case "run": Run(int.Parse(arg)); return "";
             case "call": Call(arg); break;
-            case "click": Find(arg).SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver); break;
+            case "click": Tapped(arg).SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver); break;
             case "press":
-                GameObject pressed = Find(arg);
+                GameObject pressed = Tapped(arg);
                 pressed.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
                 pressed.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
                 break;
@@ -74,21 +75,46 @@ public static class Host
         return camera == null || camera.useTouch;
     }
 
+    /// <summary>What a tap on that object lands on: the object, or a cover drawn over it.</summary>
+    static GameObject Tapped(string name)
+    {
+        return Cover.Hit(Find(name));
+    }
+
     /// <summary>
-    /// The active object of that name, else what shows that text: the first object with a collider
-    /// at or above an active label reading it (where a tap on the text lands).
+    /// The active object of that name (or "a/b" path), else what shows that text: the first object
+    /// with a collider at or above an active label reading it (where a tap on the text lands); "text/Name"
+    /// is the object of that name under the nearest ancestor of a label reading text that holds one.
     /// </summary>
     static GameObject Find(string name)
     {
         GameObject go = GameObject.Find(name);
         if (go != null) return go;
+        int slash = name.LastIndexOf('/');
+        string text = slash < 0 ? name : name.Substring(0, slash);
         foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
         {
-            if (((UILabel)o).text != name) continue;
+            if (((UILabel)o).text != text) continue;
             for (Transform t = ((UILabel)o).transform; t != null; t = t.parent)
-                if (t.GetComponent<BoxCollider>() != null) return t.gameObject;
+            {
+                if (slash < 0 && t.GetComponent<BoxCollider>() != null) return t.gameObject;
+                Transform child = slash < 0 ? null : Descendant(t, name.Substring(slash + 1));
+                if (child != null) return child.gameObject;
+            }
         }
         throw new ArgumentException("no active object named " + name);
+    }
+
+    static Transform Descendant(Transform t, string name)
+    {
+        foreach (Transform child in t)
+        {
+            if (!child.gameObject.activeInHierarchy) continue;
+            if (child.name == name) return child;
+            Transform found = Descendant(child, name);
+            if (found != null) return found;
+        }
+        return null;
     }
 
     static void Call(string arg)
@@ -116,17 +142,41 @@ public static class Host
         catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
     }
 
-    /// <summary>The screen: each active, visible label as "path: text".</summary>
+    /// <summary>
+    /// The screen: each active, visible label as "path: text", then a line naming the objects a tap
+    /// reaches (those with an OnClick or OnPress handler, on screen and not covered).
+    /// </summary>
     public static string Show()
     {
         StringBuilder sb = new StringBuilder();
         foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
         {
             UILabel label = (UILabel)o;
-            if (!label.enabled || string.IsNullOrEmpty(label.text) || Alpha(label.transform) < 0.01f) continue;
+            if (!label.enabled || string.IsNullOrEmpty(label.text) || !Visible(label.transform)) continue;
             sb.AppendLine(Path(label.transform) + ": " + label.text.Replace("\n", " / "));
         }
+        List<string> buttons = new List<string>();
+        foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)))
+        {
+            MonoBehaviour b = (MonoBehaviour)o;
+            if (!b.enabled || buttons.Contains(b.name) || !Visible(b.transform) || Cover.Hit(b.gameObject) != b.gameObject) continue;
+            if (b.GetType().GetMethod("OnClick", Flags) != null || b.GetType().GetMethod("OnPress", Flags) != null) buttons.Add(b.name);
+        }
+        if (buttons.Count > 0) sb.AppendLine("buttons: " + string.Join(", ", buttons));
         return sb.ToString().TrimEnd();
+    }
+
+    const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+    /// <summary>Shown: not faded out, and on the screen (UI positions inside the UIRoot's height and width).</summary>
+    static bool Visible(Transform t)
+    {
+        if (Alpha(t) < 0.01f) return false;
+        Vector3 p = Vector3.zero;
+        for (; t != null && t.GetComponent<UIRoot>() == null; t = t.parent) p += t.localPosition;
+        if (t == null) return true;
+        float half = Mathf.Max(t.GetComponent<UIRoot>().minimumHeight, Screen.height) / 2f;
+        return Mathf.Abs(p.y) <= half && Mathf.Abs(p.x) <= half * Screen.width / Screen.height;
     }
 
     /// <summary>What shows of a widget: its alpha times that of the panels and widgets above it.</summary>

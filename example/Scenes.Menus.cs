@@ -57,9 +57,17 @@ public static partial class Scenes
         return popup;
     }
 
+    /// <summary>The message box hanging from the top edge of the screen: closed, its texts and button sit above it; open, in view.</summary>
     static InfoBox InfoBox(GameObject parent, string name)
     {
-        return Add<InfoBox>(parent, name);
+        InfoBox box = Add<InfoBox>(parent, name);
+        box.transform.localPosition = new Vector3(0f, 440f, 0f);
+        box.InfoBoxParent = Child(box.gameObject, "InfoBoxParent");
+        box.InfoBoxTitleLabel = Label(box.InfoBoxParent, "InfoBoxTitleLabel");
+        box.InfoBoxMessageLabel = Label(box.InfoBoxParent, "InfoBoxMessageLabel");
+        box.InfoBoxButton = Child(box.InfoBoxParent, "InfoBoxButton");
+        box.InfoBoxButtonLabel = Label(box.InfoBoxButton, "InfoBoxButtonLabel");
+        return box;
     }
 
     /// <summary>A team's riders with their energy, on its own panel (TeamPanel).</summary>
@@ -103,9 +111,16 @@ public static partial class Scenes
         c.ObjectivesButton = c.ObjectivesToggle.gameObject;
         c.ChallengesButton = c.ChallengesToggle.gameObject;
         c.CompletedButton = c.CompletedToggle.gameObject;
+        OnTap(c.ObjectivesButton, panel.gameObject, "ObjectivesOpened");
+        OnTap(c.ChallengesButton, panel.gameObject, "ChallengesOpened");
+        OnTap(c.CompletedButton, panel.gameObject, "CompletedOpened");
         c.GameCenterButton = Add<UIButton>(panel.gameObject, "GameCenterButton");
         Add<UISprite>(c.GameCenterButton.gameObject, "Sprite");
-        Button(c.GameCenterButton.gameObject, "Tap", panel.gameObject, "OnGameCenterButtonClick");
+        OnTap(c.GameCenterButton.gameObject, panel.gameObject, "OnGameCenterButtonClick");
+        c.ChallengesBadge = Child(panel.gameObject, "ChallengesBadge");
+        c.ChallengesBadgeLabel = Label(c.ChallengesBadge, "ChallengesBadgeLabel");
+        c.PodiumBottomBar = Child(panel.gameObject, "PodiumBottomBar");
+        c.PodiumBottomBar.SetActive(false);
 
         GameObject item = Prefab("ChallengeItem");
         item.AddComponent<UIWidget>();
@@ -117,6 +132,9 @@ public static partial class Scenes
         c.completedSub = Add<ChallangesCompletedSubPanel>(panel.gameObject, "CompletedSub");
         c.challengesSub.OtherChallangesPanel = c.completedSub;
         c.completedSub.OtherChallangesPanel = c.challengesSub;
+        Switches(c.ChallengesToggle, c.challengesSub.gameObject);
+        Switches(c.CompletedToggle, c.completedSub.gameObject);
+        c.completedSub.gameObject.SetActive(false);
         foreach (ChallengesSubpanel sub in new ChallengesSubpanel[] { c.challengesSub, c.completedSub })
         {
             sub.ItemPrefabObject = item;
@@ -126,6 +144,12 @@ public static partial class Scenes
             Button(sub.gameObject, "Arrow", sub.gameObject, "OnArrowClick");
         }
         return c;
+    }
+
+    /// <summary>The toggle shows the object while it is on and hides it while off, as NGUI's UIToggledObjects.</summary>
+    static void Switches(UIToggle toggle, GameObject shown)
+    {
+        toggle.onChange.Add(new EventDelegate(() => shown.SetActive(toggle.value)));
     }
 
     static void OutTour()
@@ -194,6 +218,10 @@ public static partial class Scenes
 
         // Team pick: the league's team cards in a centring scroll view, page dots and arrows.
         view.TeamPickPanel = Panel(v, "TeamPickPanel", false);
+        TweenAlpha comingIn = view.TeamPickPanel.gameObject.AddComponent<TweenAlpha>();
+        comingIn.to = 1f;
+        comingIn.duration = 1f;
+        comingIn.onFinished.Add(new EventDelegate(view, "ShowHelpFirstTime"));
         controller.TeamSelectionPanel = view.TeamPickPanel;
         TeamSelectionPanel pick = view.TeamPickPanel.gameObject.AddComponent<TeamSelectionPanel>();
         GameObject dot = Prefab("ScrollPoint");
@@ -226,7 +254,9 @@ public static partial class Scenes
         view.HelpButton = Button(v, "HelpButton", v, "ShowHelp");
         view.InfoBoxWindow = InfoBox(v, "InfoBoxWindow");
         view.TutorialBlockArea = Child(v, "TutorialBlockArea");
+        Covering(view.TutorialBlockArea, v, view.InfoBoxWindow.gameObject);
         view.TutorialBlockArea_BronzeLeague = Child(v, "TutorialBlockArea_BronzeLeague");
+        Covering(view.TutorialBlockArea_BronzeLeague, v, view.InfoBoxWindow.gameObject, view.LeaguePanel.transform.Find("LeagueBronze").gameObject);
         view.TutorialGlow_BronzeLeague = Child(v, "TutorialGlow_BronzeLeague");
         view.TutorialBlockArea_BronzeLeague.SetActive(false);
         view.TutorialGlow_BronzeLeague.SetActive(false);

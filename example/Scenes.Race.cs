@@ -55,7 +55,7 @@ public static partial class Scenes
         coins.endingCoin = Add<UISprite>(ui, "EndingCoin").gameObject;
         ConfirmationPopup(ui);
         Help(ui);
-        PodiumPanel podium = Add<PodiumPanel>(ui, "PodiumPanel");
+        PodiumPanel podium = Panel(ui, "PodiumPanel").gameObject.AddComponent<PodiumPanel>();
         GameObject p = podium.gameObject;
         podium.PodiumContainer = Child(p, "PodiumContainer");
         Button(podium.PodiumContainer, "FinalStatsButton", p, "FinalStatsClicked");
@@ -70,7 +70,7 @@ public static partial class Scenes
         RankingPanel(ranking);
         podium.RankingPanel = ranking.gameObject;
         podium.ChallengesPanel = Panel(p, "ChallengesPanel");
-        ChallengesPanel(podium.ChallengesPanel);
+        Button(ChallengesPanel(podium.ChallengesPanel).PodiumBottomBar, "MainMenuButton", p, "MainMenuClicked");
         Fill(root);
         root.SetActive(true);
     }
@@ -113,9 +113,7 @@ public static partial class Scenes
         GameObject box = Prefab("CyclistBox");
         CyclistBox b = box.AddComponent<CyclistBox>();
         b.CyclistBoxCollider = box.AddComponent<BoxCollider>();
-        UIButtonMessage tap = box.AddComponent<UIButtonMessage>();
-        tap.target = box;
-        tap.functionName = "Clicked";
+        OnTap(box, box, "Clicked");
         b.HeartSprite = Add<UISprite>(box, "HeartSprite");
         b.HeartSpriteAnimation = b.HeartSprite.gameObject.AddComponent<Animation>();
         b.HeartSpriteAnimationClipNormal = new AnimationClip { name = "HeartPumping" };
@@ -158,12 +156,8 @@ public static partial class Scenes
         }
         hud.ButtonMap = Toggle(hud.gameObject, "MapButton", true, 5, hud, "MinimapViewShouldChange");
         hud.ButtonGroups = Toggle(hud.gameObject, "GroupsButton", false, 5, hud, "MinimapViewShouldChange");
-        UIButtonMessage mapTap = hud.ButtonMap.gameObject.AddComponent<UIButtonMessage>();
-        mapTap.target = ui;
-        mapTap.functionName = "MinimapButtonClicked";
-        UIButtonMessage groupsTap = hud.ButtonGroups.gameObject.AddComponent<UIButtonMessage>();
-        groupsTap.target = ui;
-        groupsTap.functionName = "GroupsButtonClicked";
+        OnTap(hud.ButtonMap.gameObject, ui, "MinimapButtonClicked");
+        OnTap(hud.ButtonGroups.gameObject, ui, "GroupsButtonClicked");
 
         g.EndRankingPanel = Panel(ui, "EndRankingPanel", false).gameObject;
         RankingPanel(g.EndRankingPanel.GetComponent<UIPanel>());

@@ -23,6 +23,10 @@ public static partial class Scenes
         GameObject o = overview.gameObject;
         menu.TeamOverview = o.GetComponent<UIPanel>();
         overview.CurrencyLabel = Label(o, "CurrencyLabel");
+        TweenAlpha comingIn = o.AddComponent<TweenAlpha>();
+        comingIn.from = comingIn.to = 1f;
+        comingIn.duration = 0f;
+        comingIn.onFinished.Add(new EventDelegate(overview, "ShowHelpFirstTime"));
         Add<UISprite>(o, "Background");
         overview.background = Child(o, "background");
         Child(overview.background, "ChallengesBackground");
@@ -36,13 +40,15 @@ public static partial class Scenes
 
         // The tabs: a toggle group; the stages tab also takes the stage list back from a stage's details.
         overview.TeamsToggle = Toggle(overview.BottomUI, "TeamTab", false, 2, overview, "TeamClicked");
+        overview.TeamBadge = Child(overview.TeamsToggle.gameObject, "TeamBadge");
+        overview.TeamBadgeLabel = Label(overview.TeamBadge, "TeamBadgeLabel");
         overview.BikesToggle = Toggle(overview.BottomUI, "BikesTab", false, 2, overview, "BikesClicked");
         overview.StagesToggle = Toggle(overview.BottomUI, "StagesTab", false, 2, overview, "EtapesClicked");
-        UIButtonMessage back = overview.StagesToggle.gameObject.AddComponent<UIButtonMessage>();
-        back.target = o;
-        back.functionName = "BackFromEtapeDetails";
+        OnTap(overview.StagesToggle.gameObject, o, "BackFromEtapeDetails");
         overview.RankingToggle = Toggle(overview.BottomUI, "RankingTab", false, 2, overview, "RankingClicked");
         overview.ChallengesToggle = Toggle(overview.BottomUI, "ChallengesTab", false, 2, overview, "ChallengesClicked");
+        overview.ChallengesBadge = Child(overview.ChallengesToggle.gameObject, "ChallengesBadge");
+        overview.ChallengesBadgeLabel = Label(overview.ChallengesBadge, "ChallengesBadgeLabel");
 
         overview.TeamPanel = Panel(o, "TeamPanel", false);
         TeamPanel(overview.TeamPanel);
@@ -64,10 +70,13 @@ public static partial class Scenes
         EtapePanel panel = card.AddComponent<EtapePanel>();
         panel.GameCenterButton = Add<UIButton>(card, "GameCenterButton");
         panel.GameCenterButton.gameObject.AddComponent<UISprite>();
+        OnTap(panel.GameCenterButton.gameObject, card, "OnGameCenterButtonClick");
         panel.StageButtonAnim = Add<GlowAnimation>(card, "StageButtonAnim");
         panel.DetailsButton = Child(card, "StageDetailsButton");
         panel.StartButton = Child(card, "StageStartButton");
         panel.ReplayButton = Child(card, "StageReplayButton");
+        panel.LockedSprite = Child(card, "LockedSprite");
+        Covering(panel.LockedSprite, card);
         Fill(card, true);
         etapes.EtapePanelPrefab = card;
 
@@ -93,7 +102,10 @@ public static partial class Scenes
         Button(details.gameObject, "BackFromDetailsButton", o, "BackFromEtapeDetails");
 
         overview.RankingPanel = Panel(o, "RankingPanel", false);
-        RankingPanel(overview.RankingPanel);
+        RankingPanel ranking = RankingPanel(overview.RankingPanel);
+        menu.TutorialRankingTeamGlow = Button(ui, "TutorialRankingTeamGlow", menu.gameObject, "TutorialGlowTeamBtnClicked");
+        Covering(menu.TutorialRankingTeamGlow, ranking.SelectionToggle.gameObject).Over.Add(ranking.transform.Find("SelectionButton").gameObject);
+        menu.TutorialRankingTeamGlow.SetActive(false);
 
         overview.ChallengesPanel = Panel(o, "ChallengesPanel", false);
         menu.ChallengesPanel = overview.ChallengesPanel;
@@ -121,14 +133,15 @@ public static partial class Scenes
         r.PolkaToggle = Toggle(p, "PolkaRanking", false, 3, r, "PolkaRankClicked");
         r.WhiteToggle = Toggle(p, "WhiteRanking", false, 3, r, "WhiteRankClicked");
         r.TeamToggle = Toggle(p, "TeamRanking", false, 3, r, "TeamRankClicked");
-        r.StageRankingToggle = Toggle(p, "StageRanking", false, 4, r, "StageRankingClicked");
-        r.SelectionToggle = Toggle(p, "Selection", false, 0, null, null);
-        Button(p, "SelectionButton", p, "SelectionButtonClicked");
+        r.StageRankingToggle = Toggle(p, "StageRanking", false, 3, r, "StageRankingClicked");
+        r.SelectionToggle = Toggle(p, "Selection", false, 0, r, "SelectionButtonClicked");
+        Button(p, "SelectionButton", p, "TriggerSelectionToggle");
         r.PodiumToggle = Toggle(p, "PodiumToggle", false, 0, r, "PodiumButtonClicked");
         r.ContinueButton = Button(p, "ContinueButton", p, "ContinueButtonClicked");
         r.BackButton = Child(p, "BackButton");
         r.GameCenterButton = Add<UIButton>(Add<UIWidget>(p, "TopBar").gameObject, "GameCenterButton");
         r.GameCenterButton.gameObject.AddComponent<UISprite>();
+        OnTap(r.GameCenterButton.gameObject, p, "OnGameCenterButtonClick");
         r.Ranking = Add<RankingList>(p, "RankingList");
         r.Ranking.LoadingBar = Add<LoadingBar>(r.Ranking.gameObject, "LoadingBar");
         r.Ranking.gameObject.AddComponent<UIScrollView>();

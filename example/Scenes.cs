@@ -72,10 +72,26 @@ public static partial class Scenes
     /// <summary>A button whose tap (click Name) sends function to target, as NGUI's UIButtonMessage.</summary>
     public static GameObject Button(GameObject parent, string name, GameObject target, string function)
     {
-        UIButtonMessage message = Add<UIButtonMessage>(parent, name);
+        GameObject button = Child(parent, name);
+        OnTap(button, target, function);
+        return button;
+    }
+
+    /// <summary>Makes an existing object a button: its tap (click Name) sends function to target.</summary>
+    public static void OnTap(GameObject go, GameObject target, string function)
+    {
+        UIButtonMessage message = go.AddComponent<UIButtonMessage>();
         message.target = target;
         message.functionName = function;
-        return message.gameObject;
+    }
+
+    /// <summary>Marks cover as drawn over everything under over, except open (see Cover).</summary>
+    public static Cover Covering(GameObject cover, GameObject over, params GameObject[] open)
+    {
+        Cover c = cover.AddComponent<Cover>();
+        c.Over.Add(over);
+        c.Open.AddRange(open);
+        return c;
     }
 
     /// <summary>A toggle that calls method on target when its value changes (its tap turns it on).</summary>

@@ -890,7 +890,7 @@ public abstract class Cyclist : MonoBehaviour, AIRival {
     {
 		// Only the first branch that matches applies, in yellow, polka, green, white order; the
 		// tutorial always gets team colours.
-		if (this.AnimationJersey.renderer != null && _data.CyclistId == 1 ){
+		if (this.AnimationJersey.renderer != null || _data.CyclistId == 1 ){
 			if (_data.IsYellowJersey && !GameplayController.Instance.IsTutorial) {
 				Material material = this.AnimationJersey.renderer.material;
 				shader = Resources.Load("Shaders/SpecialJerseyShader", typeof(Shader)) as Shader;

@@ -21,6 +21,16 @@ public class HelpController : Singleton<HelpController>
     private readonly Dictionary<int, List<GameObject>> highlights = new Dictionary<int, List<GameObject>>();
     private int shownPage = -1;
 
+    /// <summary>
+    /// The back key closes the page shown. This runs after the menus' Update, which leave the key to
+    /// help while HelpEnabled, so the same press does not also act on the menu.
+    /// </summary>
+    private void LateUpdate()
+    {
+        if (HelpEnabled && Input.GetKeyUp(KeyCode.Escape))
+            HidePanel();
+    }
+
     public void ShowPanel(int index, bool openedByClick = true)
     {
         Player player = GameDataManager.Instance.Player;

@@ -191,5 +191,16 @@ public class PodiumPanel : MonoBehaviour {
 		TopUI.SetActive(true);
 		LeftChallengeBorder.SetActive(true);
 	}
+
+	/// <summary>
+	/// Leaves the finished tour for the main menu, where the next league starts with a team pick
+	/// </summary>
+	public void MainMenuClicked()
+	{
+		Singleton<SoundManager>.Instance.PlaySound("VALID", false);
+		Singleton<GameDataManager>.Instance.ResetTourData();
+		Globals.SCENE_TO_LOAD = "OutTour";
+		SceneRedirector.LoadScene("Loading");
+	}
 	#endregion
 }

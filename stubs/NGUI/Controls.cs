@@ -38,30 +38,37 @@ public class UIToggle : MonoBehaviour
     public int group;
     public UIWidget activeSprite;
     public List<EventDelegate> onChange = new List<EventDelegate>();
-    /// <summary>Switched on, calling its handlers, when the toggle starts.</summary>
+    /// <summary>Switched on, calling its handlers, when the toggle starts; a value set before then sets it.</summary>
     public bool startsActive;
     bool current;
+    bool started;
 
     void Start()
     {
+        started = true;
         if (startsActive) Set(true);
     }
 
     public bool value
     {
-        get { return current; }
+        get { return started ? current : startsActive; }
         set { Set(value); }
     }
 
     public void Set(bool state)
     {
-        if (current == state) return;
+        if (started && current == state) return;
         if (state && group != 0)
             foreach (Object o in FindObjectsOfType(typeof(UIToggle)))
             {
                 UIToggle other = (UIToggle)o;
                 if (other != this && other.group == group && other.value) other.Set(false);
             }
+        if (!started)
+        {
+            startsActive = state;
+            return;
+        }
         current = state;
         if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
         EventDelegate.Execute(onChange);

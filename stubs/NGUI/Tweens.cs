@@ -29,6 +29,12 @@ public abstract class UITweener : MonoBehaviour
     protected abstract void Capture();
     protected abstract void Apply(float factor);
 
+    /// <summary>A tween placed in a scene plays as it starts: one of no duration finishes there.</summary>
+    void Start()
+    {
+        if (duration <= 0f && delay <= 0f) Finish();
+    }
+
     void Update()
     {
         elapsed += RealTime.deltaTime;

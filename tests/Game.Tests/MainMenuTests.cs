@@ -77,10 +77,13 @@ public class MainMenuTests
         Play.Do("click HelpButton");
         Assert.Contains("HelpPage0/Text: ID_HELP_0", Play.Do("show"));
         Play.Do("key Escape", "run 1");
+        Assert.False(Active("HelpPage0"));
         Assert.False(Active("ConfirmationPopup"));
 
-        Play.Do("click HelpCloseButton", "click LeagueBronze", "run 5", "click HelpButton");
+        Play.Do("click LeagueBronze", "run 5", "click HelpButton");
         Assert.Contains("HelpPage3/Text: ID_HELP_3", Play.Do("show"));
+        Play.Do("click HelpCloseButton");
+        Assert.False(Active("HelpPage3"));
     }
 
     [Fact]
@@ -98,18 +101,22 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void FirstRunTutorialWalksToTheBronzeLeagueOnceOnly()
+    public void FirstRunTutorialWalksToTheBronzeLeagueAndEndsWithTheTeamPick()
     {
         Play.Start();
         Play.Do("run 100");
         Assert.Contains("ID_TUTORIAL_OUTGAME_1_TEXT_1", Play.Do("show"));
-        Play.Do("press InfoBoxWindow", "run 5", "press InfoBoxWindow", "run 5", "press InfoBoxWindow", "run 5");
+        Play.Do("click LeagueBronze", "run 5");
+        Assert.False(Active("TeamPickPanel"));
+        Play.Do("press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 30");
         Assert.Contains("ID_TUTORIAL_OUTGAME_1_TEXT_4", Play.Do("show"));
         Assert.True(Active("TutorialGlow_BronzeLeague"));
+        Play.Do("click OptionsTab", "run 5");
+        Assert.False(Active("OptionsPanel"));
 
-        Play.Do("click LeagueBronze", "run 5");
+        Play.Do("click LeagueBronze", "run 20");
         Assert.Contains("ID_TUTORIAL_OUTGAME_1_TEXT_5", Play.Do("show"));
-        Play.Do("click TeamDetailsButton", "run 5");
+        Play.Do("click SelectTeamButton", "run 120");
         Assert.True(DataLoader.HasSavedData("TutorialOutTour1"));
 
         Play.Start(Play.Saves);

@@ -71,12 +71,13 @@ public static class Play
         Do("click " + rider, "run 2", "click " + rider, "run 2", "click " + actionButton, "run 2");
     }
 
-    /// <summary>The main menu, its first-run tutorial closed (three Next taps).</summary>
+    /// <summary>The main menu, its first-run tutorial played through (three Next taps, Bronze, back).</summary>
     public static void ToMainMenu(string saves = null)
     {
         Start(saves);
         Do("run 100");
         if (GameObject.Find("InfoBoxWindow") != null && GameObject.Find("TutorialBlockArea") != null)
-            Do("press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15");
+            Do("press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15",
+                "click LeagueBronze", "run 30", "click BackButton", "run 5");
     }
 }

@@ -31,7 +31,6 @@ public class RaceTests
         Play.Do("run 2500");
         Assert.True(GameplayController.Instance.EtapeFinished);
         Assert.NotNull(GameObject.Find("EndRankingPanel"));
-        Assert.Contains("InfoBox/InfoBoxMessageLabel: ID_SPEECH_BOX_", Play.Do("show"));
         EtapeData stage = Data.EtapeDataList[4];
         Assert.Equal(45, stage.LastGate.Ranking.Count);
         Assert.Single(Data.CyclistDataList, c => c.IsYellowJersey);

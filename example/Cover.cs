@@ -1,0 +1,40 @@
+// The host's part of NGUI's rule that a tap lands on the topmost collider: a scene marks what an object
+// with a collider is drawn over (a tutorial's block area, a locked stage card's cover).
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// While active, a tap on anything under Over lands on this object instead, except on what Open
+/// leaves uncovered.
+/// </summary>
+public class Cover : MonoBehaviour
+{
+    public List<GameObject> Over = new List<GameObject>();
+    public List<GameObject> Open = new List<GameObject>();
+
+    /// <summary>What a tap aimed at target lands on: the target, or the topmost cover over it.</summary>
+    public static GameObject Hit(GameObject target)
+    {
+        for (int depth = 0; depth < 8; depth++)
+        {
+            Cover cover = null;
+            foreach (Object o in FindObjectsOfType(typeof(Cover)))
+                if (((Cover)o).Covers(target)) cover = (Cover)o;
+            if (cover == null) break;
+            target = cover.gameObject;
+        }
+        return target;
+    }
+
+    bool Covers(GameObject target)
+    {
+        return !Under(target, gameObject) && Over.Exists(o => Under(target, o)) && !Open.Exists(o => Under(target, o));
+    }
+
+    static bool Under(GameObject target, GameObject o)
+    {
+        for (Transform t = target.transform; t != null; t = t.parent)
+            if (t.gameObject == o) return true;
+        return false;
+    }
+}
