@@ -57,15 +57,17 @@ public static partial class Scenes
         return popup;
     }
 
-    /// <summary>The message box hanging from the top edge of the screen: closed, its texts and button sit above it; open, in view.</summary>
+    /// <summary>The message box, anchored near the top edge of the screen: it slides itself with its texts
+    /// and button down into view, and back up out of it.</summary>
     static InfoBox InfoBox(GameObject parent, string name)
     {
-        InfoBox box = Add<InfoBox>(parent, name);
-        box.transform.localPosition = new Vector3(0f, 440f, 0f);
-        box.InfoBoxParent = Child(box.gameObject, "InfoBoxParent");
-        box.InfoBoxTitleLabel = Label(box.InfoBoxParent, "InfoBoxTitleLabel");
-        box.InfoBoxMessageLabel = Label(box.InfoBoxParent, "InfoBoxMessageLabel");
-        box.InfoBoxButton = Child(box.InfoBoxParent, "InfoBoxButton");
+        GameObject anchor = Child(parent, "TopAnchor");
+        anchor.transform.localPosition = new Vector3(0f, 440f, 0f);
+        InfoBox box = Add<InfoBox>(anchor, name);
+        box.InfoBoxParent = box.gameObject;
+        box.InfoBoxTitleLabel = Label(box.gameObject, "InfoBoxTitleLabel");
+        box.InfoBoxMessageLabel = Label(box.gameObject, "InfoBoxMessageLabel");
+        box.InfoBoxButton = Child(box.gameObject, "InfoBoxButton");
         box.InfoBoxButtonLabel = Label(box.InfoBoxButton, "InfoBoxButtonLabel");
         return box;
     }

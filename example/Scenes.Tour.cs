@@ -138,6 +138,7 @@ public static partial class Scenes
         Button(p, "SelectionButton", p, "TriggerSelectionToggle");
         r.PodiumToggle = Toggle(p, "PodiumToggle", false, 0, r, "PodiumButtonClicked");
         r.ContinueButton = Button(p, "ContinueButton", p, "ContinueButtonClicked");
+        r.ContinueButton.SetActive(false);
         r.BackButton = Child(p, "BackButton");
         r.GameCenterButton = Add<UIButton>(Add<UIWidget>(p, "TopBar").gameObject, "GameCenterButton");
         r.GameCenterButton.gameObject.AddComponent<UISprite>();

@@ -47,5 +47,10 @@ public class TourEndTests
         Assert.Contains("RankingPodium/Place1Name: " + yellow.FullName, Play.Do("show"));
         Play.Do("click BackButton", "click EndOfTourButton", "run 30");
         Assert.NotNull(GameObject.Find("ChallengesPanel"));
+
+        Play.Do("click MainMenuButton", "run 250");
+        Assert.Equal("OutTour", Play.Scene);
+        Play.Do("click LeagueSilver", "run 30");
+        Assert.Contains("CurrentTeamName: Team 4", Play.Do("show"));
     }
 }

@@ -26,9 +26,9 @@ public class TourMenuTests
     public void APointGoesToTheTappedRiderAndAutoAssignSpendsTheRest()
     {
         ToTourWithEnergyToGive(5);
-        Play.Do("click TeamTab", "run 5", "click AddEnergyButton", "run 5");
+        Play.Do("click TeamTab", "run 5", "click Rider 1-2/AddEnergyButton", "run 5");
         var riders = Data.Player.Team.CyclistsDataList;
-        Assert.Equal(8000f, riders[0].Energy);
+        Assert.Equal(new[] { 7000f, 8000f }, riders.Take(2).Select(r => r.Energy));
         Assert.Equal(4, Data.Player.EnergyPointsAvailable);
 
         Play.Do("click AutoAssignButton", "run 5");
@@ -113,6 +113,10 @@ public class TourMenuTests
         Assert.Equal(9400 + 300, Data.Player.Money);
         Challenge claimed = ChallengeManager.Instance.ChallengesList.First(c => c.ChallengeType == ChallengeType.UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_2);
         Assert.True(claimed.IsClaimed());
+
+        Play.Do("click CompletedButton", "run 60", "click Arrow", "run 60");
+        Assert.Null(GameObject.Find("ChallengesSub"));
+        Assert.Contains("CompletedSub/Grid/ChallengeItem(Clone)/ChallengeTitle: ID_CHALLENGE_UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_2", Play.Do("show"));
     }
 
     [Fact]
@@ -136,6 +140,25 @@ public class TourMenuTests
         Assert.Contains("ID_TUTORIAL_OUTGAME_1_TEXT_7", Play.Do("show"));
         Play.Do("press InfoBoxWindow", "run 15");
         Assert.True(DataLoader.HasSavedData("TutorialOutTour2"));
+    }
+
+    [Fact]
+    public void AfterTheFirstStageTheRankingTutorialEndsOnTheTeamFilterAndTheEnergyOneFollows()
+    {
+        Play.ToTour();
+        Data.Player.CurrentEtapeId = 6;
+        DataSaver.SavePlayer();
+        Play.ToMainMenu(Play.Saves);
+        Play.Do("click LeagueBronze", "run 250");
+        Assert.Contains("ID_TUTORIAL_OUTGAME_1_TEXT_13", Play.Do("show"));
+        Play.Do("press InfoBoxWindow", "run 30", "click RankingTab", "run 30");
+        Assert.Contains("ID_TUTORIAL_OUTGAME_1_TEXT_15", Play.Do("show"));
+
+        Play.Do("click Selection", "run 30");
+        Assert.True(DataLoader.HasSavedData("TutorialOutTour5"));
+        Assert.Equal(5, Object.FindObjectOfType<RankingList>().Ranks.Count(r => r.activeSelf));
+        Play.Do("click TeamTab", "run 30");
+        Assert.Contains("ID_TUTORIAL_OUTGAME_1_TEXT_18", Play.Do("show"));
     }
 
     [Fact]
