@@ -14,7 +14,7 @@ public static partial class Scenes
     }
 
     /// <summary>The help pages over a scene's UI, one per page number, each with a close button.</summary>
-    static void Help(GameObject ui)
+    static HelpController Help(GameObject ui)
     {
         HelpController help = Add<HelpController>(ui, "Help");
         for (int i = 0; i < 12; i++)
@@ -25,6 +25,7 @@ public static partial class Scenes
             page.SetActive(false);
             help.HelpPanels.Add(page);
         }
+        return help;
     }
 
     static ShopPanel ShopPanel(UIPanel panel)

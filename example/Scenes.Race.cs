@@ -175,7 +175,7 @@ public static partial class Scenes
         g.RankingButton = Button(ui, "RankingButton", ui, "ShowIntermediateRanking").AddComponent<UIButton>();
         Button(g.EndRankingPanel, "BackFromRankingButton", ui, "BackFromRanking");
         Button(ui, "HelpButton", ui, "ShowHelp");
-        Help(ui);
+        foreach (GameObject page in Help(ui).HelpPanels) OnTap(page.transform.Find("HelpCloseButton").gameObject, ui, "HideHelp");
         g.AIDebugWindow = Child(ui, "AIDebugWindow");
         AIDebugWindow debug = g.AIDebugWindow.AddComponent<AIDebugWindow>();
         debug.Input = Add<UIInput>(g.AIDebugWindow, "AIDebugInput");

@@ -62,7 +62,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void PauseTheIntermediateRankingAndFastForwardDriveTheRaceClock()
+    public void PauseHelpTheIntermediateRankingAndFastForwardDriveTheRaceClock()
     {
         Play.ToRace();
         float start = GameplayController.Instance.GetCurrentRaceTime();
@@ -71,6 +71,11 @@ public class RaceTests
         Play.Do("click PauseButton", "run 30");
         float normal = GameplayController.Instance.GetCurrentRaceTime() - start;
         Assert.True(normal > 0f);
+
+        Play.Do("click HelpButton", "run 30");
+        Assert.Equal(start + normal, GameplayController.Instance.GetCurrentRaceTime(), 3);
+        Play.Do("click HelpCloseButton", "run 30");
+        Assert.True(GameplayController.Instance.GetCurrentRaceTime() > start + normal);
 
         Play.Do("click RankingButton", "run 5");
         Assert.Contains("EndRankingPanel/TitleLabel: ID_RANKINGS_CURRENT_RANKINGS", Play.Do("show"));
