@@ -1,7 +1,7 @@
 // Stand-ins for the Unity engine's assets and renderers: Resources.Load reads the Resources/ folder beside
 // the game's assembly (text files become TextAssets; art types come back as blank objects where a
 // placeholder file exists, null where none does); materials, shaders, animations and text meshes keep
-// what is set on them and draw nothing.
+// what is set on them and draw nothing; audio sources say on stderr what they play.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -123,11 +123,25 @@ namespace UnityEngine
 namespace UnityEngine
 {
     /// <summary>Plays an AudioClip; the stand-in makes no sound.</summary>
+    /// <summary>Plays nothing: says on stderr which clip starts and stops playing.</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public bool loop;
-        public void Play() { }
-        public void Stop() { }
+        public float volume = 1f;
+        bool playing;
+
+        public void Play()
+        {
+            playing = true;
+            Console.Error.WriteLine("Audio: play " + (clip != null ? clip.name : "(no clip)"));
+        }
+
+        public void Stop()
+        {
+            if (!playing) return;
+            playing = false;
+            Console.Error.WriteLine("Audio: stop " + (clip != null ? clip.name : "(no clip)"));
+        }
     }
 }

@@ -31,18 +31,21 @@ public class GameDataTests
         Assert.All(data.TeamDataDictionary.Values, t => Assert.Equal(5, t.CyclistsDataList.Count));
         Assert.Equal(45, data.CyclistDataList.Count);
         Assert.All(Enumerable.Range(1, 4), id => Assert.Equal(EtapeType.ETAPE_TUTORIAL, data.EtapeDataList[id - 1].Type));
-        Assert.Equal(EtapeType.ETAPE_TIME_TRIAL, data.EtapeDataList[5].Type);
-        Assert.Equal(8, data.GetNumberOfNormalEtapes());
+        Assert.Equal(21, data.GetNumberOfNormalEtapes());
+        Assert.Equal(6, data.EtapeDataList[8].EnvironmentType);
+        Assert.Equal(EtapeGateType.GATE_TYPE_POLKA_HC, data.EtapeDataList[20].EtapeGateDataDictionary.Values.OrderBy(g => g.TilePosition).First(g => g.Type >= EtapeGateType.GATE_TYPE_POLKA_HC).Type);
+        Assert.Equal(EtapeType.ETAPE_TIME_TRIAL, data.EtapeDataList[23].Type);
+        Assert.Equal("Paris", data.EtapeDataList[24].EndCity);
 
         EtapeData stage1 = data.EtapeDataList[4];
         Assert.Equal(1, stage1.EtapeTourId);
         var gates = stage1.EtapeGateDataDictionary.Values.OrderBy(g => g.TilePosition).ToList();
         Assert.Equal(new[] { EtapeGateType.GATE_TYPE_START_LINE, EtapeGateType.GATE_TYPE_INTERMEDIATE_SPRINT, EtapeGateType.GATE_TYPE_POLKA_4, EtapeGateType.GATE_TYPE_RESTOCK, EtapeGateType.GATE_TYPE_FINISH_LINE },
             gates.Select(g => g.Type));
-        Assert.Equal(new[] { "City 1", "Sprint City", "Cote 1", "Feed zone", "City 2" }, gates.Select(g => g.Name));
+        Assert.Equal(new[] { "City 1", "Sprint 1", "Cote 1", "Feed zone", "City 2" }, gates.Select(g => g.Name));
         Assert.Same(gates.Last(), stage1.LastGate);
-        Assert.True(data.EtapeDataList[8].LastGate.IsFinishLine);
-        Assert.Equal(EtapeGateType.GATE_TYPE_POLKA_HC, data.EtapeDataList[8].LastGate.Type);
+        Assert.True(data.EtapeDataList[12].LastGate.IsFinishLine);
+        Assert.Equal(EtapeGateType.GATE_TYPE_POLKA_HC, data.EtapeDataList[12].LastGate.Type);
     }
 
     [Fact]

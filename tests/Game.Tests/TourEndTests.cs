@@ -10,7 +10,7 @@ public class TourEndTests
     [Fact]
     public void TheTimeTrialRidesTheBestRiderAloneAndMakesUpTheOthersTimes()
     {
-        Play.ToStage(6);
+        Play.ToStage(24);
         Assert.True(GameplayController.Instance.IsTimeTrial);
         Cyclist rider = Assert.Single(GameplayController.Instance.Cyclists);
         CyclistData best = Data.Player.Team.CyclistsDataList.OrderByDescending(c => c.CardioParam + c.StaminaParam + c.SpeedParam + c.StrengthParam).First();
@@ -18,22 +18,26 @@ public class TourEndTests
 
         Play.Do("run 2500");
         Assert.True(GameplayController.Instance.EtapeFinished);
-        EtapeData stage = Data.EtapeDataList[5];
+        EtapeData stage = Data.EtapeDataList[23];
         Assert.Equal(45, stage.LastGate.Ranking.Count);
-        Assert.All(stage.LastGate.CyclistsTime, t => Assert.InRange(t, 1000f, 6000f));
+        Assert.All(stage.LastGate.CyclistsTime, t => Assert.InRange(t, 3700f, 4300f));
+        Assert.InRange(stage.LastGate.Ranking.IndexOf(best.CyclistId), 1, 43);
+        RankingPanel end = Object.FindObjectOfType<RankingPanel>();
+        Assert.True(end.StageRankingToggle.value);
+        Assert.False(end.YellowToggle.value);
         Assert.Single(Data.CyclistDataList, c => c.IsYellowJersey);
         Assert.All(Data.Player.Team.CyclistsDataList, c => Assert.Equal(best.Energy, c.Energy));
         Assert.True(best.Energy < 10000f);
 
         Play.Do("click ContinueButton", "run 250");
         Assert.Equal("Tour", Play.Scene);
-        Assert.Equal(7, Data.Player.CurrentEtapeId);
+        Assert.Equal(25, Data.Player.CurrentEtapeId);
     }
 
     [Fact]
     public void AfterTheLastStageThePodiumShowsTheWinnersAndTheNextLeagueOpens()
     {
-        Play.ToStage(12);
+        Play.ToStage(25);
         Play.Do("run 2500", "click ContinueButton", "run 250");
         Assert.Equal("Podium", Play.Scene);
         Assert.True(Data.Player.UnlockedLeagues[LeagueCategory.SILVER]);

@@ -90,13 +90,18 @@ public class TourMenuTests
     }
 
     [Fact]
-    public void AStagesDetailsListItsGatesAndTheirPoints()
+    public void TheStageListHoldsTheTourAndAStagesDetailsListItsGatesAndTheirPoints()
     {
         Play.ToTour();
-        Play.Do("click StagesTab", "run 40", "click StageDetailsButton", "run 60");
+        Play.Do("click StagesTab", "run 40");
+        var cards = Object.FindObjectOfType<EtapesList>().Etapes;
+        Assert.Equal(25, cards.Count);
+        Assert.Equal("bruk", cards.Single(c => c.EtapeId == 9).EtapeTypeIcon.spriteName);
+        Assert.Equal("clock", cards.Single(c => c.EtapeId == 24).EtapeTypeIcon.spriteName);
+        Play.Do("click StageDetailsButton", "run 60");
         string screen = Play.Do("show");
         Assert.Contains("EtapeDetails/stageLabel: ID_ETAPE_DETAILS_STAGE 1", screen);
-        Assert.Contains("GateCell/Name: Sprint City", screen);
+        Assert.Contains("GateCell/Name: Sprint 1", screen);
         Assert.Contains("GateCell/Name: Cote 1", screen);
         Assert.Contains("EtapeDetails/greenPoints: 70", screen);
         Assert.Contains("EtapeDetails/redPoints: 1", screen);
