@@ -32,7 +32,9 @@ public static partial class Scenes
     {
         ShopPanel shop = panel.gameObject.AddComponent<ShopPanel>();
         shop.ProductPrefab = Prefab("ShopProduct");
+        shop.ProductPrefab.AddComponent<BoxCollider>();
         Label(shop.ProductPrefab, "Name");
+        Label(shop.ProductPrefab, "Coins");
         return shop;
     }
 

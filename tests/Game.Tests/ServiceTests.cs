@@ -5,32 +5,58 @@ using Xunit;
 public class ServiceTests
 {
     [Fact]
-    public void WithNoStoreTheShopOpensWithAFailureNoticeAndGrantsNothing()
+    public void WithNoStoreTheShopOpensEmptyWithAFailureNotice()
     {
-        Play.ToMainMenu();
-        Play.Do("click ShopButton", "run 5");
-        Assert.NotNull(GameObject.Find("ShopPanel"));
-        Assert.Contains("NotificationManager/Notification: SHOP_FAIL_TITLE / SHOP_FAIL_DESCRIPTION", Play.Do("show"));
-        Assert.Equal(0, GameDataManager.Instance.Player.Money);
-        Assert.False(GameDataManager.Instance.Player.FreeFacebookCoinsClaimed);
-    }
-
-    [Fact]
-    public void AReachableStoreThatAnswersUnpaidStillGrantsNothing()
-    {
-        Billing.Available = true;
+        Billing.Unreachable = true;
         try
         {
             Play.ToMainMenu();
             Play.Do("click ShopButton", "run 5");
-            Assert.False(InAppManager.Instance.ConnectionFailed);
-            Assert.DoesNotContain("SHOP_FAIL", Play.Do("show"));
-            Assert.Equal(0, GameDataManager.Instance.Player.Money);
+            Assert.NotNull(GameObject.Find("ShopPanel"));
+            string screen = Play.Do("show");
+            Assert.Contains("NotificationManager/Notification: SHOP_FAIL_TITLE / SHOP_FAIL_DESCRIPTION", screen);
+            Assert.DoesNotContain("ShopProduct", screen);
+            Assert.False(GameDataManager.Instance.Player.FreeFacebookCoinsClaimed);
         }
         finally
         {
-            Billing.Available = false;
+            Billing.Unreachable = false;
         }
+    }
+
+    [Fact]
+    public void APackTheStoreLeavesUnpaidGrantsNothingAndSaysSo()
+    {
+        Play.ToMainMenu();
+        Play.Do("click ShopButton", "run 5");
+        Assert.DoesNotContain("SHOP_FAIL", Play.Do("show"));
+        Play.Do("click ID_SHOP_COINS_PACK_2", "run 5");
+        Assert.Contains("NotificationManager/Notification: SHOP_FAIL_TITLE / SHOP_FAIL_DESCRIPTION", Play.Do("show"));
+        Assert.Equal(0, GameDataManager.Instance.Player.Money);
+        Assert.Equal(0, FlurryStatistics.Instance.InAppBoughtCount);
+    }
+
+    [Fact]
+    public void APaidPackAddsItsCoinsAndTheNextUpgradeIsTheFirstAfterThePurchase()
+    {
+        Billing.Pays = true;
+        try
+        {
+            Play.ToTour();
+            Play.Do("click ShopButton", "run 5", "click ID_SHOP_COINS_PACK_1", "run 5");
+        }
+        finally
+        {
+            Billing.Pays = false;
+        }
+        Assert.Equal(5000, GameDataManager.Instance.Player.Money);
+        Assert.Equal(1, FlurryStatistics.Instance.InAppBoughtCount);
+        Assert.True(FlurryStatistics.Instance.IAPBought);
+        Assert.Contains("\"Money\":\"5000\"", DataLoader.LoadData("PlayerInfo"));
+
+        Play.Do("click BackButton", "run 5", "click BikesTab", "run 20", "click WHEEL", "run 40", "click BuyButton", "run 5", "click ConfirmBuyButton", "run 60");
+        Assert.Equal("wheel_2", FlurryStatistics.Instance.FirstUpgardeAfterIAP);
+        Assert.False(FlurryStatistics.Instance.IAPBought);
     }
 
     [Fact]
