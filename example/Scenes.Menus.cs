@@ -110,9 +110,10 @@ public static partial class Scenes
     static ChallengesPanel ChallengesPanel(UIPanel panel)
     {
         ChallengesPanel c = panel.gameObject.AddComponent<ChallengesPanel>();
-        c.ObjectivesToggle = Toggle(panel.gameObject, "ObjectivesButton", false, 20, c, "OnTogglePanels");
-        c.ChallengesToggle = Toggle(panel.gameObject, "ChallengesButton", false, 20, c, "OnTogglePanels");
-        c.CompletedToggle = Toggle(panel.gameObject, "CompletedButton", false, 20, c, "OnTogglePanels");
+        c.Buttons = Child(panel.gameObject, "Buttons");
+        c.ObjectivesToggle = Toggle(c.Buttons, "ObjectivesButton", false, 20, c, "OnTogglePanels");
+        c.ChallengesToggle = Toggle(c.Buttons, "ChallengesButton", false, 20, c, "OnTogglePanels");
+        c.CompletedToggle = Toggle(c.Buttons, "CompletedButton", false, 20, c, "OnTogglePanels");
         c.ObjectivesButton = c.ObjectivesToggle.gameObject;
         c.ChallengesButton = c.ChallengesToggle.gameObject;
         c.CompletedButton = c.CompletedToggle.gameObject;
@@ -132,6 +133,18 @@ public static partial class Scenes
         ChallengesItem i = item.AddComponent<ChallengesItem>();
         i.ClaimButton = Button(item, "ClaimButton", item, "OnClaimClick").AddComponent<UIButton>();
         Fill(item, true);
+
+        ObjectivesSubpanel objectives = Add<ObjectivesSubpanel>(panel.gameObject, "ObjectivesSub");
+        objectives.Grid = Add<UIGrid>(objectives.gameObject, "Grid");
+        objectives.Grid.transform.localPosition = new Vector3(0f, 300f, 0f);
+        objectives.Grid.cellHeight = 150f;
+        objectives.ItemPrefabObject = Prefab("ObjectiveItem");
+        objectives.ItemPrefabObject.AddComponent<BoxCollider>();
+        ObjectivesItem row = objectives.ItemPrefabObject.AddComponent<ObjectivesItem>();
+        OnTap(row.gameObject, row.gameObject, "OnClaimClick");
+        Fill(row.gameObject, true);
+        Switches(c.ObjectivesToggle, objectives.gameObject);
+        objectives.gameObject.SetActive(false);
 
         c.challengesSub = Add<ChallengesSubpanel>(panel.gameObject, "ChallengesSub");
         c.completedSub = Add<ChallangesCompletedSubPanel>(panel.gameObject, "CompletedSub");

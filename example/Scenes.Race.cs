@@ -70,7 +70,11 @@ public static partial class Scenes
         RankingPanel(ranking);
         podium.RankingPanel = ranking.gameObject;
         podium.ChallengesPanel = Panel(p, "ChallengesPanel");
-        Button(ChallengesPanel(podium.ChallengesPanel).PodiumBottomBar, "MainMenuButton", p, "MainMenuClicked");
+        ChallengesPanel challenges = ChallengesPanel(podium.ChallengesPanel);
+        Button(challenges.PodiumBottomBar, "MainMenuButton", p, "MainMenuClicked");
+        // In podium mode the panel shows the objectives alone: its tabs are hidden before they start.
+        challenges.challengesSub.gameObject.SetActive(false);
+        challenges.transform.Find("ObjectivesSub").gameObject.SetActive(true);
         Fill(root);
         root.SetActive(true);
     }

@@ -50,7 +50,7 @@ public class TourEndTests
         Play.Do("click FinalStatsButton", "run 60", "click PodiumToggle", "run 30");
         Assert.Contains("RankingPodium/Place1Name: " + yellow.FullName, Play.Do("show"));
         Play.Do("click BackButton", "click EndOfTourButton", "run 30");
-        Assert.NotNull(GameObject.Find("ChallengesPanel"));
+        Assert.Contains("ChallengesPanel/ObjectivesSub/Grid/ObjectiveItem/ObjectiveName: " + TourObjectivesManager.Instance.TourObjectives[0].LocalizationID, Play.Do("show"));
 
         Play.Do("click MainMenuButton", "run 250");
         Assert.Equal("OutTour", Play.Scene);

@@ -125,6 +125,37 @@ public class TourMenuTests
     }
 
     [Fact]
+    public void TheObjectivesTabListsTheTourObjectivesAndPaysAnAchievedOneOnce()
+    {
+        Play.ToTour();
+        Play.Do("click ChallengesTab", "run 30", "click ObjectivesButton", "run 10");
+        string screen = Play.Do("show");
+        var objectives = TourObjectivesManager.Instance.TourObjectives;
+        Assert.Equal(5, objectives.Count);
+        Assert.All(objectives, o => Assert.Contains("ObjectiveName: " + o.LocalizationID, screen));
+        Assert.Contains("CashReward: " + objectives[0].CashReward, screen);
+        Assert.DoesNotContain("AchievedLabel", screen);
+        Play.Do("click " + objectives[0].LocalizationID, "run 5");
+        Assert.Equal(0, Data.Player.Money);
+
+        objectives[1].Achieved = true;
+        DataSaver.SaveCurrentObjectives();
+        Play.ToMainMenu(Play.Saves);
+        Play.Do("click LeagueBronze", "run 250", "click ChallengesTab", "run 30", "click ObjectivesButton", "run 10");
+        objectives = TourObjectivesManager.Instance.TourObjectives;
+        Assert.Contains("AchievedLabel: ID_CHALLENGES_COMPLETED", Play.Do("show"));
+        Assert.True(objectives[1].Shown);
+        Play.Do("click " + objectives[1].LocalizationID, "run 5", "click " + objectives[1].LocalizationID, "run 5");
+        Assert.Equal(objectives[1].CashReward, Data.Player.Money);
+
+        Play.ToMainMenu(Play.Saves);
+        Play.Do("click LeagueBronze", "run 250", "click ChallengesTab", "run 30", "click ObjectivesButton", "run 10");
+        Play.Do("click " + objectives[1].LocalizationID, "run 5");
+        Assert.Equal(objectives[1].CashReward, Data.Player.Money);
+        Assert.False(TourObjectivesManager.Instance.ShouldShow());
+    }
+
+    [Fact]
     public void TheRankingsTabListsEveryRider()
     {
         Play.ToTour();
