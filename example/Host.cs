@@ -22,6 +22,10 @@ public static class Host
     /// <summary>Starts afresh: destroys everything, registers the scenes and loads Loading.</summary>
     public static void Boot()
     {
+        // The scripts read and write numbers and day names in the invariant culture, whatever the
+        // machine's language, which reaches the game as Application.systemLanguage.
+        System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
         Engine.Reset();
         Scenes.Register();
         Application.LoadLevel("Loading");

@@ -20,7 +20,7 @@ public static partial class Scenes
         for (int i = 0; i < 12; i++)
         {
             GameObject page = Child(help.gameObject, "HelpPage" + i);
-            Label(page, "Text", "ID_HELP_" + i);
+            Label(page, "Text").gameObject.AddComponent<UILocalize>().key = "ID_HELP_" + i;
             Button(page, "HelpCloseButton", help.gameObject, "HidePanel");
             page.SetActive(false);
             help.HelpPanels.Add(page);

@@ -58,7 +58,7 @@ public class NotificationManager : Singleton<NotificationManager>
             return;
         Challenge c = queue.Dequeue();
         Show(Localization.Localize(c.TitleLocalizationId).Replace("%d", c.DescriptionLocalizationSpecialParameter.ToString()).Replace("{1}", c.DescriptionLocalizationAdditionalParameter.ToString()).Replace("{2}", c.DescriptionLocalizationAdditionalCATParameter.ToString()),
-            Localization.Localize(c.DescriptionLocalizationId));
+            Localization.Localize(c.DescriptionLocalizationId).Replace("%d", c.DescriptionLocalizationSpecialParameter.ToString()).Replace("{1}", c.DescriptionLocalizationAdditionalParameter.ToString()).Replace("{2}", c.DescriptionLocalizationAdditionalCATParameter.ToString()));
     }
 
     public void ShowNotificationFailure(string title, string message)

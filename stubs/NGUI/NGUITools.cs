@@ -1,5 +1,6 @@
 // Stand-in for the NGUI user-interface plug-in: NGUITools helpers, RealTime (unscaled frame time) and
-// Localization, which returns the loaded language's text for a key, or the key itself where none is loaded.
+// Localization, which returns the loaded language's text for a key, or the key itself where none is loaded;
+// UILocalize, which puts a key's text on its label.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -54,12 +55,13 @@ public class Localization
             language = value;
             texts.Clear();
             TextAsset asset = Resources.Load("Localization/" + value, typeof(TextAsset)) as TextAsset;
-            if (asset == null) return;
-            foreach (string line in asset.text.Split('\n'))
-            {
-                int eq = line.IndexOf('=');
-                if (eq > 0) texts[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim().Replace("\\n", "\n");
-            }
+            if (asset != null)
+                foreach (string line in asset.text.Split('\n'))
+                {
+                    int eq = line.IndexOf('=');
+                    if (eq > 0) texts[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim().Replace("\\n", "\n");
+                }
+            foreach (Object o in Object.FindObjectsOfType(typeof(UILocalize))) ((UILocalize)o).Apply();
         }
     }
 
@@ -67,5 +69,19 @@ public class Localization
     {
         string text;
         return key != null && texts.TryGetValue(key, out text) ? text : key;
+    }
+}
+
+/// <summary>Gives its label the text of its key, when enabled and when the language changes.</summary>
+public class UILocalize : MonoBehaviour
+{
+    public string key;
+
+    void OnEnable() { Apply(); }
+
+    internal void Apply()
+    {
+        UILabel label = GetComponent<UILabel>();
+        if (label != null) label.text = Localization.Localize(key);
     }
 }

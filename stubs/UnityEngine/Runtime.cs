@@ -26,12 +26,13 @@ namespace UnityEngine
 
     public enum RuntimePlatform { WindowsEditor, OSXEditor, IPhonePlayer, Android }
 
-    public enum SystemLanguage { English, French, German, Spanish, Italian, Dutch, Portuguese, Unknown }
+    public enum SystemLanguage { Danish, English, French, German, Italian, Norwegian, Polish, Portuguese, Spanish, Unknown }
 
     public static class Application
     {
         public static RuntimePlatform platform = RuntimePlatform.Android;
-        public static SystemLanguage systemLanguage = SystemLanguage.English;
+        /// <summary>The device's language: the machine's UI culture (LANG), as a device reports it.</summary>
+        public static SystemLanguage systemLanguage = LanguageOf(System.Globalization.CultureInfo.CurrentUICulture);
         public static int targetFrameRate = -1;
         public static string persistentDataPath = "persistent";
         public static string loadedLevelName { get; internal set; }
@@ -39,6 +40,23 @@ namespace UnityEngine
         public static void LoadLevel(string name) { Engine.QueueLoad(name, false, true); }
         public static AsyncOperation LoadLevelAsync(string name) { return Engine.QueueLoad(name, false, false); }
         public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.QueueLoad(name, true, false); }
+        static SystemLanguage LanguageOf(System.Globalization.CultureInfo culture)
+        {
+            switch (culture.TwoLetterISOLanguageName)
+            {
+                case "da": return SystemLanguage.Danish;
+                case "en": return SystemLanguage.English;
+                case "fr": return SystemLanguage.French;
+                case "de": return SystemLanguage.German;
+                case "it": return SystemLanguage.Italian;
+                case "nb": case "nn": case "no": return SystemLanguage.Norwegian;
+                case "pl": return SystemLanguage.Polish;
+                case "pt": return SystemLanguage.Portuguese;
+                case "es": return SystemLanguage.Spanish;
+                default: return SystemLanguage.Unknown;
+            }
+        }
+
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
         public static void Quit()
         {

@@ -75,15 +75,32 @@ public class MainMenuTests
     {
         Play.ToMainMenu();
         Play.Do("click HelpButton");
-        Assert.Contains("HelpPage0/Text: ID_HELP_0", Play.Do("show"));
+        Assert.Contains("HelpPage0/Text: " + Play.T("ID_HELP_0"), Play.Do("show"));
         Play.Do("key Escape", "run 1");
         Assert.False(Active("HelpPage0"));
         Assert.False(Active("ConfirmationPopup"));
 
         Play.Do("click LeagueBronze", "run 5", "click HelpButton");
-        Assert.Contains("HelpPage3/Text: ID_HELP_3", Play.Do("show"));
+        Assert.Contains("HelpPage3/Text: " + Play.T("ID_HELP_3"), Play.Do("show"));
         Play.Do("click HelpCloseButton");
         Assert.False(Active("HelpPage3"));
+    }
+
+    [Fact]
+    public void TheMachinesLanguagePicksTheLanguageOfTheTexts()
+    {
+        SystemLanguage machine = Application.systemLanguage;
+        Application.systemLanguage = SystemLanguage.French;
+        try
+        {
+            Play.Start();
+            Play.Do("run 100");
+            Assert.Contains("InfoBoxMessageLabel: Bienvenue ! Menez votre équipe", Play.Do("show"));
+        }
+        finally
+        {
+            Application.systemLanguage = machine;
+        }
     }
 
     [Fact]
@@ -105,22 +122,22 @@ public class MainMenuTests
     {
         Play.Start();
         Play.Do("run 100");
-        Assert.Contains("ID_TUTORIAL_OUTGAME_1_TEXT_1", Play.Do("show"));
+        Assert.Contains(Play.T("ID_TUTORIAL_OUTGAME_1_TEXT_1"), Play.Do("show"));
         Play.Do("click LeagueBronze", "run 5");
         Assert.False(Active("TeamPickPanel"));
         Play.Do("press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 30");
-        Assert.Contains("ID_TUTORIAL_OUTGAME_1_TEXT_4", Play.Do("show"));
+        Assert.Contains(Play.T("ID_TUTORIAL_OUTGAME_1_TEXT_4"), Play.Do("show"));
         Assert.True(Active("TutorialGlow_BronzeLeague"));
         Play.Do("click OptionsTab", "run 5");
         Assert.False(Active("OptionsPanel"));
 
         Play.Do("click LeagueBronze", "run 20");
-        Assert.Contains("ID_TUTORIAL_OUTGAME_1_TEXT_5", Play.Do("show"));
+        Assert.Contains(Play.T("ID_TUTORIAL_OUTGAME_1_TEXT_5"), Play.Do("show"));
         Play.Do("click SelectTeamButton", "run 120");
         Assert.True(DataLoader.HasSavedData("TutorialOutTour1"));
 
         Play.Start(Play.Saves);
         Play.Do("run 100");
-        Assert.DoesNotContain("ID_TUTORIAL_OUTGAME_1", Play.Do("show"));
+        Assert.DoesNotContain("InfoBoxMessageLabel", Play.Do("show"));
     }
 }

@@ -29,6 +29,9 @@ public static class Play
 
     public static string Scene { get { return Application.loadedLevelName; } }
 
+    /// <summary>The text of a key in the language the game loaded.</summary>
+    public static string T(string key) { return Localization.Localize(key); }
+
     /// <summary>The Tour menu of a player who took the first bronze team, its first tutorial closed.</summary>
     public static void ToTour()
     {

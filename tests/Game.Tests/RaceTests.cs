@@ -78,7 +78,7 @@ public class RaceTests
         Assert.True(GameplayController.Instance.GetCurrentRaceTime() > start + normal);
 
         Play.Do("click RankingButton", "run 5");
-        Assert.Contains("EndRankingPanel/TitleLabel: ID_RANKINGS_CURRENT_RANKINGS", Play.Do("show"));
+        Assert.Contains("EndRankingPanel/TitleLabel: " + Play.T("ID_RANKINGS_CURRENT_RANKINGS").ToUpper(), Play.Do("show"));
         float shown = GameplayController.Instance.GetCurrentRaceTime();
         Play.Do("run 30");
         Assert.Equal(shown, GameplayController.Instance.GetCurrentRaceTime());

@@ -14,7 +14,7 @@ public class ServiceTests
             Play.Do("click ShopButton", "run 5");
             Assert.NotNull(GameObject.Find("ShopPanel"));
             string screen = Play.Do("show");
-            Assert.Contains("NotificationManager/Notification: SHOP_FAIL_TITLE / SHOP_FAIL_DESCRIPTION", screen);
+            Assert.Contains("NotificationManager/Notification: " + Play.T("SHOP_FAIL_TITLE") + " / " + Play.T("SHOP_FAIL_DESCRIPTION"), screen);
             Assert.DoesNotContain("ShopProduct", screen);
             Assert.False(GameDataManager.Instance.Player.FreeFacebookCoinsClaimed);
         }
@@ -29,9 +29,9 @@ public class ServiceTests
     {
         Play.ToMainMenu();
         Play.Do("click ShopButton", "run 5");
-        Assert.DoesNotContain("SHOP_FAIL", Play.Do("show"));
-        Play.Do("click ID_SHOP_COINS_PACK_2", "run 5");
-        Assert.Contains("NotificationManager/Notification: SHOP_FAIL_TITLE / SHOP_FAIL_DESCRIPTION", Play.Do("show"));
+        Assert.DoesNotContain(Play.T("SHOP_FAIL_DESCRIPTION"), Play.Do("show"));
+        Play.Do("click " + Play.T("ID_SHOP_COINS_PACK_2"), "run 5");
+        Assert.Contains("NotificationManager/Notification: " + Play.T("SHOP_FAIL_TITLE") + " / " + Play.T("SHOP_FAIL_DESCRIPTION"), Play.Do("show"));
         Assert.Equal(0, GameDataManager.Instance.Player.Money);
         Assert.Equal(0, FlurryStatistics.Instance.InAppBoughtCount);
     }
@@ -43,7 +43,7 @@ public class ServiceTests
         try
         {
             Play.ToTour();
-            Play.Do("click ShopButton", "run 5", "click ID_SHOP_COINS_PACK_1", "run 5");
+            Play.Do("click ShopButton", "run 5", "click " + Play.T("ID_SHOP_COINS_PACK_1"), "run 5");
         }
         finally
         {

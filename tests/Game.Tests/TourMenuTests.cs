@@ -83,7 +83,7 @@ public class TourMenuTests
     {
         Play.ToTour();
         Play.Do("click BikesTab", "run 20", "click FRAME", "run 40", "click BuyButton", "run 5");
-        Assert.Contains("ConfirmationPopup/LabelTitle: ID_NOT_ENOUGH_MONEY", Play.Do("show"));
+        Assert.Contains("ConfirmationPopup/LabelTitle: " + Play.T("ID_NOT_ENOUGH_MONEY"), Play.Do("show"));
         Play.Do("click No");
         Assert.Equal(1, Data.Bike.GetCurrentLevel(BikePartType.FRAME));
         Assert.Equal(0, Data.Player.Money);
@@ -100,7 +100,7 @@ public class TourMenuTests
         Assert.Equal("clock", cards.Single(c => c.EtapeId == 24).EtapeTypeIcon.spriteName);
         Play.Do("click StageDetailsButton", "run 60");
         string screen = Play.Do("show");
-        Assert.Contains("EtapeDetails/stageLabel: ID_ETAPE_DETAILS_STAGE 1", screen);
+        Assert.Contains("EtapeDetails/stageLabel: " + Play.T("ID_ETAPE_DETAILS_STAGE") + " 1", screen);
         Assert.Contains("GateCell/Name: Sprint 1", screen);
         Assert.Contains("GateCell/Name: Cote 1", screen);
         Assert.Contains("EtapeDetails/greenPoints: 70", screen);
@@ -112,7 +112,7 @@ public class TourMenuTests
     {
         Play.ToTour();
         Play.Do("click BikesTab", "run 20", "click TestAddMoneyButton", "click WHEEL", "run 40", "click BuyButton", "run 5", "click ConfirmBuyButton", "run 60");
-        Assert.Contains("NotificationManager/Notification: ID_CHALLENGE_UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_2", Play.Do("show"));
+        Assert.Contains("NotificationManager/Notification: " + Play.T("ID_CHALLENGE_UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_2"), Play.Do("show"));
 
         Play.Do("click ChallengesTab", "run 60", "click Arrow", "run 60", "click ClaimButton", "run 150");
         Assert.Equal(9400 + 300, Data.Player.Money);
@@ -121,7 +121,7 @@ public class TourMenuTests
 
         Play.Do("click CompletedButton", "run 60", "click Arrow", "run 60");
         Assert.Null(GameObject.Find("ChallengesSub"));
-        Assert.Contains("CompletedSub/Grid/ChallengeItem(Clone)/ChallengeTitle: ID_CHALLENGE_UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_2", Play.Do("show"));
+        Assert.Contains("CompletedSub/Grid/ChallengeItem(Clone)/ChallengeTitle: " + Play.T("ID_CHALLENGE_UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_2"), Play.Do("show"));
     }
 
     [Fact]
@@ -143,7 +143,7 @@ public class TourMenuTests
         Play.ToMainMenu(Play.Saves);
         Play.Do("click LeagueBronze", "run 250", "click ChallengesTab", "run 30", "click ObjectivesButton", "run 10");
         objectives = TourObjectivesManager.Instance.TourObjectives;
-        Assert.Contains("AchievedLabel: ID_CHALLENGES_COMPLETED", Play.Do("show"));
+        Assert.Contains("AchievedLabel: " + Play.T("ID_CHALLENGES_COMPLETED"), Play.Do("show"));
         Assert.True(objectives[1].Shown);
         Play.Do("click " + objectives[1].LocalizationID, "run 5", "click " + objectives[1].LocalizationID, "run 5");
         Assert.Equal(objectives[1].CashReward, Data.Player.Money);
@@ -171,9 +171,9 @@ public class TourMenuTests
     {
         Play.ToMainMenu();
         Play.Do("click LeagueBronze", "run 30", "click SelectTeamButton", "run 250");
-        Assert.Contains("ID_TUTORIAL_OUTGAME_1_TEXT_6", Play.Do("show"));
+        Assert.Contains(Play.T("ID_TUTORIAL_OUTGAME_1_TEXT_6"), Play.Do("show"));
         Play.Do("press InfoBoxWindow", "run 15");
-        Assert.Contains("ID_TUTORIAL_OUTGAME_1_TEXT_7", Play.Do("show"));
+        Assert.Contains(Play.T("ID_TUTORIAL_OUTGAME_1_TEXT_7"), Play.Do("show"));
         Play.Do("press InfoBoxWindow", "run 15");
         Assert.True(DataLoader.HasSavedData("TutorialOutTour2"));
     }
@@ -186,15 +186,15 @@ public class TourMenuTests
         DataSaver.SavePlayer();
         Play.ToMainMenu(Play.Saves);
         Play.Do("click LeagueBronze", "run 250");
-        Assert.Contains("ID_TUTORIAL_OUTGAME_1_TEXT_13", Play.Do("show"));
+        Assert.Contains(Play.T("ID_TUTORIAL_OUTGAME_1_TEXT_13"), Play.Do("show"));
         Play.Do("press InfoBoxWindow", "run 30", "click RankingTab", "run 30");
-        Assert.Contains("ID_TUTORIAL_OUTGAME_1_TEXT_15", Play.Do("show"));
+        Assert.Contains(Play.T("ID_TUTORIAL_OUTGAME_1_TEXT_15"), Play.Do("show"));
 
         Play.Do("click Selection", "run 30");
         Assert.True(DataLoader.HasSavedData("TutorialOutTour5"));
         Assert.Equal(5, Object.FindObjectOfType<RankingList>().Ranks.Count(r => r.activeSelf));
         Play.Do("click TeamTab", "run 30");
-        Assert.Contains("ID_TUTORIAL_OUTGAME_1_TEXT_18", Play.Do("show"));
+        Assert.Contains(Play.T("ID_TUTORIAL_OUTGAME_1_TEXT_18"), Play.Do("show"));
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -24,17 +25,17 @@ public class TutorialTests
     public void Tutorial1TeachesTheWheelSlowPaceAndRideAlong()
     {
         Play.ToTutorial(1);
-        Assert.Equal("ID_TUTORIAL_1_TEXT_1", Message);
+        AssertShows("ID_TUTORIAL_1_TEXT_1");
         Do("press InfoBox");
-        Assert.Equal("ID_TUTORIAL_1_TEXT_2", Message);
+        AssertShows("ID_TUTORIAL_1_TEXT_2");
         Do("click Rider 1-1", "click FastPaceButton");
-        Assert.Equal("ID_TUTORIAL_1_TEXT_3", Message);
+        AssertShows("ID_TUTORIAL_1_TEXT_3");
         Do("click Rider 1-1", "click RideAlongButton");
-        Assert.Equal("ID_TUTORIAL_1_TEXT_3", Message);
+        AssertShows("ID_TUTORIAL_1_TEXT_3");
         Do("click SlowPaceButton");
         Assert.IsType<CyclistSlowPaceState>(GameplayController.Instance.Cyclists[0].State);
         Do("click Rider 1-1", "click RideAlongButton");
-        Assert.Equal("ID_TUTORIAL_1_TEXT_5", Message);
+        AssertShows("ID_TUTORIAL_1_TEXT_5");
         Do("press InfoBox");
         AssertFinished(1);
     }
@@ -45,28 +46,36 @@ public class TutorialTests
         Play.ToTutorial(2);
         Do("press InfoBox");
         Do("click Rider 1-1", "click AttackButton");
-        Assert.Equal("ID_TUTORIAL_2_TEXT_3", Message);
+        AssertShows("ID_TUTORIAL_2_TEXT_3");
         Do("press InfoBox", "press InfoBox", "press InfoBox");
         Do("click Rider 1-1", "click TeamAttackButton");
         Do("click Rider 1-1", "click SlowPaceButton");
-        Assert.Equal("ID_TUTORIAL_2_TEXT_8", Message);
+        AssertShows("ID_TUTORIAL_2_TEXT_8");
         Do("click Rider 1-2", "click SprintButton");
         for (int tap = 0; tap < 4; tap++)
         {
             Play.Do("run 60");
-            Assert.Equal("ID_TUTORIAL_2_TEXT_10", Message);
+            AssertShows("ID_TUTORIAL_2_TEXT_10");
             Do("click QTERight");
         }
-        Assert.Equal("ID_TUTORIAL_2_TEXT_11", Message);
+        AssertShows("ID_TUTORIAL_2_TEXT_11");
         Do("press InfoBox");
         AssertFinished(2);
     }
 
-    /// <summary>Runs until the info box shows the message, a minute at most.</summary>
-    static void RunUntil(string message)
+    /// <summary>The text of the key as the info box shows it, its placeholders filled with anything.</summary>
+    static string Pattern(string key)
     {
-        for (int i = 0; i < 120 && Message != message; i++) Play.Do("run 15");
-        Assert.Equal(message, Message);
+        return "^" + Regex.Replace(Regex.Escape(Localization.Localize(key)), @"%[ds]|\\\{\d}", ".*") + "$";
+    }
+
+    static void AssertShows(string key) { Assert.Matches(Pattern(key), Message); }
+
+    /// <summary>Runs until the info box shows the key's message, a minute at most.</summary>
+    static void RunUntil(string key)
+    {
+        for (int i = 0; i < 120 && !Regex.IsMatch(Message, Pattern(key)); i++) Play.Do("run 15");
+        AssertShows(key);
     }
 
     [Fact]
@@ -74,14 +83,14 @@ public class TutorialTests
     {
         Play.ToTutorial(3);
         Do("press InfoBox", "click Rider 1-3", "click AttackButton");
-        Assert.Equal("ID_TUTORIAL_3_TEXT_3", Message);
+        AssertShows("ID_TUTORIAL_3_TEXT_3");
         RunUntil("ID_TUTORIAL_3_TEXT_4");
         Do("press InfoBox", "click Rider 1-3", "click GelButton");
         RunUntil("ID_TUTORIAL_3_TEXT_6");
         Do("press InfoBox", "click Rider 1-3", "click WaterButton");
         RunUntil("ID_TUTORIAL_3_TEXT_8");
         Do("press InfoBox");
-        Assert.Equal("ID_TUTORIAL_3_TEXT_9", Message);
+        AssertShows("ID_TUTORIAL_3_TEXT_9");
         Do("press InfoBox");
         RunUntil("ID_TUTORIAL_3_TEXT_10");
         Do("press InfoBox");
@@ -93,21 +102,21 @@ public class TutorialTests
     {
         Play.ToTutorial(4);
         Do("press InfoBox");
-        Assert.Equal("ID_TUTORIAL_4_TEXT_2", Message);
+        AssertShows("ID_TUTORIAL_4_TEXT_2");
         Do("click GroupsButton");
-        Assert.Equal("ID_TUTORIAL_4_TEXT_3", Message);
+        AssertShows("ID_TUTORIAL_4_TEXT_3");
         Do("click Group2");
-        Assert.Equal("ID_TUTORIAL_4_TEXT_4", Message);
+        AssertShows("ID_TUTORIAL_4_TEXT_4");
         Do("click MapButton");
-        Assert.Equal("ID_TUTORIAL_4_TEXT_5", Message);
+        AssertShows("ID_TUTORIAL_4_TEXT_5");
         Do("click Rider 1-1");
         RunUntil("ID_SPEECH_BOX_ALL_INTERMEDIARYWIN");
         Do("press InfoBox");
-        Assert.Equal("ID_TUTORIAL_4_TEXT_6", Message);
+        AssertShows("ID_TUTORIAL_4_TEXT_6");
         Do("press InfoBox");
         RunUntil("ID_SPEECH_BOX_ALL_FIRSTRIDERSDOWN");
         Do("press InfoBox");
-        Assert.Equal("ID_TUTORIAL_4_TEXT_7", Message);
+        AssertShows("ID_TUTORIAL_4_TEXT_7");
         Do("press InfoBox");
         AssertFinished(4);
     }
