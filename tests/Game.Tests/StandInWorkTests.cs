@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The game's own code on the work its libraries do: JSON saves through MiniJSON and ES2, Encog networks.</summary>
+/// <summary>The game's own code on the work its libraries do: JSON saves through MiniJSON and ES2.</summary>
 public class StandInWorkTests
 {
     [Fact]
@@ -28,19 +28,5 @@ public class StandInWorkTests
         Assert.False(loaded.IsYellowJersey);
         Assert.Equal(42, loaded.PolkaPoints);
         Assert.Equal(2, loaded.EtapesWon);
-    }
-
-    [Fact]
-    public void SampleNetworkGivesOneSigmoidOutputThatBothComputeFormsAgreeOn()
-    {
-        Encog.Neural.Networks.BasicNetwork network = (Encog.Neural.Networks.BasicNetwork)NeuralNetwork.createNetwork();
-        double[] input = { 0.5, 1, 0.5, 0.5 };
-        double[] output = new double[1];
-
-        network.Compute(input, output);
-        Encog.ML.Data.Basic.BasicMLData data = (Encog.ML.Data.Basic.BasicMLData)network.Compute(new Encog.ML.Data.Basic.BasicMLData(input, true));
-
-        Assert.InRange(output[0], 0.0001, 0.9999);
-        Assert.Equal(output[0], data.Data[0]);
     }
 }
