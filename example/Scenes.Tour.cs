@@ -23,6 +23,7 @@ public static partial class Scenes
         GameObject o = overview.gameObject;
         menu.TeamOverview = o.GetComponent<UIPanel>();
         overview.CurrencyLabel = Label(o, "CurrencyLabel");
+        // The overview is in as the scene opens: a tween of no duration finishes at Start and asks for the first-time help.
         TweenAlpha comingIn = o.AddComponent<TweenAlpha>();
         comingIn.from = comingIn.to = 1f;
         comingIn.duration = 0f;
