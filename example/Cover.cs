@@ -11,6 +11,8 @@ public class Cover : MonoBehaviour
 {
     public List<GameObject> Over = new List<GameObject>();
     public List<GameObject> Open = new List<GameObject>();
+    /// <summary>Left uncovered by name: what a list makes from a prefab (each stage card's or row's button).</summary>
+    public List<string> OpenNamed = new List<string>();
 
     /// <summary>What a tap aimed at target lands on: the target, or the topmost cover over it.</summary>
     public static GameObject Hit(GameObject target)
@@ -28,7 +30,15 @@ public class Cover : MonoBehaviour
 
     bool Covers(GameObject target)
     {
-        return !Under(target, gameObject) && Over.Exists(o => Under(target, o)) && !Open.Exists(o => Under(target, o));
+        return !Under(target, gameObject) && Over.Exists(o => Under(target, o)) && !Open.Exists(o => Under(target, o))
+            && !OpenNamed.Exists(name => Named(target, name));
+    }
+
+    static bool Named(GameObject target, string name)
+    {
+        for (Transform t = target.transform; t != null; t = t.parent)
+            if (t.name == name) return true;
+        return false;
     }
 
     static bool Under(GameObject target, GameObject o)

@@ -2,6 +2,7 @@
 // prefabs the race instantiates: the map, the gates, the riders, the race UI and its rider boxes.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 public static partial class Scenes
@@ -58,6 +59,9 @@ public static partial class Scenes
         PodiumPanel podium = Panel(ui, "PodiumPanel").gameObject.AddComponent<PodiumPanel>();
         GameObject p = podium.gameObject;
         podium.PodiumContainer = Child(p, "PodiumContainer");
+        // The jersey winners, the winning team and the player's win sit on the podium and hide with it.
+        foreach (FieldInfo f in typeof(PodiumPanel).GetFields())
+            if (f.FieldType == typeof(UILabel) && f.Name != "CurrencyLabel") f.SetValue(podium, Label(podium.PodiumContainer, f.Name));
         Button(podium.PodiumContainer, "FinalStatsButton", p, "FinalStatsClicked");
         Button(podium.PodiumContainer, "EndOfTourButton", p, "EndOfTourClicked");
         podium.BackButton = Button(p, "BackButton", p, "BackButtonClicked");
@@ -127,6 +131,9 @@ public static partial class Scenes
         b.EnergyBarFillingAnimator = Child(box, "EnergyBarFilling").AddComponent<Animator>();
         Fill(box, true);
         g.CyclistBoxPrefab = box;
+        // The boxes hang from the screen's left edge, low enough that all five slots (y 663 to -270) are on screen.
+        g.CyclistBoxesParent = Child(ui, "CyclistBoxesParent");
+        g.CyclistBoxesParent.transform.localPosition = new Vector3(-860f, -170f, 0f);
 
         GameObject reward = Prefab("InstantReward");
         reward.AddComponent<InstantReward>();

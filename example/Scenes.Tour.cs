@@ -52,7 +52,7 @@ public static partial class Scenes
         overview.ChallengesBadgeLabel = Label(overview.ChallengesBadge, "ChallengesBadgeLabel");
 
         overview.TeamPanel = Panel(o, "TeamPanel", false);
-        TeamPanel(overview.TeamPanel);
+        TeamPanel team = TeamPanel(overview.TeamPanel);
 
         // Stages: a card per stage in a centring scroll view.
         overview.EtapesPanel = Panel(o, "EtapesPanel", false);
@@ -91,6 +91,8 @@ public static partial class Scenes
             Child(details.categoryIcons.gameObject, icon);
         details.GatesList = Add<GatesDetailsList>(details.gameObject, "GatesList");
         details.GatesList.MapContainer = details.mapBackground;
+        details.GatesList.Grid = Add<UIGrid>(details.GatesList.gameObject, "Grid");
+        details.GatesList.Grid.cellHeight = 120f;
         GameObject cell = Prefab("GateCell");
         cell.AddComponent<GateCell>();
         Fill(cell, true);
@@ -116,6 +118,21 @@ public static partial class Scenes
         BikesPanel(overview.BikesPanel);
         overview.ShopPanel = Panel(o, "ShopPanel", false);
         ShopPanel(overview.ShopPanel);
+
+        // The Tour tutorial's blockers: each covers the menu but for what its step asks the player to tap.
+        GameObject main = menu.MainPanel.gameObject;
+        menu.TutorialBlockArea = Child(menu.gameObject, "TutorialBlockArea");
+        Covering(menu.TutorialBlockArea, main);
+        menu.TutorialBlockInfoButton = Child(menu.gameObject, "TutorialBlockInfoButton");
+        Covering(menu.TutorialBlockInfoButton, main).OpenNamed.Add(panel.DetailsButton.name);
+        menu.TutorialBlockRankingBtn = Child(menu.gameObject, "TutorialBlockRankingBtn");
+        Covering(menu.TutorialBlockRankingBtn, main, overview.RankingToggle.gameObject);
+        menu.TutorialBlockRankingTeamBtn = Child(menu.gameObject, "TutorialBlockRankingTeamBtn");
+        Covering(menu.TutorialBlockRankingTeamBtn, main, ranking.SelectionToggle.gameObject, ranking.transform.Find("SelectionButton").gameObject);
+        menu.TutorialBlockEnergy = Child(menu.gameObject, "TutorialBlockEnergy");
+        Covering(menu.TutorialBlockEnergy, main, team.AutoAssignButton.gameObject).OpenNamed.Add("AddEnergyButton");
+        foreach (GameObject block in new[] { menu.TutorialBlockInfoButton, menu.TutorialBlockRankingBtn, menu.TutorialBlockRankingTeamBtn, menu.TutorialBlockEnergy })
+            block.SetActive(false);
 
         Fill(root, false, "TeamOverviewPanel.CurrentPanel", "TeamOverviewPanel.PreviousPanel");
         root.SetActive(true);
@@ -175,8 +192,11 @@ public static partial class Scenes
         b.PanelButtonBuy = Panel(b.PanelSelected.gameObject, "PanelButtonBuy");
         Button(b.PanelButtonBuy.gameObject, "BuyButton", p, "ButtonBuyClicked");
         b.PanelMaxLevel = Panel(b.PanelSelected.gameObject, "PanelMaxLevel");
+        b.LabelPartName = Label(b.PanelSelected.gameObject, "LabelPartName");
+        b.LabelPartLevel = Label(b.PanelSelected.gameObject, "LabelPartLevel");
+        b.LabelPartDescription = Label(b.PanelSelected.gameObject, "LabelPartDescription");
+        b.LabelPrice = Label(b.PanelButtonBuy.gameObject, "LabelPrice");
         Button(b.PanelSelected.gameObject, "CloseButton", p, "ClosePanelSelected");
-        Button(p, "TestAddMoneyButton", p, "Test_AddExtraMoney");
         b.ButtonFullUpgrade = Add<UIWidget>(p, "ButtonFullUpgrade");
         Button(b.ButtonFullUpgrade.gameObject, "FullUpgradeButton", p, "FullUpgradeButtonClicked");
         b.PanelParts = Panel(p, "PanelParts");
@@ -202,7 +222,8 @@ public static partial class Scenes
         b.Badges = new GameObject[5];
         for (int i = 0; i < 5; i++) b.Badges[i] = Child(b.BikeButtons[i].gameObject, "Badge");
 
-        BikesUpgradePopup popup = Panel(p, "BikesUpgradePopup").gameObject.AddComponent<BikesUpgradePopup>();
+        // The popup starts with the scene (its Start sets Instance, read by the back key), hidden by its alpha.
+        BikesUpgradePopup popup = Panel(parent.transform.parent.gameObject, "BikesUpgradePopup").gameObject.AddComponent<BikesUpgradePopup>();
         popup.GetComponent<UIPanel>().alpha = 0f;
         Button(popup.gameObject, "ConfirmBuyButton", popup.gameObject, "BuyButtonClicked");
         Button(popup.gameObject, "CancelBuyButton", popup.gameObject, "CloseButtonClicked");

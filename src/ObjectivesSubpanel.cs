@@ -21,6 +21,7 @@ public class ObjectivesSubpanel : MonoBehaviour
 	{
 		foreach (GameObject item in ObjectiveItems)
 		{
+			item.SetActive(false);
 			Destroy(item);
 		}
 		ObjectiveItems.Clear();

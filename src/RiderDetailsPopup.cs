@@ -28,7 +28,7 @@ public class RiderDetailsPopup : MonoBehaviour
         HeightLabel.text = cyclist.Height.ToString();
         WeightLabel.text = cyclist.Weight.ToString();
         NationalityLabel.text = Localization.Localize(cyclist.Nationality.ToString().ToUpper());
-        EnergyLabel.text = Mathf.RoundToInt(cyclist.Energy / 100f) + "%";
+        EnergyLabel.text = (int)(cyclist.Energy / 100f) + "%";
         StaminaLabel.text = cyclist.StaminaParam.ToString();
         SpeedLabel.text = cyclist.SpeedParam.ToString();
         CardioLabel.text = cyclist.CardioParam.ToString();

@@ -122,7 +122,6 @@ namespace UnityEngine
 
 namespace UnityEngine
 {
-    /// <summary>Plays an AudioClip; the stand-in makes no sound.</summary>
     /// <summary>Plays nothing: says on stderr which clip starts and stops playing.</summary>
     public class AudioSource : Behaviour
     {

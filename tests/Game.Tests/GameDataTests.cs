@@ -42,7 +42,7 @@ public class GameDataTests
         var gates = stage1.EtapeGateDataDictionary.Values.OrderBy(g => g.TilePosition).ToList();
         Assert.Equal(new[] { EtapeGateType.GATE_TYPE_START_LINE, EtapeGateType.GATE_TYPE_INTERMEDIATE_SPRINT, EtapeGateType.GATE_TYPE_POLKA_4, EtapeGateType.GATE_TYPE_RESTOCK, EtapeGateType.GATE_TYPE_FINISH_LINE },
             gates.Select(g => g.Type));
-        Assert.Equal(new[] { "City 1", "Sprint 1", "Cote 1", "Feed zone", "City 2" }, gates.Select(g => g.Name));
+        Assert.Equal(new[] { "City 1", "Sprint 1", "Cote 1", "Beaumont", "City 2" }, gates.Select(g => g.Name));
         Assert.Same(gates.Last(), stage1.LastGate);
         Assert.True(data.EtapeDataList[12].LastGate.IsFinishLine);
         Assert.Equal(EtapeGateType.GATE_TYPE_POLKA_HC, data.EtapeDataList[12].LastGate.Type);

@@ -32,11 +32,13 @@ public static class Play
     /// <summary>The text of a key in the language the game loaded.</summary>
     public static string T(string key) { return Localization.Localize(key); }
 
-    /// <summary>The Tour menu of a player who took the first bronze team, its first tutorial closed.</summary>
+    /// <summary>The Tour menu of a player who took the first bronze team, its tutorials of the menu and of the stage list
+    /// played through, back on the team tab.</summary>
     public static void ToTour()
     {
         ToMainMenu();
-        Do("click LeagueBronze", "run 30", "click SelectTeamButton", "run 250", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15");
+        Do("click LeagueBronze", "run 30", "click SelectTeamButton", "run 250", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15",
+            "click StagesTab", "run 40", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15", "click TeamTab", "run 5");
     }
 
     /// <summary>The first tour stage started from the Tour menu (tutorials skipped), the race begun.</summary>

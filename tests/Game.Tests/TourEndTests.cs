@@ -44,13 +44,16 @@ public class TourEndTests
 
         string screen = Play.Do("show");
         CyclistData yellow = Data.CyclistDataList.OrderBy(c => c.TotalTime).First();
-        Assert.Contains("PodiumPanel/YellowRiderName: " + yellow.FullName, screen);
-        Assert.Contains("PodiumPanel/WinningTeamName: " + Data.TeamDataDictionary.Values.OrderBy(t => t.TotalTime()).First().FullName, screen);
+        Assert.Contains("PodiumContainer/YellowRiderName: " + yellow.FullName, screen);
+        Assert.Contains("PodiumContainer/WinningTeamName: " + Data.TeamDataDictionary.Values.OrderBy(t => t.TotalTime()).First().FullName, screen);
 
         Play.Do("click FinalStatsButton", "run 60", "click PodiumToggle", "run 30");
-        Assert.Contains("RankingPodium/Place1Name: " + yellow.FullName, Play.Do("show"));
+        screen = Play.Do("show");
+        Assert.Contains("RankingPodium/Place1Name: " + yellow.FullName, screen);
+        Assert.DoesNotContain("YellowRiderName", screen);
         Play.Do("click BackButton", "click EndOfTourButton", "run 30");
-        Assert.Contains("ChallengesPanel/ObjectivesSub/Grid/ObjectiveItem/ObjectiveName: " + TourObjectivesManager.Instance.TourObjectives[0].LocalizationID, Play.Do("show"));
+        screen = Play.Do("show");
+        Assert.All(TourObjectivesManager.Instance.TourObjectives, o => Assert.Contains("ChallengesPanel/ObjectivesSub/Grid/ObjectiveItem/ObjectiveName: " + o.LocalizationID, screen));
 
         Play.Do("click MainMenuButton", "run 250");
         Assert.Equal("OutTour", Play.Scene);

@@ -56,7 +56,8 @@ public class TourMenuTests
     public void BuyingABikeLevelCostsItsPriceAndIsKeptForTheNextRun()
     {
         Play.ToTour();
-        Play.Do("click BikesTab", "run 20", "click TestAddMoneyButton", "click WHEEL", "run 40", "click BuyButton", "run 5", "click ConfirmBuyButton", "run 60");
+        Data.Player.Money = 10000;
+        Play.Do("click BikesTab", "run 20", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15", "click WHEEL", "run 40", "click BuyButton", "run 5", "click ConfirmBuyButton", "run 60");
         Assert.Equal(10000 - 600, Data.Player.Money);
         Assert.Equal(2, Data.Bike.GetCurrentLevel(BikePartType.WHEEL));
 
@@ -70,8 +71,8 @@ public class TourMenuTests
     public void TheFullUpgradeBuysEveryRemainingLevelAtOnce()
     {
         Play.ToTour();
-        Play.Do("click BikesTab", "run 20");
-        for (int i = 0; i < 6; i++) Play.Do("click TestAddMoneyButton");
+        Play.Do("click BikesTab", "run 20", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15");
+        Data.Player.Money = 60000;
         int price = Data.Bike.GetFullUpgradeValue();
         Play.Do("click FullUpgradeButton", "run 5", "click Yes", "run 60");
         Assert.Equal(60000 - price, Data.Player.Money);
@@ -82,7 +83,7 @@ public class TourMenuTests
     public void WithoutTheMoneyABikeLevelAsksToGetMoreAndBuysNothing()
     {
         Play.ToTour();
-        Play.Do("click BikesTab", "run 20", "click FRAME", "run 40", "click BuyButton", "run 5");
+        Play.Do("click BikesTab", "run 20", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15", "click FRAME", "run 40", "click BuyButton", "run 5");
         Assert.Contains("ConfirmationPopup/LabelTitle: " + Play.T("ID_NOT_ENOUGH_MONEY"), Play.Do("show"));
         Play.Do("click No");
         Assert.Equal(1, Data.Bike.GetCurrentLevel(BikePartType.FRAME));
@@ -103,6 +104,7 @@ public class TourMenuTests
         Assert.Contains("EtapeDetails/stageLabel: " + Play.T("ID_ETAPE_DETAILS_STAGE") + " 1", screen);
         Assert.Contains("GateCell/Name: Sprint 1", screen);
         Assert.Contains("GateCell/Name: Cote 1", screen);
+        Assert.Contains("GateCell/Name: City 2", screen);
         Assert.Contains("EtapeDetails/greenPoints: 70", screen);
         Assert.Contains("EtapeDetails/redPoints: 1", screen);
     }
@@ -111,7 +113,8 @@ public class TourMenuTests
     public void AnAchievedChallengeIsClaimedForItsReward()
     {
         Play.ToTour();
-        Play.Do("click BikesTab", "run 20", "click TestAddMoneyButton", "click WHEEL", "run 40", "click BuyButton", "run 5", "click ConfirmBuyButton", "run 60");
+        Data.Player.Money = 10000;
+        Play.Do("click BikesTab", "run 20", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15", "click WHEEL", "run 40", "click BuyButton", "run 5", "click ConfirmBuyButton", "run 60");
         Assert.Contains("NotificationManager/Notification: " + Play.T("ID_CHALLENGE_UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_2"), Play.Do("show"));
 
         Play.Do("click ChallengesTab", "run 60", "click Arrow", "run 60", "click ClaimButton", "run 150");
@@ -128,7 +131,7 @@ public class TourMenuTests
     public void TheObjectivesTabListsTheTourObjectivesAndPaysAnAchievedOneOnce()
     {
         Play.ToTour();
-        Play.Do("click ChallengesTab", "run 30", "click ObjectivesButton", "run 10");
+        Play.Do("click ChallengesTab", "run 30", "click ObjectivesButton", "run 10", "click ChallengesButton", "run 30", "click ObjectivesButton", "run 10");
         string screen = Play.Do("show");
         var objectives = TourObjectivesManager.Instance.TourObjectives;
         Assert.Equal(5, objectives.Count);
@@ -170,9 +173,12 @@ public class TourMenuTests
     public void TheFirstTourTutorialTalksAboutChallengesOnce()
     {
         Play.ToMainMenu();
-        Play.Do("click LeagueBronze", "run 30", "click SelectTeamButton", "run 250");
-        Assert.Contains(Play.T("ID_TUTORIAL_OUTGAME_1_TEXT_6"), Play.Do("show"));
-        Play.Do("press InfoBoxWindow", "run 15");
+        Play.Do("click LeagueBronze", "run 30", "click SelectTeamButton", "run 250", "click StagesTab", "run 30");
+        string screen = Play.Do("show");
+        Assert.Contains(Play.T("ID_TUTORIAL_OUTGAME_1_TEXT_6"), screen);
+        Assert.EndsWith("buttons: InfoBoxWindow", screen);
+        Assert.False(Object.FindObjectOfType<TeamOverviewPanel>().StagesToggle.value);
+        Play.Do("press InfoBoxWindow", "run 30");
         Assert.Contains(Play.T("ID_TUTORIAL_OUTGAME_1_TEXT_7"), Play.Do("show"));
         Play.Do("press InfoBoxWindow", "run 15");
         Assert.True(DataLoader.HasSavedData("TutorialOutTour2"));
@@ -198,10 +204,16 @@ public class TourMenuTests
     }
 
     [Fact]
-    public void BackGoesToTheMainMenu()
+    public void TheBackKeyGoesToTheMainMenuAndClosesTheBikePopupFirst()
     {
         Play.ToTour();
-        Play.Do("click BackButton", "run 250");
+        Play.Do("key Escape", "run 250");
         Assert.Equal("OutTour", Play.Scene);
+
+        Play.Do("click LeagueBronze", "run 250");
+        Data.Player.Money = 10000;
+        Play.Do("click BikesTab", "run 20", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15", "click WHEEL", "run 40", "click BuyButton", "run 5", "key Escape", "run 5");
+        Assert.DoesNotContain("ConfirmBuyButton", Play.Do("show"));
+        Assert.Equal("Tour", Play.Scene);
     }
 }

@@ -28,6 +28,7 @@ public class TutorialTests
         AssertShows("ID_TUTORIAL_1_TEXT_1");
         Do("press InfoBox");
         AssertShows("ID_TUTORIAL_1_TEXT_2");
+        Assert.Contains("CyclistBox(Clone)/NameLabel: Rider 1-1", Play.Do("show"));
         Do("click Rider 1-1", "click FastPaceButton");
         AssertShows("ID_TUTORIAL_1_TEXT_3");
         Do("click Rider 1-1", "click RideAlongButton");
