@@ -31,20 +31,19 @@ public class Cover : MonoBehaviour
     bool Covers(GameObject target)
     {
         return !Under(target, gameObject) && Over.Exists(o => Under(target, o)) && !Open.Exists(o => Under(target, o))
-            && !OpenNamed.Exists(name => Named(target, name));
-    }
-
-    static bool Named(GameObject target, string name)
-    {
-        for (Transform t = target.transform; t != null; t = t.parent)
-            if (t.name == name) return true;
-        return false;
+            && !OpenNamed.Exists(name => Under(target, t => t.name == name));
     }
 
     static bool Under(GameObject target, GameObject o)
     {
+        return Under(target, t => t.gameObject == o);
+    }
+
+    /// <summary>Whether target or one of its parents is a match.</summary>
+    static bool Under(GameObject target, System.Predicate<Transform> match)
+    {
         for (Transform t = target.transform; t != null; t = t.parent)
-            if (t.gameObject == o) return true;
+            if (match(t)) return true;
         return false;
     }
 }

@@ -41,6 +41,12 @@ public static class Play
             "click StagesTab", "run 40", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15", "click TeamTab", "run 5");
     }
 
+    /// <summary>The Tour menu's Bikes tab, its first-time tutorial played through.</summary>
+    public static void ToBikes()
+    {
+        Do("click BikesTab", "run 20", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15");
+    }
+
     /// <summary>The first tour stage started from the Tour menu (tutorials skipped), the race begun.</summary>
     public static void ToRace()
     {

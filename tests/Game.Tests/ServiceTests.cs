@@ -54,7 +54,9 @@ public class ServiceTests
         Assert.True(FlurryStatistics.Instance.IAPBought);
         Assert.Contains("\"Money\":\"5000\"", DataLoader.LoadData("PlayerInfo"));
 
-        Play.Do("click BackButton", "run 5", "click BikesTab", "run 20", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15", "click WHEEL", "run 40", "click BuyButton", "run 5", "click ConfirmBuyButton", "run 60");
+        Play.Do("click BackButton", "run 5");
+        Play.ToBikes();
+        Play.Do("click WHEEL", "run 40", "click BuyButton", "run 5", "click ConfirmBuyButton", "run 60");
         Assert.Equal("wheel_2", FlurryStatistics.Instance.FirstUpgardeAfterIAP);
         Assert.False(FlurryStatistics.Instance.IAPBought);
     }

@@ -57,7 +57,8 @@ public class TourMenuTests
     {
         Play.ToTour();
         Data.Player.Money = 10000;
-        Play.Do("click BikesTab", "run 20", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15", "click WHEEL", "run 40", "click BuyButton", "run 5", "click ConfirmBuyButton", "run 60");
+        Play.ToBikes();
+        Play.Do("click WHEEL", "run 40", "click BuyButton", "run 5", "click ConfirmBuyButton", "run 60");
         Assert.Equal(10000 - 600, Data.Player.Money);
         Assert.Equal(2, Data.Bike.GetCurrentLevel(BikePartType.WHEEL));
 
@@ -71,7 +72,7 @@ public class TourMenuTests
     public void TheFullUpgradeBuysEveryRemainingLevelAtOnce()
     {
         Play.ToTour();
-        Play.Do("click BikesTab", "run 20", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15");
+        Play.ToBikes();
         Data.Player.Money = 60000;
         int price = Data.Bike.GetFullUpgradeValue();
         Play.Do("click FullUpgradeButton", "run 5", "click Yes", "run 60");
@@ -83,7 +84,8 @@ public class TourMenuTests
     public void WithoutTheMoneyABikeLevelAsksToGetMoreAndBuysNothing()
     {
         Play.ToTour();
-        Play.Do("click BikesTab", "run 20", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15", "click FRAME", "run 40", "click BuyButton", "run 5");
+        Play.ToBikes();
+        Play.Do("click FRAME", "run 40", "click BuyButton", "run 5");
         Assert.Contains("ConfirmationPopup/LabelTitle: " + Play.T("ID_NOT_ENOUGH_MONEY"), Play.Do("show"));
         Play.Do("click No");
         Assert.Equal(1, Data.Bike.GetCurrentLevel(BikePartType.FRAME));
@@ -114,7 +116,8 @@ public class TourMenuTests
     {
         Play.ToTour();
         Data.Player.Money = 10000;
-        Play.Do("click BikesTab", "run 20", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15", "click WHEEL", "run 40", "click BuyButton", "run 5", "click ConfirmBuyButton", "run 60");
+        Play.ToBikes();
+        Play.Do("click WHEEL", "run 40", "click BuyButton", "run 5", "click ConfirmBuyButton", "run 60");
         Assert.Contains("NotificationManager/Notification: " + Play.T("ID_CHALLENGE_UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_2"), Play.Do("show"));
 
         Play.Do("click ChallengesTab", "run 60", "click Arrow", "run 60", "click ClaimButton", "run 150");
@@ -212,7 +215,8 @@ public class TourMenuTests
 
         Play.Do("click LeagueBronze", "run 250");
         Data.Player.Money = 10000;
-        Play.Do("click BikesTab", "run 20", "press InfoBoxWindow", "run 15", "press InfoBoxWindow", "run 15", "click WHEEL", "run 40", "click BuyButton", "run 5", "key Escape", "run 5");
+        Play.ToBikes();
+        Play.Do("click WHEEL", "run 40", "click BuyButton", "run 5", "key Escape", "run 5");
         Assert.DoesNotContain("ConfirmBuyButton", Play.Do("show"));
         Assert.Equal("Tour", Play.Scene);
     }
