@@ -67,6 +67,8 @@ public static partial class Scenes
         Button(etapes.EnergyPopup, "AssignButton", scroll, "AssignClicked");
         Button(etapes.EnergyPopup, "StartAnywayButton", scroll, "StartClicked");
         etapes.EnergyPopup.SetActive(false);
+        etapes.LeftArrow = Child(overview.EtapesPanel.gameObject, "LeftArrow");
+        etapes.RightArrow = Child(overview.EtapesPanel.gameObject, "RightArrow");
         GameObject card = Prefab("EtapeCard");
         EtapePanel panel = card.AddComponent<EtapePanel>();
         panel.GameCenterButton = Add<UIButton>(card, "GameCenterButton");

@@ -31,7 +31,7 @@ public class HelpController : Singleton<HelpController>
             HidePanel();
     }
 
-    public void ShowPanel(int index, bool openedByClick = true)
+    public void ShowPanel(int index, bool openedByClick = false)
     {
         Player player = GameDataManager.Instance.Player;
         if (!openedByClick)

@@ -15,7 +15,10 @@ public class ShopPanel : MonoBehaviour
     public void LoadShop()
     {
         foreach (GameObject row in rows.Keys)
+        {
+            row.SetActive(false);
             Destroy(row);
+        }
         rows.Clear();
         foreach (string product in Singleton<InAppManager>.Instance.Products)
         {

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -30,10 +31,18 @@ public class ServiceTests
         Play.ToMainMenu();
         Play.Do("click ShopButton", "run 5");
         Assert.DoesNotContain(Play.T("SHOP_FAIL_DESCRIPTION"), Play.Do("show"));
+        Vector3[] rows = RowPositions();
+        Play.Do("click BackButton", "run 5", "click ShopButton", "run 5");
+        Assert.Equal(rows, RowPositions());
         Play.Do("click " + Play.T("ID_SHOP_COINS_PACK_2"), "run 5");
         Assert.Contains("NotificationManager/Notification: " + Play.T("SHOP_FAIL_TITLE") + " / " + Play.T("SHOP_FAIL_DESCRIPTION"), Play.Do("show"));
         Assert.Equal(0, GameDataManager.Instance.Player.Money);
         Assert.Equal(0, FlurryStatistics.Instance.InAppBoughtCount);
+    }
+
+    static Vector3[] RowPositions()
+    {
+        return Object.FindObjectOfType<ShopPanel>().Grid.transform.Cast<Transform>().Select(row => row.localPosition).ToArray();
     }
 
     [Fact]

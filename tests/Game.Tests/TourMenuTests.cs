@@ -46,6 +46,9 @@ public class TourMenuTests
         string screen = Play.Do("show");
         Assert.Contains("RiderDetailPopup/NameLabel: Rider 1-1", screen);
         Assert.Contains("RiderDetailPopup/EnergyLabel: 100%", screen);
+        Assert.DoesNotContain("HelpPage11", screen);
+        Play.Do("click HelpButton", "run 5");
+        Assert.Contains("Help/HelpPage11/Text: " + Play.T("ID_HELP_11"), Play.Do("show"));
 
         Play.Do("click CloseButton", "run 1");
         Assert.Null(GameObject.Find("RiderDetailPopup"));
@@ -101,6 +104,10 @@ public class TourMenuTests
         Assert.Equal(25, cards.Count);
         Assert.Equal("bruk", cards.Single(c => c.EtapeId == 9).EtapeTypeIcon.spriteName);
         Assert.Equal("clock", cards.Single(c => c.EtapeId == 24).EtapeTypeIcon.spriteName);
+        Assert.DoesNotContain("LeftArrow", Play.Do("show"));
+        Play.Do("press RightArrow", "run 30", "press RightArrow", "run 30");
+        Assert.Contains("buttons: HelpButton, ShopButton, BackButton, TeamTab, BikesTab, StagesTab, RankingTab, ChallengesTab, LeftArrow, RightArrow", Play.Do("show"));
+        Play.Do("press LeftArrow", "run 30", "press LeftArrow", "run 30");
         Play.Do("click StageDetailsButton", "run 60");
         string screen = Play.Do("show");
         Assert.Contains("EtapeDetails/stageLabel: " + Play.T("ID_ETAPE_DETAILS_STAGE") + " 1", screen);
