@@ -70,6 +70,9 @@ public class AIDebugWindow : MonoBehaviour
         catch (FormatException)
         {
         }
+        catch (OverflowException)
+        {
+        }
         
         if (this.Input.value == string.Empty)
         {

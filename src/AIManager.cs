@@ -285,9 +285,9 @@ public class AIManager: Singleton<AIManager>
             case AIObjectiveType.BE_TOP_FIVE_YELLOW_JERSEY:
             {
                 index = helper.GetYellowIndex(c);
-                // Index below 1 gives Math.Min(4, index - 1), which is negative: index 0 gives -1.
-                // Any other index gives fixed rank 2.
-                rivalIndex = index < 1 ? Math.Min(4, index - 1) : 2;
+                // A rider behind the leader takes the rider just ahead, at most fifth place: index 3
+                // gives 2, index 9 gives 4. The leader takes fixed rank 2.
+                rivalIndex = index >= 1 ? Math.Min(4, index - 1) : 2;
                 result = helper.GetYellowJersey(rivalIndex);
             }
             break;
@@ -297,7 +297,7 @@ public class AIManager: Singleton<AIManager>
                 if (helper.GetPolkaJersey(0).VirtualPolkaPoints > 0)
                 {
                     index = helper.GetPolkaIndex(c);
-                    rivalIndex = index < 1 ? Math.Min(4, index - 1) : 2;
+                    rivalIndex = index >= 1 ? Math.Min(4, index - 1) : 2;
                     result = helper.GetPolkaJersey(rivalIndex);
                 }
                 else
@@ -316,7 +316,7 @@ public class AIManager: Singleton<AIManager>
                 if (helper.GetGreenJersey(0).VirtualGreenPoints > 0)
                 {
                     index = helper.GetGreenIndex(c);
-                    rivalIndex = index < 1 ? Math.Min(4, index - 1) : 2;
+                    rivalIndex = index >= 1 ? Math.Min(4, index - 1) : 2;
                     result = helper.GetGreenJersey(rivalIndex);
                 }
                 else
@@ -383,9 +383,9 @@ public class AIManager: Singleton<AIManager>
             case AIObjectiveType.BE_TOP_50_YELLOW_JERSEY:
             {
                 index = helper.GetYellowIndex(c);
-                // Index below 5 gives index - 1, the rider just ahead: index 3 gives 2. Any other
-                // index gives fixed rank 6.
-                rivalIndex = index < 5 ? Math.Min(49, index - 1) : 6;
+                // From index 5 on, the rider just ahead, at most 50th place: index 7 gives 6, index
+                // 80 gives 49. A rider in the top five takes fixed rank 6.
+                rivalIndex = index >= 5 ? Math.Min(49, index - 1) : 6;
                 result = helper.GetYellowJersey(rivalIndex);
             }
             break;
@@ -395,7 +395,7 @@ public class AIManager: Singleton<AIManager>
                 if (helper.GetPolkaJersey(0).VirtualPolkaPoints > 0)
                 {
                     index = helper.GetPolkaIndex(c);
-                    rivalIndex = index < 5 ? Math.Min(49, index - 1) : 6;
+                    rivalIndex = index >= 5 ? Math.Min(49, index - 1) : 6;
                     result = helper.GetPolkaJersey(rivalIndex);
                 }
                 else
@@ -414,7 +414,7 @@ public class AIManager: Singleton<AIManager>
                 if (helper.GetGreenJersey(0).VirtualGreenPoints > 0)
                 {
                     index = helper.GetGreenIndex(c);
-                    rivalIndex = index < 5 ? Math.Min(49, index - 1) : 6;
+                    rivalIndex = index >= 5 ? Math.Min(49, index - 1) : 6;
                     result = helper.GetGreenJersey(rivalIndex);
                 }
                 else

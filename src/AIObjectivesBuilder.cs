@@ -109,7 +109,7 @@ public static class AIObjectivesBuilder
                 // Same 3 in 100 roll as the other stage win objectives, drawn again on every
                 // validation.
                 objective.AddPreCondition(new AIPreCondition((c, o) => UnityEngine.Random.Range(0, 100) < 3));
-                objective.AddPreCondition(new AIPreCondition((c, o) => !statistics.CurrentEtapeMatches(c)));
+                objective.AddPreCondition(new AIPreCondition((c, o) => statistics.CurrentEtapeMatches(c)));
                 objective.AddPreCondition(new AIPreCondition((c, o) => !statistics.CurrentEtapeHasWinner()));
                 objective.AddPreCondition(new AIPreCondition((c, o) => statistics.IsPossibleToGetFirstPlace(c)));
                 break;

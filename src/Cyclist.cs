@@ -82,9 +82,9 @@ public abstract class Cyclist : MonoBehaviour, AIRival {
 			// Fallback chain: a rejected or null state gives way to fast pace, then the default
 			// state, then the always-possible state, so the getter never yields null after a set.
 			CyclistState newState = value ?? CyclistState.GetFastPaceIfPossible(this) ?? CyclistState.GetDefaultState(this) ?? CyclistState.GetAlwaysPossibleState(this);
-			// The old state has already had OnExitState called above even when this check fails
-			// and no new state is entered.
-			if (this._state != newState && newState.IsStatePossible(this)) {
+			// The old state has already had OnExitState called above, so it is entered again when
+			// it is the new state too; when this check fails no state is entered.
+			if (newState.IsStatePossible(this)) {
 				this._state = newState;
 				this._state.OnEnterState(this);
 

@@ -144,6 +144,7 @@ public class CyclistAction
     public void CorrelatedActionStarted(float cooldownTime = -1)
     {
         SetupCooldownTimer(cooldownTime);
+        CurrentActionCooldownTime = actionCooldownTimer;
     }
 
     /// <summary>

@@ -25,8 +25,7 @@ public class CyclistRepositionInPelotonState : CyclistState
         }
         else
         {
-            // Feasibility is checked with RIDE_ALONG, but ChooseAction then sets SLOW_PACE.
-            return IsActionPossible(cyclistReference, CyclistActionType.RIDE_ALONG);
+            return IsActionPossible(cyclistReference, CyclistActionType.SLOW_PACE);
         }
     }
 
@@ -81,6 +80,7 @@ public class CyclistRepositionInPelotonState : CyclistState
 
     public override void OnExitState()
     {
+        base.OnExitState();
     }
 
     /// <summary>

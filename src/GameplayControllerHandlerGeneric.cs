@@ -587,14 +587,14 @@ public class GameplayControllerHandlerGeneric
                 distanceMessage = ScriptableObject.CreateInstance<EtapeMessageData>();
                 distanceMessage.LocalizationTag = "ID_SPEECH_BOX_PLYR_SEVENTYFIVECENTETAPE";
             }
-            else if (Adapter.Map.SceneDistanceInKmOrMiles(Adapter.Map.GetTileDistance(i)) > Helpers.KilometersInMilesIfNecessary(Adapter.Map.EtapeData.DistanceKM) - 10f
-                && Adapter.Map.SceneDistanceInKmOrMiles(Adapter.Map.GetTileDistance(i + 1)) < Helpers.KilometersInMilesIfNecessary(Adapter.Map.EtapeData.DistanceKM) - 10f)
+            else if (Adapter.Map.SceneDistanceInKmOrMiles(Adapter.Map.GetTileDistance(i)) < Helpers.KilometersInMilesIfNecessary(Adapter.Map.EtapeData.DistanceKM) - 10f
+                && Adapter.Map.SceneDistanceInKmOrMiles(Adapter.Map.GetTileDistance(i + 1)) >= Helpers.KilometersInMilesIfNecessary(Adapter.Map.EtapeData.DistanceKM) - 10f)
             {
                 distanceMessage = ScriptableObject.CreateInstance<EtapeMessageData>();
                 distanceMessage.LocalizationTag = "ID_SPEECH_BOX_ALL_FINAL10KMETAPE";
             }
-            else if (Adapter.Map.SceneDistanceInKmOrMiles(Adapter.Map.GetTileDistance(i)) > Helpers.KilometersInMilesIfNecessary(Adapter.Map.EtapeData.DistanceKM) - 1f
-                && Adapter.Map.SceneDistanceInKmOrMiles(Adapter.Map.GetTileDistance(i + 1)) < Helpers.KilometersInMilesIfNecessary(Adapter.Map.EtapeData.DistanceKM) - 1f)
+            else if (Adapter.Map.SceneDistanceInKmOrMiles(Adapter.Map.GetTileDistance(i)) < Helpers.KilometersInMilesIfNecessary(Adapter.Map.EtapeData.DistanceKM) - 1f
+                && Adapter.Map.SceneDistanceInKmOrMiles(Adapter.Map.GetTileDistance(i + 1)) >= Helpers.KilometersInMilesIfNecessary(Adapter.Map.EtapeData.DistanceKM) - 1f)
             {
                 distanceMessage = ScriptableObject.CreateInstance<EtapeMessageData>();
                 distanceMessage.LocalizationTag = "ID_SPEECH_BOX_ALL_FINALKMETAPE";

@@ -591,6 +591,7 @@ public static class MapBuilder
                 {
                     case 4:
                     case 5:
+                    case 7:
 						rightElementSprite.transform.localPosition = new Vector3(MapHelpers.PixelCoordToSceneCoord(-MapBuilder.ROAD_ELEMENT_WIDTH * currentTile), MapHelpers.PixelCoordToSceneCoord(-currentHeight + 768 + 204.8f), MAP_LAYER_ORDER_RANDOM_ELEMENTS_ON_RIGHT_SIDE);
                         break;
                     default:

@@ -98,7 +98,7 @@ public static class MapHelpers
             {
                 choosenLane = curLaneMinusZeroZeroZeroOne;
             }
-            else if (blockedLanes[curLane] < pushCuriosity)
+            else if (blockedLanes[curLane] == 0)
             {
                 choosenLane = curLane;
             }
@@ -116,7 +116,7 @@ public static class MapHelpers
             {
                 choosenLane = curLanePlusZeroZeroZeroOne;
             }
-            else if (blockedLanes[curLane] < pushCuriosity)
+            else if (blockedLanes[curLane] == 0)
             {
                 choosenLane = curLane;
             }

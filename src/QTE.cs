@@ -225,8 +225,6 @@ public class QTE
 		// Distance of the indicator past centre toward the tapped side; a tap is valid only beyond
 		// half of RectangleDefaultAreaSize on that side.
 		if (State != QteState.QTE_STATE_STOPPED) {
-			// Has Started!
-			IsStarted = true;
 			TappedButton = isFromLeftButton ? ButtonTapped.LEFT : ButtonTapped.RIGHT;
 			// Game logic
 			tapPrecisionRect = isFromLeftButton ? -GameplayUI.Instance.QTEUI.Indicator.transform.localPosition.x : GameplayUI.Instance.QTEUI.Indicator.transform.localPosition.x;
@@ -251,8 +249,9 @@ public class QTE
 					}
 				}
 				// In top gear every further multiple of 20 taps gives another GearUp; the modulo
-				// is safe only because gear 10 needs a nonzero count.
-				if (CurrentGear + 1 >= GEAR_NUM && TapCount%TAPS_NEEDED_FOR_GEAR[CurrentGear] == 0)
+				// is safe only because gear 10 needs a nonzero count. The tap that reaches top gear
+				// has had its GearUp above.
+				if (CurrentGear + 1 >= GEAR_NUM && TapCount > TAPS_NEEDED_FOR_GEAR[CurrentGear] && TapCount%TAPS_NEEDED_FOR_GEAR[CurrentGear] == 0)
 				{
 					GearUp();
 				}
@@ -295,8 +294,10 @@ public class QTE
 					}
 				}
 			}
+			// Has Started! Set after the checks, so the first tap's miss is not counted.
+			IsStarted = true;
 			// New precision values = moving average
-			float lts = LastTapsPrecision/LastTapsCount;
+			float lts = LastTapsPrecision;
 			LastTapsPrecision = (lts * (LastTapsCount-1) + speedLossModifier)/LastTapsCount;
 			
 			// Control impulse taps from player!

@@ -330,6 +330,9 @@ public class RankingList : MonoBehaviour {
 			foreach (Team team in teams) {
 				if (team.data.TeamId != Singleton<GameDataManager>.Instance.Player.Team.TeamId) {
 					List<int> indexes = FindCyclistsIndexInsideGate(team, gate);
+					// The extra riders follow the team's third rider, so a team whose three riders
+					// have not all reached the gate gets none.
+					if (indexes.Count < 3) continue;
 					// Mirrors the gap past the team's third rider. Example: times 100, 110 and 130
 					// place the extra riders at 160 (130 + 30) and 150 (130 + 20).
 					float distanceToRider1 = gate.CyclistsTime[indexes[2]] + (gate.CyclistsTime[indexes[2]] - gate.CyclistsTime[indexes[0]]);

@@ -53,7 +53,7 @@ public class Team
 		InactiveCyclists[0].VirtualTotalTime = sortedCyclists[2].VirtualTotalTime + (sortedCyclists[2].VirtualTotalTime - sortedCyclists[0].VirtualTotalTime);
 		InactiveCyclists[1].VirtualTotalTime = sortedCyclists[2].VirtualTotalTime + (sortedCyclists[2].VirtualTotalTime - sortedCyclists[1].VirtualTotalTime);
 		
-		InactiveCyclists[0].FakePosX = sortedCyclists[2].Position.x - (sortedCyclists[2].Position.x - sortedCyclists[0].Position.x);
-		InactiveCyclists[1].FakePosX = sortedCyclists[2].Position.x - (sortedCyclists[2].Position.x - sortedCyclists[1].Position.x);
+		InactiveCyclists[0].FakePosX = sortedCyclists[2].Position.x - (sortedCyclists[0].Position.x - sortedCyclists[2].Position.x);
+		InactiveCyclists[1].FakePosX = sortedCyclists[2].Position.x - (sortedCyclists[1].Position.x - sortedCyclists[2].Position.x);
 	}
 }

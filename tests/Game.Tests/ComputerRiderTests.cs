@@ -31,6 +31,21 @@ public class ComputerRiderTests
     }
 
     [Fact]
+    public void TheMountainsLeaderAimingAtTheTopFiveTakesARivalFromTheRanking()
+    {
+        Play.ToStage(5, () =>
+        {
+            CyclistData climber = GameDataManager.Instance.CyclistDataList.First(c => c.FullName == "Rider 2-3");
+            climber.PolkaPoints = 100;
+            DataSaver.SaveCyclist(climber);
+        });
+        Play.Do("click AIDebugButton", "type AIDebugInput Rider 2-3", "run 600");
+        string screen = Play.Do("show");
+        Assert.Contains("AIDebugWindow/LabelObjective: " + AIObjectiveType.BE_TOP_FIVE_POLKA_JERSEY, screen);
+        Assert.Matches("AIDebugWindow/LabelRival: \\[\\d{3}\\] Rider ", screen);
+    }
+
+    [Fact]
     public void TheDebugWindowShowsTheChosenRidersObjectiveAndNetwork()
     {
         Play.ToRace();

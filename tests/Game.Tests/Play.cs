@@ -54,10 +54,12 @@ public static class Play
         Do("click StagesTab", "run 40", "click 5/StageStartButton", "run 5", "click Yes", "run 250", "click StartRaceButton", "run 30");
     }
 
-    /// <summary>A tour stage started from the Tour menu of a player who has come to it (tutorials skipped).</summary>
-    public static void ToStage(int etapeId)
+    /// <summary>A tour stage started from the Tour menu of a player who has come to it (tutorials skipped); setup
+    /// changes the saved tour before the game is started again.</summary>
+    public static void ToStage(int etapeId, System.Action setup = null)
     {
         ToTour();
+        if (setup != null) setup();
         Player player = GameDataManager.Instance.Player;
         player.CurrentEtapeId = etapeId;
         player.TutorialSkipped = true;

@@ -25,10 +25,14 @@ public class RaceTests
         CyclistPlayer sprinter = (CyclistPlayer)Rider("Rider 1-2");
         Assert.IsType<CyclistSprintState>(sprinter.State);
         Assert.NotNull(GameObject.Find("QTE/MainPanel"));
-        for (int i = 0; i < 20; i++) Play.Do("click QTERight", "click QTELeft");
+        Play.Do("click QTERight");
         Assert.True(sprinter.QTE.IsStarted);
+        Assert.Equal(0, sprinter.QTE.FailsInARow);
+        for (int i = 0; i < 20; i++) Play.Do("click QTERight", "click QTELeft");
 
-        Play.Do("run 2500");
+        var messages = new System.Collections.Generic.HashSet<string>();
+        for (int i = 0; i < 84; i++) messages.Add(Play.Do("run 30", "show"));
+        Assert.Contains(messages, screen => screen.Contains("InfoBoxMessageLabel: " + Play.T("ID_SPEECH_BOX_ALL_FINAL10KMETAPE")));
         Assert.True(GameplayController.Instance.EtapeFinished);
         Assert.NotNull(GameObject.Find("EndRankingPanel"));
         EtapeData stage = Data.EtapeDataList[4];
