@@ -302,9 +302,8 @@ public class BikeData : ScriptableObject
 
     {
 
-        // Stops only once the index reaches Count, so it can step one past the last part;
-        // updateStatuses then leaves stats unchanged.
-        if (_currentLevel[(int)part] >= _parts[(int)part].Count)
+        // Stops at the last part, so the index never steps past it.
+        if (_currentLevel[(int)part] >= _parts[(int)part].Count - 1)
 
         {
 
@@ -350,6 +349,7 @@ public class BikeData : ScriptableObject
         _stamina = MAX_STAMINA;
         _cardio = MAX_CARDIO;
         _strenght = MAX_STRENGHT;
+        _total = MAX_TOTAL;
 
         CheckBikeRelatedChallenges();
     }

@@ -381,7 +381,9 @@ public class BikesUpgradePanel : MonoBehaviour, ConfirmationPopupDelegate {
 	{
 		UpdateGreenBars( _currentPart );
 		PanelSelectedInfo.gameObject.SetActive(true);
-		_state = BikesUpgradePanelState.IDLE;
+		// A tap that already opened a confirmation keeps waiting for its answer.
+		if(_state == BikesUpgradePanelState.ANIMATING_LINES || _state == BikesUpgradePanelState.BLINKING_PANEL)
+			_state = BikesUpgradePanelState.IDLE;
 	}	
 	
 	public void ClosePanelSelected( GameObject button )

@@ -216,7 +216,7 @@ public class ChallengeManager : Singleton<ChallengeManager>
 			{
 				Singleton<ChallengeManager>.Instance.AchieveChallenge(ChallengeType.LEAD_POLKA_RANKING_WITH_MORE_THAN_25_POINTS_ADVANCE);
 			}
-			if (cyclistData.PolkaPoints >= secondPolka.PolkaPoints + 55)
+			if (cyclistData.PolkaPoints >= secondPolka.PolkaPoints + 50)
 			{
 				Singleton<ChallengeManager>.Instance.AchieveChallenge(ChallengeType.LEAD_POLKA_RANKING_WITH_MORE_THAN_50_POINTS_ADVANCE);
 			}
@@ -799,8 +799,8 @@ public class ChallengeManager : Singleton<ChallengeManager>
 			jerseyTop3Count += ((yellowIndex < 3 || (polkaIndex < 3 && cyclistsData.PolkaPoints > 0) || (greenIndex < 3 && cyclistsData.GreenPoints > 0) || whiteIndex < 3) ? 1 : 0);
 			stageRanks.Add(stageIndex);
 			bestYellowIndex = ((bestYellowIndex > yellowIndex) ? yellowIndex : bestYellowIndex);
-			bestGreenIndex = ((bestGreenIndex > yellowIndex) ? greenIndex : bestGreenIndex);
-			bestPolkaIndex = ((bestPolkaIndex > yellowIndex) ? polkaIndex : bestPolkaIndex);
+			bestGreenIndex = ((bestGreenIndex > greenIndex) ? greenIndex : bestGreenIndex);
+			bestPolkaIndex = ((bestPolkaIndex > polkaIndex) ? polkaIndex : bestPolkaIndex);
 			// The per-cyclist checks run inside this loop, so the shared counters such as the
 			// sprint finish counts can rise once per teammate in a single stage.
 			Singleton<ChallengeManager>.Instance.CheckChallengesRelatedToFinishingStage(cyclistsData, yellowIndex, polkaIndex, greenIndex, whiteIndex, stageIndex);
@@ -872,7 +872,7 @@ public class ChallengeManager : Singleton<ChallengeManager>
 			{
 				// The crossing cyclist is excluded. Two other scoring teammates plus this one
 				// makes the three in the challenge name.
-				teammatesWithPoints += ((cyclistsData.CyclistId != cyclist.data.CyclistId && gateData.Ranking.Contains(cyclistsData.CyclistId) && Singleton<StatisticsHelper>.Instance.PolkaPointForGate(gateData.EtapeData, gateData, gateData.Ranking.IndexOf(cyclistsData.CyclistId)) >= 0) ? 1 : 0);
+				teammatesWithPoints += ((cyclistsData.CyclistId != cyclist.data.CyclistId && gateData.Ranking.Contains(cyclistsData.CyclistId) && Singleton<StatisticsHelper>.Instance.PolkaPointForGate(gateData.EtapeData, gateData, gateData.Ranking.IndexOf(cyclistsData.CyclistId) + 1) > 0) ? 1 : 0);
 			}
 		}
 		if (teammatesWithPoints >= 2)

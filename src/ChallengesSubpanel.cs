@@ -55,6 +55,7 @@ public class ChallengesSubpanel : MonoBehaviour
             ForceUpdate = false;
             LastTimeChallengesUpdated = Time.realtimeSinceStartup;
             cellsNeedsRecreation = true;
+            StopAllCoroutines();
             StartCoroutine(PopulateList());
         }
 
@@ -90,6 +91,7 @@ public class ChallengesSubpanel : MonoBehaviour
         {
             ForceUpdate = false;
             LastTimeChallengesUpdated = Time.realtimeSinceStartup;
+            StopAllCoroutines();
             StartCoroutine(PopulateList());
         }
     }
@@ -188,8 +190,7 @@ public class ChallengesSubpanel : MonoBehaviour
         {
             int achievedNumber = currentChallanges.FindAll(c => c.IsPlayerChallenge ? c.IsAchieved() : c.IsAchieved(CurrentTeam.TeamId)).Count;
 
-            // With no matching challenges this divides zero by zero, so the value is NaN.
-            ProgressBar.value = (float)achievedNumber / (float)currentChallanges.Count;
+            ProgressBar.value = currentChallanges.Count > 0 ? (float)achievedNumber / (float)currentChallanges.Count : 0f;
             ProgressBarLabel.text = achievedNumber + "/" + currentChallanges.Count + " " + Localization.Localize("ID_CHALLENGES_COMPLETED").ToUpper();
         }
 

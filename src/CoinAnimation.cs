@@ -50,12 +50,12 @@ public class CoinAnimation : MonoBehaviour
         // Value per flying coin grows in steps of 50 for every 500 coins; 1200 coins gives a
         // factor of 150 and 8 coins.
         moneyFactor = (coinAmount / 500 + 1) * 50;
-        coinAmount = coinAmount / moneyFactor;
+        coinAmount = Mathf.Max(1, coinAmount / moneyFactor);
         
         for (int i = 0; i < coinAmount; i++)
         {
-            // The last coin carries whatever is left, so rounding never loses money. If the amount
-            // is below the factor, no coin flies and nothing is added.
+            // The last coin carries whatever is left, so rounding never loses money. An amount
+            // below the factor flies as one coin.
             if (i == coinAmount - 1)
                 moneyFactor = collectedCoins;
 

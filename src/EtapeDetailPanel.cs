@@ -72,8 +72,7 @@ public class EtapeDetailPanel : MonoBehaviour
 		}
 		
 		info.Add("stages_played_till_first_time",Singleton<FlurryStatistics>.Instance.VisitedPanels[28].ToString());
-		// Unlike the branch above, this reads Player without a null check.
-		info.Add("watched_stage_tour_ID","tour" + Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory.ToString()[0] + "stage"+(etapeId-4));
+		info.Add("watched_stage_tour_ID", Singleton<GameDataManager>.Instance.Player != null ? "tour" + Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory.ToString()[0] + "stage"+(etapeId-4) : "0");
 		FlurryHelper.LogEvent("nav_stage_details", info);
 		
 		// Stored before isLoaded is set so Update charges time to this stage.
@@ -152,7 +151,7 @@ public class EtapeDetailPanel : MonoBehaviour
 			// Data uses 1..7 with 7 for Sunday; DayOfWeek uses 0 for Sunday, so 7 maps to 0. Zero
 			// means no day and leaves the label unchanged.
 			DayOfWeek dow = (DayOfWeek)((data.DayOfTheWeek != 7) ? data.DayOfTheWeek : 0);
-				dayLabel.text = Localization.instance.Get("ID_" + DateTimeFormatInfo.CurrentInfo.GetDayName(dow).ToUpper());
+				dayLabel.text = Localization.instance.Get("ID_" + info2.GetDayName(dow).ToUpper());
 		}
 		
 		if (data.Month != 0)

@@ -157,7 +157,7 @@ public class EtapesList : MonoBehaviour
 			if (data.DayOfTheWeek != 0)
 			{
 				DayOfWeek dow = (DayOfWeek)((data.DayOfTheWeek != 7) ? data.DayOfTheWeek : 0);
-				panel.Day.text = Localization.instance.Get("ID_" + DateTimeFormatInfo.CurrentInfo.GetDayName(dow).ToUpper());
+				panel.Day.text = Localization.instance.Get("ID_" + info.GetDayName(dow).ToUpper());
 				
 			}
 			
@@ -327,7 +327,8 @@ public class EtapesList : MonoBehaviour
 	
 	public void GotoTourMapScene()
 	{
-		SceneRedirector.LoadScene("TourMap");		
+		// The stage panel's start zeroes the per-stage counters before the map loads.
+		centerOnChild.centeredObject.GetComponent<EtapePanel>().GotoTourMapScene();
 	}
 	
 

@@ -88,7 +88,7 @@ public class TeamPanel : MonoBehaviour
     /// </summary>
     void OnEnable()
     {
-        if (initialized) SetProgressBars();
+        if (initialized && CurrentTeam != null) SetProgressBars();
     }
 
     public void InitWithTeam(TeamData teamData)

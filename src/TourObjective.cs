@@ -70,7 +70,7 @@ public class TourObjective : ScriptableObject
                 return Singleton<GameDataManager>.Instance.CyclistDataList.OrderByDescending(c => c.GreenPoints).ToList().IndexOf(cyclistData) < ValidationNumber;
             case PlayerObjectiveType.WIN_WHITE:
 				// Only riders aged 25 or under compete for white.
-				return Singleton<GameDataManager>.Instance.CyclistDataList.FindAll(c=> c.Age <= 25).OrderBy(c => c.TotalTime).ToList().IndexOf(cyclistData) < ValidationNumber;
+				return cyclistData.Age <= 25 && Singleton<GameDataManager>.Instance.CyclistDataList.FindAll(c=> c.Age <= 25).OrderBy(c => c.TotalTime).ToList().IndexOf(cyclistData) < ValidationNumber;
             case PlayerObjectiveType.DEFEND_YELLOW:
                 // Defending needs an earlier stage, so stage 1 and calls without a running race
                 // never pass.

@@ -67,7 +67,7 @@ public class TourObjectivesManager : Singleton<TourObjectivesManager>
 
 
 		List<int> etapeNumbers = new List<int> ();
-		List<TourObjective> etapeObjectives = ObjectivesList.FindAll (p => p.EtapeNumber > 0);
+		List<TourObjective> etapeObjectives = ObjectivesList.FindAll (p => p.EtapeNumber > 0 && p.Category != PlayerObjectiveCategory.BONUS);
 		List<int> etapeObjectivesNumbers = new List<int> ();
 		foreach (TourObjective to in etapeObjectives) {
 			etapeObjectivesNumbers.Add (to.EtapeNumber);

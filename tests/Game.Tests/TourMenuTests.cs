@@ -81,6 +81,7 @@ public class TourMenuTests
         Play.Do("click FullUpgradeButton", "run 5", "click Yes", "run 60");
         Assert.Equal(60000 - price, Data.Player.Money);
         Assert.Equal(0, Data.Bike.GetNumberOfRemainingParts());
+        Assert.Equal(5, Object.FindObjectOfType<BikesUpgradePanel>().Stars.Count(star => star.gameObject.activeSelf));
     }
 
     [Fact]
