@@ -31,8 +31,8 @@ public static class CsvReader
         int width = 0;
         for (int i = 0; i < lines.Length; i++)
         {
-            // Quotes are not respected here; every comma splits a cell.
-            string[] row = lines[i].Split(new[] { "," }, StringSplitOptions.None);
+            // A comma inside a quoted cell does not split it.
+            string[] row = SplitCsvLine(lines[i]);
             width = Mathf.Max(width, row.Length);
 
         }
@@ -43,7 +43,7 @@ public static class CsvReader
         // a 3x3 grid with [1,1] null.
         for (int y = 0; y < lines.Length; y++)
         {
-            string[] row = lines[y].Split(new[] { "," }, StringSplitOptions.None);
+            string[] row = SplitCsvLine(lines[y]);
             for (int x = 0; x < row.Length; x++)
             {
                 outputGrid[x, y] = row[x];
@@ -73,10 +73,10 @@ public static class CsvReader
     public static string[] SplitCsvLine(string line)
     {
         // The alternatives match an empty cell, a quoted cell that may hold commas, newlines and
-        // "" pairs, or a plain run. Group 1 is the x capture, so quoted values lose their outer
-        // quotes but keep "" pairs.
+        // "" pairs (or nothing) up to the next comma, or a plain run. Group 1 is the x capture, so
+        // quoted values lose their outer quotes but keep "" pairs.
         return (from Match m in Regex.Matches(line,
-            @"(((?<x>(?=[,\r\n]+))|""(?<x>([^""]|"""")+)""|(?<x>[^,\r\n]+)),?)",
+            @"(((?<x>(?=[,\r\n]+))|""(?<x>([^""]|"""")*)""(?=[,\r\n]|$)|(?<x>[^,\r\n]+)),?)",
             RegexOptions.ExplicitCapture)
                 select m.Groups[1].Value).ToArray();
     }

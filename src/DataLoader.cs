@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 
@@ -356,12 +357,12 @@ public static class DataLoader {
             currentEtape.DateLocalizationTag = grid[4,i];
             currentEtape.StartCity = grid[5, i];
             currentEtape.EndCity = grid[7, i];
-            currentEtape.DistanceKM = float.Parse(grid[9, i]);
+            currentEtape.DistanceKM = float.Parse(grid[9, i], CultureInfo.InvariantCulture);
             currentEtape.Type = (EtapeType)(Int32.Parse(grid[10, i]));
             currentEtape.MapFileName = grid[11, i];
             currentEtape.EnvironmentType = Int32.Parse(grid[12, i]);
             currentEtape.FinishType = (EtapeFinishType)(grid[13, i] != string.Empty ? Int32.Parse(grid[13, i]) : 0);
-            currentEtape.TimeFakingMultiplicator = Single.Parse(grid[14, i]);
+            currentEtape.TimeFakingMultiplicator = Single.Parse(grid[14, i], CultureInfo.InvariantCulture);
             currentEtape.TerrainType = (EtapeTerrainType)(Int32.Parse(grid[15, i]));
             
             currentEtape.IsMythical = (grid[16,i] == "1" ? true : false);
@@ -536,13 +537,12 @@ public static class DataLoader {
 													case "summitlength":
 														reader.MoveToAttribute("value");
 														// Decimal commas are turned into dots before
-														// parsing. Parsing still follows the current
-														// culture.
-														gate.SummitLength = float.Parse(reader.Value.Replace(",", "."));
+														// parsing in the invariant culture.
+														gate.SummitLength = float.Parse(reader.Value.Replace(",", "."), CultureInfo.InvariantCulture);
 														break;
 													case "summitpercent":
 														reader.MoveToAttribute("value");
-														gate.SummitPercentage = float.Parse(reader.Value.Replace(",", "."));
+														gate.SummitPercentage = float.Parse(reader.Value.Replace(",", "."), CultureInfo.InvariantCulture);
 														break;
 												}
 											}
@@ -636,46 +636,46 @@ public static class DataLoader {
 
             CyclistActionData action = ScriptableObject.CreateInstance<CyclistActionData>();
             action.Type = (CyclistActionType)actionRowCurrent;
-            action.SetDefaultActionTime                         (float.Parse(grid[actionRowCurrent, actionRow]));
-            action.SetDefaultActionCooldownTime                 (float.Parse(grid[actionRowCurrent, actionRow + 1]));
+            action.SetDefaultActionTime                         (float.Parse(grid[actionRowCurrent, actionRow], CultureInfo.InvariantCulture));
+            action.SetDefaultActionCooldownTime                 (float.Parse(grid[actionRowCurrent, actionRow + 1], CultureInfo.InvariantCulture));
             action.SetDefaultMaximumHeartbeat                   (int.Parse  (grid[actionRowCurrent, actionRow + 2]));
 
-            action.EnergyDefaultConsumption[(int)CyclistActionTerrain.FLAT] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn]);
-            action.EnergyDefaultConsumption[(int)CyclistActionTerrain.ASCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 1]);
-            action.EnergyDefaultConsumption[(int)CyclistActionTerrain.DESCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 2]);
-            action.EnergyDefaultConsumption[(int)CyclistActionTerrain.ASCENDING_HARD] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 3]);
-            action.EnergyDefaultConsumption[(int)CyclistActionTerrain.DESCENDING_HARD] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 4]);
+            action.EnergyDefaultConsumption[(int)CyclistActionTerrain.FLAT] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn], CultureInfo.InvariantCulture);
+            action.EnergyDefaultConsumption[(int)CyclistActionTerrain.ASCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 1], CultureInfo.InvariantCulture);
+            action.EnergyDefaultConsumption[(int)CyclistActionTerrain.DESCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 2], CultureInfo.InvariantCulture);
+            action.EnergyDefaultConsumption[(int)CyclistActionTerrain.ASCENDING_HARD] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 3], CultureInfo.InvariantCulture);
+            action.EnergyDefaultConsumption[(int)CyclistActionTerrain.DESCENDING_HARD] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 4], CultureInfo.InvariantCulture);
 
-            action.HeartbeatDefaultChange[(int)CyclistActionTerrain.FLAT] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 5]);
-            action.HeartbeatDefaultChange[(int)CyclistActionTerrain.ASCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 6]);
-            action.HeartbeatDefaultChange[(int)CyclistActionTerrain.DESCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 7]);
-            action.HeartbeatDefaultChange[(int)CyclistActionTerrain.ASCENDING_HARD] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 8]);
-            action.HeartbeatDefaultChange[(int)CyclistActionTerrain.DESCENDING_HARD] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 9]);
+            action.HeartbeatDefaultChange[(int)CyclistActionTerrain.FLAT] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 5], CultureInfo.InvariantCulture);
+            action.HeartbeatDefaultChange[(int)CyclistActionTerrain.ASCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 6], CultureInfo.InvariantCulture);
+            action.HeartbeatDefaultChange[(int)CyclistActionTerrain.DESCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 7], CultureInfo.InvariantCulture);
+            action.HeartbeatDefaultChange[(int)CyclistActionTerrain.ASCENDING_HARD] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 8], CultureInfo.InvariantCulture);
+            action.HeartbeatDefaultChange[(int)CyclistActionTerrain.DESCENDING_HARD] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 9], CultureInfo.InvariantCulture);
 
-            action.AccelerationDefault[(int)CyclistActionTerrain.FLAT] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 10]);
-            action.AccelerationDefault[(int)CyclistActionTerrain.ASCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 11]);
-            action.AccelerationDefault[(int)CyclistActionTerrain.DESCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 12]);
-            action.AccelerationDefault[(int)CyclistActionTerrain.ASCENDING_HARD] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 13]);
-            action.AccelerationDefault[(int)CyclistActionTerrain.DESCENDING_HARD] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 14]);
+            action.AccelerationDefault[(int)CyclistActionTerrain.FLAT] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 10], CultureInfo.InvariantCulture);
+            action.AccelerationDefault[(int)CyclistActionTerrain.ASCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 11], CultureInfo.InvariantCulture);
+            action.AccelerationDefault[(int)CyclistActionTerrain.DESCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 12], CultureInfo.InvariantCulture);
+            action.AccelerationDefault[(int)CyclistActionTerrain.ASCENDING_HARD] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 13], CultureInfo.InvariantCulture);
+            action.AccelerationDefault[(int)CyclistActionTerrain.DESCENDING_HARD] = float.Parse(grid[actionRowCurrent, actionValueFlatCollumn + 14], CultureInfo.InvariantCulture);
             
-            // Each bonus block fills only four terrain slots in this order, and the FLAT slot is
-            // never set from the table.
-            action.BonusesOrPenaltiesOnAverageFlatRoad[(int)CyclistActionTerrain.DESCENDING_HARD] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn]);            
-            action.BonusesOrPenaltiesOnAverageFlatRoad[(int)CyclistActionTerrain.ASCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 1]);
-            action.BonusesOrPenaltiesOnAverageFlatRoad[(int)CyclistActionTerrain.DESCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 2]);
-            action.BonusesOrPenaltiesOnAverageFlatRoad[(int)CyclistActionTerrain.ASCENDING_HARD] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 3]);
-            action.BonusesOrPenaltiesOnAverageDescendingRoad[(int)CyclistActionTerrain.DESCENDING_HARD] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 4]);
-            action.BonusesOrPenaltiesOnAverageDescendingRoad[(int)CyclistActionTerrain.ASCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 5]);
-            action.BonusesOrPenaltiesOnAverageDescendingRoad[(int)CyclistActionTerrain.DESCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 6]);
-            action.BonusesOrPenaltiesOnAverageDescendingRoad[(int)CyclistActionTerrain.ASCENDING_HARD] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 7]);
-            action.BonusesOrPenaltiesOnAverageAscendingRoad[(int)CyclistActionTerrain.DESCENDING_HARD] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 8]);
-            action.BonusesOrPenaltiesOnAverageAscendingRoad[(int)CyclistActionTerrain.ASCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 9]);
-            action.BonusesOrPenaltiesOnAverageAscendingRoad[(int)CyclistActionTerrain.DESCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 10]);
-            action.BonusesOrPenaltiesOnAverageAscendingRoad[(int)CyclistActionTerrain.ASCENDING_HARD] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 11]);
+            // Each bonus block fills four slots in this order, the first column going to the FLAT
+            // slot.
+            action.BonusesOrPenaltiesOnAverageFlatRoad[(int)CyclistActionTerrain.FLAT] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn], CultureInfo.InvariantCulture);            
+            action.BonusesOrPenaltiesOnAverageFlatRoad[(int)CyclistActionTerrain.ASCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 1], CultureInfo.InvariantCulture);
+            action.BonusesOrPenaltiesOnAverageFlatRoad[(int)CyclistActionTerrain.DESCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 2], CultureInfo.InvariantCulture);
+            action.BonusesOrPenaltiesOnAverageFlatRoad[(int)CyclistActionTerrain.ASCENDING_HARD] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 3], CultureInfo.InvariantCulture);
+            action.BonusesOrPenaltiesOnAverageDescendingRoad[(int)CyclistActionTerrain.FLAT] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 4], CultureInfo.InvariantCulture);
+            action.BonusesOrPenaltiesOnAverageDescendingRoad[(int)CyclistActionTerrain.ASCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 5], CultureInfo.InvariantCulture);
+            action.BonusesOrPenaltiesOnAverageDescendingRoad[(int)CyclistActionTerrain.DESCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 6], CultureInfo.InvariantCulture);
+            action.BonusesOrPenaltiesOnAverageDescendingRoad[(int)CyclistActionTerrain.ASCENDING_HARD] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 7], CultureInfo.InvariantCulture);
+            action.BonusesOrPenaltiesOnAverageAscendingRoad[(int)CyclistActionTerrain.FLAT] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 8], CultureInfo.InvariantCulture);
+            action.BonusesOrPenaltiesOnAverageAscendingRoad[(int)CyclistActionTerrain.ASCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 9], CultureInfo.InvariantCulture);
+            action.BonusesOrPenaltiesOnAverageAscendingRoad[(int)CyclistActionTerrain.DESCENDING_SOFT] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 10], CultureInfo.InvariantCulture);
+            action.BonusesOrPenaltiesOnAverageAscendingRoad[(int)CyclistActionTerrain.ASCENDING_HARD] = float.Parse(grid[actionRowCurrent, actionAvgFlatCollumn + 11], CultureInfo.InvariantCulture);
 
-            action.GroupBonusForBeingInPeleton = float.Parse(grid[actionRowCurrent, actionGroupBonusCollumn]);
-            action.GroupBonusForBeingInEchapeOrFollowersOf3To5Riders = float.Parse(grid[actionRowCurrent, actionGroupBonusCollumn + 1]);
-            action.GroupBonusForBeingInEchapeOrFollowersOf1To2Riders = float.Parse(grid[actionRowCurrent, actionGroupBonusCollumn + 2]);
+            action.GroupBonusForBeingInPeleton = float.Parse(grid[actionRowCurrent, actionGroupBonusCollumn], CultureInfo.InvariantCulture);
+            action.GroupBonusForBeingInEchapeOrFollowersOf3To5Riders = float.Parse(grid[actionRowCurrent, actionGroupBonusCollumn + 1], CultureInfo.InvariantCulture);
+            action.GroupBonusForBeingInEchapeOrFollowersOf1To2Riders = float.Parse(grid[actionRowCurrent, actionGroupBonusCollumn + 2], CultureInfo.InvariantCulture);
 
             cyclistActionsLoadedData[((int)action.Type)] = action;
         }

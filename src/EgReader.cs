@@ -1,4 +1,5 @@
 using System.IO;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -70,9 +71,8 @@ public static class EgReader
 
 		foreach(string neuron in neurons) 
 		{
-			// double.Parse follows the current culture, so the weights must use that culture's
-			// decimal separator.
-			weights[j] = double.Parse(neuron);
+			// The weights are written with a decimal point whatever the device's culture.
+			weights[j] = double.Parse(neuron, CultureInfo.InvariantCulture);
 			j++;
 		}
 

@@ -48,9 +48,8 @@ public class FlurryStatistics : Singleton<FlurryStatistics>
         get { return _LastPlayedDate; }
         set
         {
-            // Only the day of the month is compared, so two dates on the same day number in
-            // different months count as one day.
-            if (value.Day != _LastPlayedDate.Day)
+            // A new date counts a day played, and so does the first day, when none is counted yet.
+            if (value.Date != _LastPlayedDate.Date || DaysPlayed == 0)
             {
                 DaysPlayed++;
                 SaveStatistic("DaysPlayed", DaysPlayed.ToString());
@@ -410,8 +409,8 @@ public class FlurryStatistics : Singleton<FlurryStatistics>
             event_params.Add("place_last_stage_best", LastStageBest.ToString());
             event_params.Add("place_overall_best", OverallBest.ToString());
             // Assumes normal stages start at etape ID 5; for example, with 21 normal stages and
-            // CurrentEtapeId 8, 18 stages are left.
-            event_params.Add("stages_left", (GameDataManager.Instance.GetNumberOfNormalEtapes() - (GameDataManager.Instance.Player.CurrentEtapeId - 5)).ToString()); 
+            // CurrentEtapeId 8, 18 stages are left. The elite tour sends 0, as the end event does.
+            event_params.Add("stages_left", GameDataManager.Instance.Player.CurrentLeagueCategory != LeagueCategory.EliteTour ? (GameDataManager.Instance.GetNumberOfNormalEtapes() - (GameDataManager.Instance.Player.CurrentEtapeId - 5)).ToString() : "0"); 
             event_params.Add("stages_played", StagesPlayed.ToString());
 
             FlurryHelper.LogEvent("start_session", event_params);

@@ -75,6 +75,7 @@ public class LoadingController : MonoBehaviour
 	/// </summary>
 	public void AdFailedOrDismissed( string space )
 	{
+		FlurryAndroidManager.spaceDidReceiveAdEvent -= AdAvailable;
 		FlurryAndroidManager.adNotAvailableForSpaceEvent -= AdFailedOrDismissed;
 		FlurryAndroidManager.onAdClosedEvent -= AdFailedOrDismissed;
 		FlurryAndroidManager.onApplicationExitEvent -= AdFailedOrDismissed;

@@ -116,7 +116,7 @@ public class Player {
 
     void SaveUnlockedLeagues(Hashtable hash) {
         // Throws if UnlockedLeagues is null or lacks Silver or Gold, so it must be filled by
-        // LoadFromJson first.
+        // LoadFromJson or Reset first.
         hash["SilverUnlocked"] = (UnlockedLeagues[LeagueCategory.SILVER]) ? "" + 1 : "" + 0;
         hash["GoldUnlocked"] = (UnlockedLeagues[LeagueCategory.GOLD]) ? "" + 1 : "" + 0;
     }
@@ -136,6 +136,10 @@ public class Player {
         Team = null;
         HelpScreensToShow = new List<bool>();
         FreeFacebookCoinsClaimed = false;
+        UnlockedLeagues = new Dictionary<LeagueCategory, bool>();
+        UnlockedLeagues[LeagueCategory.BRONZE] = true;
+        UnlockedLeagues[LeagueCategory.SILVER] = false;
+        UnlockedLeagues[LeagueCategory.GOLD] = false;
 
         for (int i = 0; i < (int)TutorialHelpScreen.MAX; i++) {
             // Only the intro help screen is shown after a reset.

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -46,6 +47,33 @@ public class GameDataTests
         Assert.Same(gates.Last(), stage1.LastGate);
         Assert.True(data.EtapeDataList[12].LastGate.IsFinishLine);
         Assert.Equal(EtapeGateType.GATE_TYPE_POLKA_HC, data.EtapeDataList[12].LastGate.Type);
+    }
+
+    [Fact]
+    public void OnADeviceWithADecimalCommaTheTablesMapsNetworksAndDaysReadAsWritten()
+    {
+        double[] input = Enumerable.Repeat(0.5, 12).ToArray(), expected = new double[9], output = new double[9];
+        EgReader.loadNeuralNetwork("objective_01").Compute(input, expected);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            GameDataManager data = FreshLoad(NewSaveFolder());
+            Assert.Equal(1.5f, data.EtapeDataList[4].EtapeGateDataDictionary.Values.Single(g => g.Name == "Cote 1").SummitLength);
+            Assert.Equal(0.15f, data.ActionDataArray[(int)CyclistActionType.RIDE_ALONG].GroupBonusForBeingInPeleton);
+            EgReader.loadNeuralNetwork("objective_01").Compute(input, output);
+            Assert.Equal(expected, output);
+
+            Play.ToTour();
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Play.Do("key Escape", "run 250", "click LeagueBronze", "run 250");
+            Assert.Contains("EtapesList/1/Day: " + Play.T("ID_MONDAY"), Play.Do("click StagesTab", "run 40", "show"));
+            Assert.Contains("EtapeDetails/dayLabel: " + Play.T("ID_SATURDAY"), Play.Do("click StageDetailsButton", "run 60", "show"));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
