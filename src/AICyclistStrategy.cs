@@ -144,7 +144,7 @@ public class AICyclistStrategy : CyclistStrategy
         
         // 3
         MapRoadType currentRoadType = cyclist.GetCurrentAverageRoadType();
-        if (currentRoadType == MapRoadType.PLAIN)
+        if (currentRoadType == MapRoadType.FLAT)
         {
             input[3] = 0.0;
         }

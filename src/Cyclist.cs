@@ -184,7 +184,7 @@ public abstract class Cyclist : MonoBehaviour, AIRival {
 	private static Vector2[][] PhysicsTiltCache;
 
 	//samplowanie dla optymalizacji fizyki (liczenie co kilka update)
-	private bool PositionCalculationsCacheValue2 = Random.Range(0, 2) == 0;
+	private bool RefreshTiltOnPositionSet = Random.Range(0, 2) == 0;
 
 	private int PreviousTile = -1;
 
@@ -193,9 +193,9 @@ public abstract class Cyclist : MonoBehaviour, AIRival {
 		this.NameLabelsParent = this.gameObject.transform.FindChild("NameLabel").gameObject;
 		this.NameLabel = this.NameLabelsParent.transform.FindChild("TextMesh").GetComponent<TextMesh>();
 		this.NameLabelShadow = this.NameLabelsParent.transform.FindChild("ShadowTextMesh").GetComponent<TextMesh>();
-		string v = this.data.ShortName;
-		this.NameLabel.text = v;
-		this.NameLabelShadow.text = v;
+		string shortName = this.data.ShortName;
+		this.NameLabel.text = shortName;
+		this.NameLabelShadow.text = shortName;
 		this.NameLabel.color = this is CyclistPlayer ? new Color(1, 195/255f, 0, 1) : new Color(1, 102/255f, 0, 1);//prosty hack
 		this.NameLabelsParent.SetActive(this is CyclistPlayer);
 		this.ImgOutline = this.gameObject.transform.FindChild("Animation").FindChild("Outline").gameObject;
@@ -341,12 +341,12 @@ public abstract class Cyclist : MonoBehaviour, AIRival {
 		// throw.
 		Velocity = new Vector2((Velocity.x < 7.5f ? 7.5f : (Velocity.x > 50f ? 50f : Velocity.x)), 0);
 		//air friction
-		float temp_friction = PhysicsAirFrictionCache[(int)(Velocity.x + Velocity.x)];
+		float airFriction = PhysicsAirFrictionCache[(int)(Velocity.x + Velocity.x)];
 		//time trial skill influence
 		if (GameplayController.Instance.IsTimeTrial) {
-			temp_friction -= temp_friction * 0.7f * (this.data.TimeTrialSkill() / CyclistData.TimeTrialMaxSkill() - 0.5f) * 2;
+			airFriction -= airFriction * 0.7f * (this.data.TimeTrialSkill() / CyclistData.TimeTrialMaxSkill() - 0.5f) * 2;
 		}
-		Velocity -= new Vector2(Velocity.x * temp_friction * Time.deltaTime, 0);
+		Velocity -= new Vector2(Velocity.x * airFriction * Time.deltaTime, 0);
 		// Clamp again because friction may have pushed speed below 7.5, and the tilt lookup below
 		// uses the same doubled index.
 		Velocity = new Vector2((Velocity.x < 7.5f ? 7.5f : (Velocity.x > 50f ? 50f : Velocity.x)), 0);
@@ -358,9 +358,9 @@ public abstract class Cyclist : MonoBehaviour, AIRival {
 		// A transform tilt read back as above 180 degrees is a negative tilt, so on that side the
 		// slope vector is mirrored around twice the velocity; on the other side the cached vector
 		// is used directly.
-		Vector2 temp = (tiltRotation < 0f || tiltRotation > 180f ? Velocity + Velocity - impactVector : impactVector);
+		Vector2 slopeVelocity = (tiltRotation < 0f || tiltRotation > 180f ? Velocity + Velocity - impactVector : impactVector);
 		VelocitySlopesInfluence = VelocitySlopesInfluence +
-			(temp - VelocitySlopesInfluence) * (temp.x - VelocitySlopesInfluence.x < 0f? 0.8f : 0.4f); //smooth acceleration up and down
+			(slopeVelocity - VelocitySlopesInfluence) * (slopeVelocity.x - VelocitySlopesInfluence.x < 0f? 0.8f : 0.4f); //smooth acceleration up and down
 
 		//update position
 		this.Position += new Vector2(this.VelocitySlopesInfluence.x / 2f * deltaTime, 0);
@@ -487,7 +487,7 @@ public abstract class Cyclist : MonoBehaviour, AIRival {
 			}
 
 			//fps modified by current velocity
-			this.AnimationFramerate =  (int)(this.Velocity.magnitude *  TrailAlpha * animationFpsEaser *
+			this.AnimationFramerate =  (int)(this.Velocity.magnitude *  0.75f * animationFpsEaser *
                 GameplayController.Instance.GetFastForwardingSpeed());
 			this.AnimationMain.SetFrameRate(this.AnimationFramerate);
 			this.AnimationJersey.SetFrameRate(this.AnimationFramerate);
@@ -675,12 +675,12 @@ public abstract class Cyclist : MonoBehaviour, AIRival {
 
 		// Initial speed is five times the ride-along level acceleration, so riders start moving
 		// rather than at the 7.5 floor.
-		this.Acceleration = new Vector2(Singleton<GameDataManager>.Instance.ActionDataArray[(int)CyclistActionType.RIDE_ALONG].AccelerationDefault[(int)MapRoadType.LEVEL], 0f);
+		this.Acceleration = new Vector2(Singleton<GameDataManager>.Instance.ActionDataArray[(int)CyclistActionType.RIDE_ALONG].AccelerationDefault[(int)MapRoadType.FLAT], 0f);
 		this.Velocity = Acceleration * 5;
 		this.VelocitySlopesInfluence = Velocity;
 
 		this.RoadLaneChangeTimer = Random.Range(0f, 2f);
-        // Actions 1..7 are filled; slot 0 and any slot above 7 stay null.
+        // Actions 1..7 are filled; slot 0 stays null.
         for (int i = 1; i <= 7; i++) {
             this.PossibleActions[i] = new CyclistAction((CyclistActionType) i, this);
         }
@@ -748,30 +748,30 @@ public abstract class Cyclist : MonoBehaviour, AIRival {
 		}
 
 		//create basic acceleration based on road type
-		float velocitys = actionData.AccelerationDefault[(int)CurrentRoadType];
-		Vector2 temp = new Vector2(velocitys, 0);
+		float baseAcceleration = actionData.AccelerationDefault[(int)CurrentRoadType];
+		Vector2 acceleration = new Vector2(baseAcceleration, 0);
 		//velocity based on rider specialty
-		temp = temp + new Vector2(velocitys * actionData.GetTerrainAndCyclistSpecialityBonus(CurrentAverageRoadType, this.data.Type), 0);
+		acceleration = acceleration + new Vector2(baseAcceleration * actionData.GetTerrainAndCyclistSpecialityBonus(CurrentAverageRoadType, this.data.Type), 0);
 		//dependence on cyclist speed and current energy
-		temp = temp + new Vector2(velocitys * ((this.data.GetSpeedParamIngame(this) * 0.33f + this.VirtualEnergy / 10000f * 10f * 0.66f) / 10f - 0.5f), 0);
-		temp = temp + new Vector2(velocitys * this.ParamSpeedBikeInfluence, 0);
+		acceleration = acceleration + new Vector2(baseAcceleration * ((this.data.GetSpeedParamIngame(this) * 0.33f + this.VirtualEnergy / 10000f * 10f * 0.66f) / 10f - 0.5f), 0);
+		acceleration = acceleration + new Vector2(baseAcceleration * this.ParamSpeedBikeInfluence, 0);
 
 		if (this is CyclistPlayer && this.State != null && this.State.Action == CyclistActionType.SPRINT) {
-			temp *= (this as CyclistPlayer).GetQTESpeedModifier();
+			acceleration *= (this as CyclistPlayer).GetQTESpeedModifier();
 		}
 
 		if (!onlyPosibilities) {
 			if (this.State == null || this.State.Action == CyclistActionType.RIDE_ALONG) {
-				temp = Group.GetGroupAcceleration(temp);
+				acceleration = Group.GetGroupAcceleration(acceleration);
 			} else if (this.State is CyclistTeamAttackState) {
-				temp = (this.State as CyclistTeamAttackState).TeamAttackAcceleration; //ofensywa od kolarza atakujacego
+				acceleration = (this.State as CyclistTeamAttackState).TeamAttackAcceleration; //ofensywa od kolarza atakujacego
 			} else if (this.State is CyclistTeamAttackSupporterState) {
-				temp = (this.State as CyclistTeamAttackSupporterState).TeamAttackAcceleration; //ofensywa od kolarza supportujacego
+				acceleration = (this.State as CyclistTeamAttackSupporterState).TeamAttackAcceleration; //ofensywa od kolarza supportujacego
 			}
 			// A recent lane change cuts acceleration to 30% while the slowdown timer runs.
-			temp = this.RoadLaneSlowDownTimer > 0? temp * 0.3f : temp;
+			acceleration = this.RoadLaneSlowDownTimer > 0? acceleration * 0.3f : acceleration;
 		}
-		return temp;
+		return acceleration;
 	}
 
 	//Buff functions
@@ -847,24 +847,24 @@ public abstract class Cyclist : MonoBehaviour, AIRival {
 		set {
 			Map map = GameplayController.Instance.Map;
 
-			float tempPositionY = map.GetRoadHeight(value.x);
+			float positionY = map.GetRoadHeight(value.x);
 			//side offset
-			float temp2 = map.GetLaneOffsetPosition(this.RoadLane);
-			float temp3 = map.GetLaneOffsetPosition(this.PreviousRoadLane);
+			float laneOffset = map.GetLaneOffsetPosition(this.RoadLane);
+			float previousLaneOffset = map.GetLaneOffsetPosition(this.PreviousRoadLane);
 			// The lateral offset moves from the new lane toward the previous one as the 2-second
 			// lane timer runs down, giving a smooth shift.
-			float temp4 = (float)(temp2 + (temp3 - temp2) * this.RoadLaneChangeTimer / 2f);
-			tempPositionY += temp4;
+			float sideOffset = laneOffset + (previousLaneOffset - laneOffset) * this.RoadLaneChangeTimer / 2f;
+			positionY += sideOffset;
 
 			// Depth is derived from the lateral offset, with the rider id as tiebreak, so sprites
 			// nearer the front draw in a stable order.
-			float temp5 = (temp4 + 2) * 10000f + data.CyclistId * 10f;
-			this.gameObject.transform.localPosition = new Vector3(value.x, tempPositionY, temp5 + 2000f);
+			float depth = (sideOffset + 2) * 10000f + data.CyclistId * 10f;
+			this.gameObject.transform.localPosition = new Vector3(value.x, positionY, depth + 2000f);
 			// Tilt is refreshed only on every other set to save work; the flag flips each call.
-			if (this.PositionCalculationsCacheValue2) {
+			if (this.RefreshTiltOnPositionSet) {
 				this.gameObject.transform.localEulerAngles = new Vector3(0f, 0f, map.GetRoadTilt(value.x));
 			}
-			this.PositionCalculationsCacheValue2 = !this.PositionCalculationsCacheValue2;
+			this.RefreshTiltOnPositionSet = !this.RefreshTiltOnPositionSet;
 		}
 	}
 
@@ -1045,9 +1045,9 @@ public abstract class Cyclist : MonoBehaviour, AIRival {
 				float velocitySquare = velocity * velocity;
 				for (int a = 0; a <= maxRoadAngle; a++) {
 					float roadAngle = 0f;
-					if (a == (int)MapRoadType.SOFT_ASC) {
+					if (a == (int)MapRoadType.LIGHT_ASC) {
 						roadAngle = 10f;
-					} else if (a == (int)MapRoadType.SOFT_DESC) {
+					} else if (a == (int)MapRoadType.LIGHT_DESC) {
 						roadAngle = -10f;
 					} else if (a == (int)MapRoadType.HARD_ASC) {
 						roadAngle = 24.20f;
@@ -1059,8 +1059,7 @@ public abstract class Cyclist : MonoBehaviour, AIRival {
 					// and y the remaining part, so x² + y² equals speed².
 					float velocityX = Mathf.Sqrt(Mathf.Pow(velocity, 2) -
 												 Mathf.Pow(Mathf.Sin(roadAngle * 2 * Mathf.PI / 180f), 2) * Mathf.Pow(velocity, 2));
-					Vector2 temp = new Vector2(velocityX, Mathf.Sqrt(Mathf.Pow(velocity, 2) - Mathf.Pow(velocityX, 2)));
-					PhysicsTiltCache[i][a] = temp;
+					PhysicsTiltCache[i][a] = new Vector2(velocityX, Mathf.Sqrt(Mathf.Pow(velocity, 2) - Mathf.Pow(velocityX, 2)));
 				}
 			}
 		}

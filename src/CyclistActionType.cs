@@ -9,8 +9,5 @@ public enum CyclistActionType
     ATTACK = 4,
     TEAM_ATTACK = 5,
     TEAM_ATTACK_SUPPORT = 6,
-    SPRINT = 7,
-    PACE_OUT_GROUP = ATTACK,
-    MOVE_IN_PACE = TEAM_ATTACK,
-    MOVE_OUT_PACE = SPRINT
+    SPRINT = 7
 }

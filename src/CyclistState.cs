@@ -31,32 +31,31 @@ public abstract class CyclistState
                     {
                         this.Cyclist.TeamAttackCounter++;
 
-                        // Index 6 is read as the support action's data; its run time plus cooldown
-                        // delays support.
-                        CyclistActionData data = Singleton<GameDataManager>.Instance.ActionDataArray[6];
+                        // The support action's run time plus cooldown delays support.
+                        CyclistActionData data = Singleton<GameDataManager>.Instance.ActionDataArray[(int)CyclistActionType.TEAM_ATTACK_SUPPORT];
 
-                        Cyclist.PossibleActions[(int)(CyclistActionType.TEAM_ATTACK_SUPPORT)].CorrelatedActionStarted(
+                        Cyclist.PossibleActions[(int)CyclistActionType.TEAM_ATTACK_SUPPORT].CorrelatedActionStarted(
                             data.GetActionTime(Cyclist.GetCurrentAverageRoadType(), Cyclist.data) + 
                             data.GetActionCooldownTime(Cyclist.GetCurrentAverageRoadType(), Cyclist.data));
                     }
 
-                    // Starting an offensive action puts the listed pace moves on cooldown too.
+                    // Starting an offensive action puts the other two on cooldown too.
                     if(_action == CyclistActionType.ATTACK)
                     {
-                        this.Cyclist.PossibleActions[(int)(CyclistActionType.MOVE_IN_PACE)].CorrelatedActionStarted();
-                        this.Cyclist.PossibleActions[(int)(CyclistActionType.MOVE_OUT_PACE)].CorrelatedActionStarted();
+                        this.Cyclist.PossibleActions[(int)CyclistActionType.TEAM_ATTACK].CorrelatedActionStarted();
+                        this.Cyclist.PossibleActions[(int)CyclistActionType.SPRINT].CorrelatedActionStarted();
                     }
 
                     if (_action == CyclistActionType.TEAM_ATTACK)
                     {
-                        this.Cyclist.PossibleActions[(int)(CyclistActionType.PACE_OUT_GROUP)].CorrelatedActionStarted();
-                        this.Cyclist.PossibleActions[(int)(CyclistActionType.MOVE_OUT_PACE)].CorrelatedActionStarted();
+                        this.Cyclist.PossibleActions[(int)CyclistActionType.ATTACK].CorrelatedActionStarted();
+                        this.Cyclist.PossibleActions[(int)CyclistActionType.SPRINT].CorrelatedActionStarted();
                     }
 
                     if (_action == CyclistActionType.SPRINT)
                     {
-                        this.Cyclist.PossibleActions[(int)(CyclistActionType.MOVE_IN_PACE)].CorrelatedActionStarted();
-                        this.Cyclist.PossibleActions[(int)(CyclistActionType.PACE_OUT_GROUP)].CorrelatedActionStarted();
+                        this.Cyclist.PossibleActions[(int)CyclistActionType.TEAM_ATTACK].CorrelatedActionStarted();
+                        this.Cyclist.PossibleActions[(int)CyclistActionType.ATTACK].CorrelatedActionStarted();
                     }
                 }
             }
