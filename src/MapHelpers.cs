@@ -54,49 +54,49 @@ public static class MapHelpers
         // Tolerance for half-step moves: a neighbour is accepted only if it is blocked less than
         // the current lane minus one. With a current value of 3 the neighbour must be below 2;
         // with 0 or 1 no half-step move can pass.
-        int pushCuriosity = (blockedLanes[currentLane] >= 1) ? blockedLanes[currentLane] - 1 : 0;
+        int halfStepTolerance = (blockedLanes[currentLane] >= 1) ? blockedLanes[currentLane] - 1 : 0;
         // From the centre, staying put is tried first, then two lanes up, then two lanes down; a
         // full two-lane jump needs both the target and the lane between it to be free.
         if (currentLane == 8)
         {
             int curLane = currentLane;
-            int curLanePlusOne = currentLane + 2;
-            int curLaneMinusOne = currentLane - 2;
-            int curLanePlusZeroZeroZeroOne = currentLane + 1;
-            int curLaneMinusZeroZeroZeroOne = currentLane - 1;
+            int curLanePlusStep = currentLane + 2;
+            int curLaneMinusStep = currentLane - 2;
+            int curLanePlusHalfStep = currentLane + 1;
+            int curLaneMinusHalfStep = currentLane - 1;
             if (blockedLanes[curLane] == 0)
             {
                 choosenLane = curLane;
             }
-            else if (blockedLanes[curLanePlusOne] == 0 && blockedLanes[curLanePlusZeroZeroZeroOne] == 0)
+            else if (blockedLanes[curLanePlusStep] == 0 && blockedLanes[curLanePlusHalfStep] == 0)
             {
-                choosenLane = curLanePlusOne;
+                choosenLane = curLanePlusStep;
             }
-            else if (blockedLanes[curLaneMinusOne] == 0 && blockedLanes[curLaneMinusZeroZeroZeroOne] == 0)
+            else if (blockedLanes[curLaneMinusStep] == 0 && blockedLanes[curLaneMinusHalfStep] == 0)
             {
-                choosenLane = curLaneMinusOne;
+                choosenLane = curLaneMinusStep;
             }
-            else if (blockedLanes[curLanePlusZeroZeroZeroOne] < pushCuriosity)
+            else if (blockedLanes[curLanePlusHalfStep] < halfStepTolerance)
             {
-                choosenLane = curLanePlusZeroZeroZeroOne;
+                choosenLane = curLanePlusHalfStep;
             }
-            else if (blockedLanes[curLaneMinusZeroZeroZeroOne] < pushCuriosity)
+            else if (blockedLanes[curLaneMinusHalfStep] < halfStepTolerance)
             {
-                choosenLane = curLaneMinusZeroZeroZeroOne;
+                choosenLane = curLaneMinusHalfStep;
             }
         }
         else if (currentLane == 15)
         {
-            int curLaneMinusOne = currentLane - 2;
-            int curLaneMinusZeroZeroZeroOne = currentLane - 1;
+            int curLaneMinusStep = currentLane - 2;
+            int curLaneMinusHalfStep = currentLane - 1;
             int curLane = currentLane;
-            if (blockedLanes[curLaneMinusOne] == 0 && blockedLanes[curLaneMinusZeroZeroZeroOne] == 0)
+            if (blockedLanes[curLaneMinusStep] == 0 && blockedLanes[curLaneMinusHalfStep] == 0)
             {
-                choosenLane = curLaneMinusOne;
+                choosenLane = curLaneMinusStep;
             }
-            else if (blockedLanes[curLaneMinusZeroZeroZeroOne] < pushCuriosity)
+            else if (blockedLanes[curLaneMinusHalfStep] < halfStepTolerance)
             {
-                choosenLane = curLaneMinusZeroZeroZeroOne;
+                choosenLane = curLaneMinusHalfStep;
             }
             else if (blockedLanes[curLane] == 0)
             {
@@ -105,16 +105,16 @@ public static class MapHelpers
         }
         else if (currentLane == 0)
         {
-            int curLanePlusOne = currentLane + 2;
-            int curLanePlusZeroZeroZeroOne = currentLane + 1;
+            int curLanePlusStep = currentLane + 2;
+            int curLanePlusHalfStep = currentLane + 1;
             int curLane = currentLane;
-            if (blockedLanes[curLanePlusOne] == 0 && blockedLanes[curLanePlusZeroZeroZeroOne] == 0)
+            if (blockedLanes[curLanePlusStep] == 0 && blockedLanes[curLanePlusHalfStep] == 0)
             {
-                choosenLane = curLanePlusOne;
+                choosenLane = curLanePlusStep;
             }
-            else if (blockedLanes[curLanePlusZeroZeroZeroOne] < pushCuriosity)
+            else if (blockedLanes[curLanePlusHalfStep] < halfStepTolerance)
             {
-                choosenLane = curLanePlusZeroZeroZeroOne;
+                choosenLane = curLanePlusHalfStep;
             }
             else if (blockedLanes[curLane] == 0)
             {
@@ -125,43 +125,43 @@ public static class MapHelpers
         {
             // "Plus" always points toward the centre lane 8 and "minus" away from it, on either
             // side of the track.
-            int curLanePlusOne = Mathf.Max(0, Mathf.Min(currentLane < 8 ? currentLane + 2: currentLane - 2, 15));
+            int curLanePlusStep = Mathf.Max(0, Mathf.Min(currentLane < 8 ? currentLane + 2: currentLane - 2, 15));
             // When the two-step move toward the centre would step past it (lanes 7 and 9), the
             // target snaps to 8 instead; 7+9 equals 16.
-            curLanePlusOne = curLanePlusOne + currentLane == 16 ? 8 : curLanePlusOne;
+            curLanePlusStep = curLanePlusStep + currentLane == 16 ? 8 : curLanePlusStep;
             int curLane = Mathf.Max(0, Mathf.Min(currentLane, 15));
-            int curLaneMinusOne = Mathf.Max(0, Mathf.Min(currentLane < 8 ? currentLane - 2 : currentLane + 2, 15));
-            int curLanePlusZeroZeroZeroOne = Mathf.Max(0, Mathf.Min(currentLane < 8 ? currentLane + 1 : currentLane - 1, 15));
-            int curLaneMinusZeroZeroZeroOne = Mathf.Max(0, Mathf.Min(currentLane < 8 ? currentLane - 1 : currentLane + 1, 15));
+            int curLaneMinusStep = Mathf.Max(0, Mathf.Min(currentLane < 8 ? currentLane - 2 : currentLane + 2, 15));
+            int curLanePlusHalfStep = Mathf.Max(0, Mathf.Min(currentLane < 8 ? currentLane + 1 : currentLane - 1, 15));
+            int curLaneMinusHalfStep = Mathf.Max(0, Mathf.Min(currentLane < 8 ? currentLane - 1 : currentLane + 1, 15));
             // Odd lanes not next to the centre first try a half-step, toward the centre before
             // away from it, so riders settle back onto even lanes.
-            if (currentLane%2 > 0 && currentLane+1 != 8 && currentLane-1 != 8 && blockedLanes[curLanePlusZeroZeroZeroOne] < pushCuriosity)
+            if (currentLane%2 > 0 && currentLane+1 != 8 && currentLane-1 != 8 && blockedLanes[curLanePlusHalfStep] < halfStepTolerance)
             {
-                choosenLane = curLanePlusZeroZeroZeroOne;
+                choosenLane = curLanePlusHalfStep;
             }
-            else if (currentLane%2 > 0 && currentLane+1 != 8 && currentLane-1 != 8 && blockedLanes[curLaneMinusZeroZeroZeroOne] < pushCuriosity)
+            else if (currentLane%2 > 0 && currentLane+1 != 8 && currentLane-1 != 8 && blockedLanes[curLaneMinusHalfStep] < halfStepTolerance)
             {
-                choosenLane = curLaneMinusZeroZeroZeroOne;
+                choosenLane = curLaneMinusHalfStep;
             }
-            else if (blockedLanes[curLanePlusOne] == 0 && blockedLanes[curLanePlusZeroZeroZeroOne] == 0)
+            else if (blockedLanes[curLanePlusStep] == 0 && blockedLanes[curLanePlusHalfStep] == 0)
             {
-                choosenLane = curLanePlusOne;
+                choosenLane = curLanePlusStep;
             }
             else if (blockedLanes[curLane] == 0)
             {
                 choosenLane = curLane;
             }
-            else if (blockedLanes[curLaneMinusOne] == 0 && blockedLanes[curLaneMinusZeroZeroZeroOne] == 0)
+            else if (blockedLanes[curLaneMinusStep] == 0 && blockedLanes[curLaneMinusHalfStep] == 0)
             {
-                choosenLane = curLaneMinusOne;
+                choosenLane = curLaneMinusStep;
             }
-            else if (blockedLanes[curLanePlusZeroZeroZeroOne] < pushCuriosity)
+            else if (blockedLanes[curLanePlusHalfStep] < halfStepTolerance)
             {
-                choosenLane = curLanePlusZeroZeroZeroOne;
+                choosenLane = curLanePlusHalfStep;
             }
-            else if (blockedLanes[curLaneMinusZeroZeroZeroOne] < pushCuriosity)
+            else if (blockedLanes[curLaneMinusHalfStep] < halfStepTolerance)
             {
-                choosenLane = curLaneMinusZeroZeroZeroOne;
+                choosenLane = curLaneMinusHalfStep;
             }
         }
         return choosenLane;
