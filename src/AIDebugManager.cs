@@ -65,18 +65,17 @@ public class AIDebugManager : Singleton<AIDebugManager>
 
         List<string> list = GetMessages(cyclistId);
         string result = string.Empty;
-        // Despite the name, this flag is set after the first entry so the newline goes between
-        // entries only.
-        bool isFirst = false;
+        // The flag is set after the first entry, so the newline goes between entries only.
+        bool hasEntries = false;
         foreach (string log in list)
         {
-            if (isFirst)
+            if (hasEntries)
             {
                 result += "\n";
             }
             else
             {
-                isFirst = true;
+                hasEntries = true;
             }
             result += log;
         }

@@ -20,7 +20,7 @@ public class CyclistRegroupState : CyclistState
         GroupPositioning position = Peloton.PositioningForCyclist(cyclistReference);
 
         // Positions ranked below MIDDLE speed up, the others slow down.
-        if ((int)position < (int)GroupPositioning.MIDDLE)
+        if (position < GroupPositioning.MIDDLE)
         {
             return IsActionPossible(cyclistReference, CyclistActionType.FAST_PACE);
         }
@@ -70,7 +70,7 @@ public class CyclistRegroupState : CyclistState
         {
             this.Cyclist.State = CyclistState.GetDefaultState(this.Cyclist);
         }
-        else if ((int)position < (int)GroupPositioning.MIDDLE)
+        else if (position < GroupPositioning.MIDDLE)
         {
             this.Action = CyclistActionType.FAST_PACE;
         }

@@ -19,7 +19,7 @@ public class CyclistRepositionInPelotonState : CyclistState
     {
         GroupPositioning position = cyclistReference.GetGroupPositioning();
 
-        if ((int)position < (int)desiredPosition)
+        if (position < desiredPosition)
         {
             return IsActionPossible(cyclistReference, CyclistActionType.FAST_PACE);
         }
@@ -64,7 +64,7 @@ public class CyclistRepositionInPelotonState : CyclistState
         {
             Cyclist.State = CyclistState.GetDefaultState(Cyclist);
         }
-        else if ((int)position < (int)desiredPosition)
+        else if (position < desiredPosition)
         {
             this.Action = CyclistActionType.FAST_PACE;
         }

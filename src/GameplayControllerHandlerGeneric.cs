@@ -872,27 +872,26 @@ public class GameplayControllerHandlerGeneric
             // stage.
             if (Adapter.Map.EtapeData.EtapeTourId == Singleton<GameDataManager>.Instance.GetNumberOfNormalEtapes())
             {
-                // v is the best total time on the team and v2 is the sum of all riders' total
-                // times.
-                float v = Singleton<GameDataManager>.Instance.Player.Team.CyclistsDataList.OrderBy(c => c.TotalTime).ToList()[0].TotalTime;
-                float v2 = 0;
+                // The team's best total time, and the sum of all its riders' total times.
+                float bestTotalTime = Singleton<GameDataManager>.Instance.Player.Team.CyclistsDataList.OrderBy(c => c.TotalTime).ToList()[0].TotalTime;
+                float teamTotalTime = 0;
 
                 foreach (CyclistData cd in Singleton<GameDataManager>.Instance.Player.Team.CyclistsDataList)
                 {
-                    v2 += cd.TotalTime;
+                    teamTotalTime += cd.TotalTime;
                 }
 
-                v *= 1000;
-                v2 *= 1000;
+                bestTotalTime *= 1000;
+                teamTotalTime *= 1000;
 
-                if (v > 0)
+                if (bestTotalTime > 0)
                 {
-                    Singleton<SocialManager>.Instance.ReportLeaderboardScore((long)(v), JerseyType.YELLOW);
+                    Singleton<SocialManager>.Instance.ReportLeaderboardScore((long)(bestTotalTime), JerseyType.YELLOW);
                 }
 
-                if (v2 > 0)
+                if (teamTotalTime > 0)
                 {
-                    Singleton<SocialManager>.Instance.ReportLeaderboardScore((long)(v2), JerseyType.TEAM);
+                    Singleton<SocialManager>.Instance.ReportLeaderboardScore((long)(teamTotalTime), JerseyType.TEAM);
                 }
             }
         }

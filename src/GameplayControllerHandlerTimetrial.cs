@@ -208,8 +208,8 @@ public class GameplayControllerHandlerTimetrial : GameplayControllerHandlerGener
 					// up to 30 seconds either way.
 					float factor = (bestSkill - data.TimeTrialSkill())/interval;
 					float mediumTime = min_time + (max_time-min_time) * factor;
-					float deviation = UnityEngine.Random.Range(mediumTime - 30, mediumTime + 30);
-					timeList.Add(new GeneratedTime(deviation, data));
+					float generatedTime = UnityEngine.Random.Range(mediumTime - 30, mediumTime + 30);
+					timeList.Add(new GeneratedTime(generatedTime, data));
 				}
 			}
 			// Gates are handled in ascending time order, so HandleGate sees finishers in ranking

@@ -265,7 +265,7 @@ public class GameplayUIGeneric {
 	}
 
 	protected CyclistBox CreateCyclistBox(CyclistData cyclistData) {
-		CyclistBox cyclistBoxScript = (UnityEngine.Object.Instantiate(Proxy.CyclistBoxPrefab) as GameObject).GetComponent<CyclistBox>() as CyclistBox;
+		CyclistBox cyclistBoxScript = (UnityEngine.Object.Instantiate(Proxy.CyclistBoxPrefab) as GameObject).GetComponent<CyclistBox>();
 		cyclistBoxScript.gameObject.transform.parent = Proxy.CyclistBoxesParent.transform;
 		cyclistBoxScript.CyclistData = cyclistData;
 		return cyclistBoxScript;
@@ -435,8 +435,8 @@ public class GameplayUIGeneric {
 		if (instantRewardPoolIndex > MAX_INSTANT_UI - 1) {
 			instantRewardPoolIndex = 0;
 		}
-		InstantReward instantReward = go.GetComponent<InstantReward>() as InstantReward;
-		instantReward.Setup(cyclistGainingCoins, gainedCoins, Proxy.InstantRewardParent.transform, Proxy.ConinsLabelParent.transform.parent.transform);
+		InstantReward instantReward = go.GetComponent<InstantReward>();
+		instantReward.Setup(cyclistGainingCoins, gainedCoins, Proxy.InstantRewardParent.transform, Proxy.ConinsLabelParent.transform.parent);
 	}
 
 	public void InstantRewardAnimationFinished(int coinsNumber) {

@@ -41,9 +41,8 @@ public class GameplayUITutorial4 : GameplayUIGeneric
 			var ranking = GameplayController.Instance.PlayerCyclists.OrderByDescending(c => c.Position.x).ToList();
 			int newSelectedSlot = 0;
 			
-			foreach (CyclistBox cb in CyclistBoxes)
+			foreach (CyclistBox box in CyclistBoxes)
 			{
-				CyclistBox box = cb;
 				// Slot is the rider's index in that ranking; -1 if the box's cyclist is not among
 				// PlayerCyclists.
 				box.BoxSlot = ranking.IndexOf(ranking.Find( c => c.data.CyclistId == box.CyclistData.CyclistId));

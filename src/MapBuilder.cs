@@ -623,9 +623,8 @@ public static class MapBuilder
 
 		if(firstPlaneElementCount > 0)
 		{               
-			// This works out to 5 × LengthInTiles. For example, 200 tiles give 1000 slots, and
-			// slots 100 to 899 get a roll.
-			int end = (int) ((Mathf.Abs(-4f) + 1f) * map.LengthInTiles);
+			// Five slots per tile: 200 tiles give 1000 slots, and slots 100 to 899 get a roll.
+			int end = 5 * map.LengthInTiles;
 
 			for(int i = 100 ; i < end - 100 ; ++i)
 			{

@@ -177,7 +177,7 @@ public class PodiumPanel : MonoBehaviour {
 	{
 		// Relies on a sibling named "Background" that holds a UISprite. If the name changes,
 		// FindChild returns null and this throws.
-		UISprite background = (UISprite)transform.parent.FindChild("Background").GetComponent<UISprite>();
+		UISprite background = transform.parent.FindChild("Background").GetComponent<UISprite>();
 		background.color = new Color(0.2f, 0.2f, 0.2f);
 		// Sets alpha before enabling the panel, so it shows fully opaque even if an earlier fade
 		// left it transparent.

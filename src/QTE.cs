@@ -145,8 +145,8 @@ public class QTE
 			UpdateGaugeParams();
 			// Bullet time slows the gauge most right after a miss and fades linearly: with the
 			// full 3 s left the factor is 1-0.8 = 0.2, with 1.5 s left it is 0.6.
-			float orBulletTime = ErrorBulletTimeTimer > 0 ? 1.0f - BULLET_TIME_SLOW_PARAM * (ErrorBulletTimeTimer/BULLET_TIME_TIME) : 1;
-			DeltaTime = State == QteState.QTE_STATE_STOPPED ? 0 : Time.deltaTime * GameplayController.Instance.GetFastForwardingSpeed() * orBulletTime;
+			float bulletTimeFactor = ErrorBulletTimeTimer > 0 ? 1.0f - BULLET_TIME_SLOW_PARAM * (ErrorBulletTimeTimer/BULLET_TIME_TIME) : 1;
+			DeltaTime = State == QteState.QTE_STATE_STOPPED ? 0 : Time.deltaTime * GameplayController.Instance.GetFastForwardingSpeed() * bulletTimeFactor;
 			
 			UpdateGaugeValueAndState();
 			
@@ -297,8 +297,7 @@ public class QTE
 			// Has Started! Set after the checks, so the first tap's miss is not counted.
 			IsStarted = true;
 			// New precision values = moving average
-			float lts = LastTapsPrecision;
-			LastTapsPrecision = (lts * (LastTapsCount-1) + speedLossModifier)/LastTapsCount;
+			LastTapsPrecision = (LastTapsPrecision * (LastTapsCount-1) + speedLossModifier)/LastTapsCount;
 			
 			// Control impulse taps from player!
 			IsReadyForNextTap = false;
@@ -399,9 +398,7 @@ public class QTE
 		RectangleValidAreaSize = GameplayUI.Instance.QTEUI.RectangleBestSpotAreaDefaultSize * (1-factorNormalizedBestSpot);
 		
 		// Faster heartbeat gives faster indicator: 200 bpm gives 2500, 60 bpm gives 900.
-		float retract = 1 - cyclistHeartbeatFactor;
-		retract = GAUGE_MIN_SPEED + (GAUGE_MAX_SPEED - GAUGE_MIN_SPEED)*retract;
-		IndicatorSpeed = retract;
+		IndicatorSpeed = GAUGE_MIN_SPEED + (GAUGE_MAX_SPEED - GAUGE_MIN_SPEED)*(1 - cyclistHeartbeatFactor);
 	}
 
 	private void UpdateGaugeValueAndState()

@@ -335,10 +335,10 @@ public class RankingList : MonoBehaviour {
 					if (indexes.Count < 3) continue;
 					// Mirrors the gap past the team's third rider. Example: times 100, 110 and 130
 					// place the extra riders at 160 (130 + 30) and 150 (130 + 20).
-					float distanceToRider1 = gate.CyclistsTime[indexes[2]] + (gate.CyclistsTime[indexes[2]] - gate.CyclistsTime[indexes[0]]);
-					float distanceToRider2 = gate.CyclistsTime[indexes[2]] + (gate.CyclistsTime[indexes[2]] - gate.CyclistsTime[indexes[1]]);
-					AddFakeRiderInsideGate(team.InactiveCyclists[0].data.CyclistId, distanceToRider1, gate);
-					AddFakeRiderInsideGate(team.InactiveCyclists[1].data.CyclistId, distanceToRider2, gate);
+					float inactiveRider1Time = gate.CyclistsTime[indexes[2]] + (gate.CyclistsTime[indexes[2]] - gate.CyclistsTime[indexes[0]]);
+					float inactiveRider2Time = gate.CyclistsTime[indexes[2]] + (gate.CyclistsTime[indexes[2]] - gate.CyclistsTime[indexes[1]]);
+					AddFakeRiderInsideGate(team.InactiveCyclists[0].data.CyclistId, inactiveRider1Time, gate);
+					AddFakeRiderInsideGate(team.InactiveCyclists[1].data.CyclistId, inactiveRider2Time, gate);
 				}
 			}
 		}

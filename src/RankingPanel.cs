@@ -285,16 +285,16 @@ public class RankingPanel : MonoBehaviour
             Singleton<SoundManager>.Instance.PlaySound("MENU_SELECT");
             Singleton<FlurryStatistics>.Instance.PanelVisited(23);
             Dictionary<string, string> FlurryParams = new Dictionary<string, string>();
-            string podiumUsed = "none";
+            string filterUsed = "none";
             if (PodiumToggle != null && PodiumToggle.value)
             {
-                podiumUsed = "podium";
+                filterUsed = "podium";
             }
             if (SelectionToggle != null && SelectionToggle.value)
             {
-                podiumUsed = "team";
+                filterUsed = "team";
             }
-            FlurryParams.Add("filter_used", podiumUsed);
+            FlurryParams.Add("filter_used", filterUsed);
             if (Singleton<GameDataManager>.Instance.Player != null && Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory != LeagueCategory.NONE)
             {
                 FlurryParams.Add("stage_tour_ID", "tour" + Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory.ToString()[0] + "stage" + (Singleton<GameDataManager>.Instance.Player.CurrentEtapeId - 4).ToString());
@@ -316,16 +316,16 @@ public class RankingPanel : MonoBehaviour
             Singleton<SoundManager>.Instance.PlaySound("MENU_SELECT");
             Singleton<FlurryStatistics>.Instance.PanelVisited(19);
             Dictionary<string, string> FlurryParams = new Dictionary<string, string>();
-            string podiumUsed = "none";
+            string filterUsed = "none";
             if (PodiumToggle != null && PodiumToggle.value)
             {
-                podiumUsed = "podium";
+                filterUsed = "podium";
             }
             if (SelectionToggle != null && SelectionToggle.value)
             {
-                podiumUsed = "team";
+                filterUsed = "team";
             }
-            FlurryParams.Add("filter_used", podiumUsed);
+            FlurryParams.Add("filter_used", filterUsed);
             if (Singleton<GameDataManager>.Instance.Player != null && Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory != LeagueCategory.NONE)
             {
                 FlurryParams.Add("stage_tour_ID", "tour" + Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory.ToString()[0] + "stage" + (Singleton<GameDataManager>.Instance.Player.CurrentEtapeId - 4).ToString());
@@ -347,16 +347,16 @@ public class RankingPanel : MonoBehaviour
             Singleton<SoundManager>.Instance.PlaySound("MENU_SELECT");
             Singleton<FlurryStatistics>.Instance.PanelVisited(20);
             Dictionary<string, string> FlurryParams = new Dictionary<string, string>();
-            string podiumUsed = "none";
+            string filterUsed = "none";
             if (PodiumToggle != null && PodiumToggle.value)
             {
-                podiumUsed = "podium";
+                filterUsed = "podium";
             }
             if (SelectionToggle != null && SelectionToggle.value)
             {
-                podiumUsed = "team";
+                filterUsed = "team";
             }
-            FlurryParams.Add("filter_used", podiumUsed);
+            FlurryParams.Add("filter_used", filterUsed);
             if (Singleton<GameDataManager>.Instance.Player != null && Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory != LeagueCategory.NONE)
             {
                 FlurryParams.Add("stage_tour_ID", "tour" + Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory.ToString()[0] + "stage" + (Singleton<GameDataManager>.Instance.Player.CurrentEtapeId - 4).ToString());
@@ -378,16 +378,16 @@ public class RankingPanel : MonoBehaviour
             Singleton<SoundManager>.Instance.PlaySound("MENU_SELECT");
             Singleton<FlurryStatistics>.Instance.PanelVisited(22);
             Dictionary<string, string> FlurryParams = new Dictionary<string, string>();
-            string podiumUsed = "none";
+            string filterUsed = "none";
             if (PodiumToggle != null && PodiumToggle.value)
             {
-                podiumUsed = "podium";
+                filterUsed = "podium";
             }
             if (SelectionToggle != null && SelectionToggle.value)
             {
-                podiumUsed = "team";
+                filterUsed = "team";
             }
-            FlurryParams.Add("filter_used", podiumUsed);
+            FlurryParams.Add("filter_used", filterUsed);
             if (Singleton<GameDataManager>.Instance.Player != null && Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory != LeagueCategory.NONE)
             {
                 FlurryParams.Add("stage_tour_ID", "tour" + Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory.ToString()[0] + "stage" + (Singleton<GameDataManager>.Instance.Player.CurrentEtapeId - 4).ToString());
@@ -409,16 +409,16 @@ public class RankingPanel : MonoBehaviour
             Singleton<SoundManager>.Instance.PlaySound("MENU_SELECT");
             Singleton<FlurryStatistics>.Instance.PanelVisited(21);
             Dictionary<string, string> FlurryParams = new Dictionary<string, string>();
-            string podiumUsed = "none";
+            string filterUsed = "none";
             if (PodiumToggle != null && PodiumToggle.value)
             {
-                podiumUsed = "podium";
+                filterUsed = "podium";
             }
             if (SelectionToggle != null && SelectionToggle.value)
             {
-                podiumUsed = "team";
+                filterUsed = "team";
             }
-            FlurryParams.Add("filter_used", podiumUsed);
+            FlurryParams.Add("filter_used", filterUsed);
             if (Singleton<GameDataManager>.Instance.Player != null && Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory != LeagueCategory.NONE)
             {
                 FlurryParams.Add("stage_tour_ID", "tour" + Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory.ToString()[0] + "stage" + (Singleton<GameDataManager>.Instance.Player.CurrentEtapeId - 4).ToString());

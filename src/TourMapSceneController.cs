@@ -77,9 +77,9 @@ public class TourMapSceneController : MonoBehaviour
 		{
 			// Real time is used because Time.deltaTime shrinks with timeScale. After 0.25 s,
 			// progress is 0.66 + 0.25/0.5/3 ≈ 0.83.
-			float num = Time.realtimeSinceStartup - this.lastTimeChecked;
-			this.totalTimeWaitingFrames += num;
-			this.lastTimeChecked += num;
+			float elapsed = Time.realtimeSinceStartup - this.lastTimeChecked;
+			this.totalTimeWaitingFrames += elapsed;
+			this.lastTimeChecked += elapsed;
 			if (this.totalTimeWaitingFrames >= this.TIME_WAITING_FRAMES)
 			{
 				// Time is almost frozen, not set to zero, while the player has not yet pressed the
