@@ -115,9 +115,9 @@ public class ChallengeManager : Singleton<ChallengeManager>
 
 	public void ResetChallenges()
 	{
-		foreach (Challenge challenges in ChallengesList)
+		foreach (Challenge challenge in ChallengesList)
 		{
-			challenges.Reset();
+			challenge.Reset();
 		}
 	}
 
@@ -879,9 +879,9 @@ public class ChallengeManager : Singleton<ChallengeManager>
 		{
 			Singleton<ChallengeManager>.Instance.AchieveChallenge(ChallengeType.CROSS_GATE_CAT2_THREE_TEAMMATES_TAKES_POINTS);
 		}
-		// rank 0 at the finish line. The condition compares this cyclist's action slot 1 time,
-		// plus 5, against the flat-road time for that action.
-		if (rank == 0 && (gateData.IsFinishLine || gateData.Type == EtapeGateType.GATE_TYPE_FINISH_LINE) && cyclist.PossibleActions[1].ActionTime + 5f > Singleton<GameDataManager>.Instance.ActionDataArray[1].GetActionTime(MapRoadType.FLAT, cyclist.data))
+		// rank 0 at the finish line. The condition compares this cyclist's slow pace time, plus 5,
+		// against the flat-road time for that action.
+		if (rank == 0 && (gateData.IsFinishLine || gateData.Type == EtapeGateType.GATE_TYPE_FINISH_LINE) && cyclist.PossibleActions[(int)CyclistActionType.SLOW_PACE].ActionTime + 5f > Singleton<GameDataManager>.Instance.ActionDataArray[(int)CyclistActionType.SLOW_PACE].GetActionTime(MapRoadType.FLAT, cyclist.data))
 		{
 			Singleton<ChallengeManager>.Instance.AchieveChallenge(ChallengeType.FINISH_STAGE_WITH_JUST_SLOWED_PACED_CYCLIST);
 		}

@@ -141,7 +141,7 @@ public class GameplayUIGeneric {
 	public virtual void ShowHelp() {
 		HelpVisible = true;
 		GameplayController.Instance.Pause(true);
-		HelpController.Instance.ShowPanel((int)HelpController.HelpPanelTypes.GLOSSARY, true);
+		HelpController.Instance.ShowPanel(HelpIndices.GLOSSARY, true);
 	}
 	public virtual void HideHelp() {
 		HelpVisible = false;

@@ -9,11 +9,6 @@ using UnityEngine;
 /// </summary>
 public class HelpController : Singleton<HelpController>
 {
-    public enum HelpPanelTypes
-    {
-        GLOSSARY = HelpIndices.GLOSSARY
-    }
-
     public List<GameObject> HelpPanels = new List<GameObject>();
     public UIButton helpButton;
     public bool HelpEnabled;

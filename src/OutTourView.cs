@@ -216,7 +216,7 @@ public class OutTourView : MonoBehaviour
             }
             this.isFirstTimeTeams = false;
 
-            Singleton<FlurryStatistics>.Instance.PanelVisited(30);
+            Singleton<FlurryStatistics>.Instance.PanelVisited((int)FlurryStatistics.PanelID.Enum.TOGGLE_TEAM);
             System.Collections.Generic.Dictionary<string, string> parameters = new System.Collections.Generic.Dictionary<string, string>();
             if (Singleton<GameDataManager>.Instance.Player != null && Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory != LeagueCategory.NONE)
             {
@@ -226,7 +226,7 @@ public class OutTourView : MonoBehaviour
             {
                 parameters.Add("stage_tour_ID", "0");
             }
-            parameters.Add("stages_played_till_first_time", Singleton<FlurryStatistics>.Instance.VisitedPanels[30].ToString());
+            parameters.Add("stages_played_till_first_time", Singleton<FlurryStatistics>.Instance.VisitedPanels[(int)FlurryStatistics.PanelID.Enum.TOGGLE_TEAM].ToString());
             FlurryHelper.LogEvent("nav_team", parameters);
             
             // When BackButtonClicked sets TeamToggle.value, this callback also fires. The flag
@@ -243,7 +243,7 @@ public class OutTourView : MonoBehaviour
         {
             Singleton<SoundManager>.Instance.PlaySound("MENU_SELECT", false);
 
-            Singleton<FlurryStatistics>.Instance.PanelVisited(2);
+            Singleton<FlurryStatistics>.Instance.PanelVisited((int)FlurryStatistics.PanelID.Enum.CHALLENGE_SCREEN);
             System.Collections.Generic.Dictionary<string, string> parameters = new System.Collections.Generic.Dictionary<string, string>();
             if (Singleton<GameDataManager>.Instance.Player != null && Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory != LeagueCategory.NONE)
             {
@@ -253,7 +253,7 @@ public class OutTourView : MonoBehaviour
             {
                 parameters.Add("stage_tour_ID", "0");
             }
-            parameters.Add("stages_played_till_first_time", Singleton<FlurryStatistics>.Instance.VisitedPanels[2].ToString());
+            parameters.Add("stages_played_till_first_time", Singleton<FlurryStatistics>.Instance.VisitedPanels[(int)FlurryStatistics.PanelID.Enum.CHALLENGE_SCREEN].ToString());
             FlurryHelper.LogEvent("nav_challenges", parameters);
 
             this.SetCurrentPanel(this.ChallengePanel);
@@ -322,13 +322,11 @@ public class OutTourView : MonoBehaviour
 
         for (int i = 0; i < this.MainMenuTabs.Length; i++)
         {
-            GameObject gameObject = this.MainMenuTabs[i];
-            gameObject.SetActive(false);
+            this.MainMenuTabs[i].SetActive(false);
         }
         for (int j = 0; j < this.TeamMenuTabs.Length; j++)
         {
-            GameObject gameObject2 = this.TeamMenuTabs[j];
-            gameObject2.SetActive(true);
+            this.TeamMenuTabs[j].SetActive(true);
         }
         this.BackButton.SetActive(true);
         this.SetCurrentPanel(this.TeamPanel);
@@ -343,7 +341,7 @@ public class OutTourView : MonoBehaviour
         }
         this.VerifyTutorialAction(OutTourView.TutorialOutTour_States.MSG_SELECT_TEAM);
 
-        Singleton<FlurryStatistics>.Instance.PanelVisited(13);
+        Singleton<FlurryStatistics>.Instance.PanelVisited((int)FlurryStatistics.PanelID.Enum.BUY_MORE);
         System.Collections.Generic.Dictionary<string, string> parameters = new System.Collections.Generic.Dictionary<string, string>();
         if (Singleton<GameDataManager>.Instance.Player != null && Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory != LeagueCategory.NONE)
         {
@@ -353,7 +351,7 @@ public class OutTourView : MonoBehaviour
         {
             parameters.Add("stage_tour_ID", "0");
         }
-        parameters.Add("stages_played_till_first_time", Singleton<FlurryStatistics>.Instance.VisitedPanels[13].ToString());
+        parameters.Add("stages_played_till_first_time", Singleton<FlurryStatistics>.Instance.VisitedPanels[(int)FlurryStatistics.PanelID.Enum.BUY_MORE].ToString());
         FlurryHelper.LogEvent("nav_more_currency", parameters);
         
         // The shop still opens after a failed store connection. The player only sees a failure
@@ -465,7 +463,7 @@ public class OutTourView : MonoBehaviour
         // Stays true only while this method runs, so that TeamClicked skips its own panel switch.
         this.backClicked = true;
 
-        Singleton<FlurryStatistics>.Instance.PanelVisited(0);
+        Singleton<FlurryStatistics>.Instance.PanelVisited((int)FlurryStatistics.PanelID.Enum.BACK);
         System.Collections.Generic.Dictionary<string, string> parameters = new System.Collections.Generic.Dictionary<string, string>();
         // Logs the panel being left. The GameObject name becomes part of the event name.
         parameters.Add("last_nav_event", "nav_" + this.CurrentPanel.name.ToLower());
@@ -477,7 +475,7 @@ public class OutTourView : MonoBehaviour
         {
             parameters.Add("stage_tour_ID", "0");
         }
-        parameters.Add("stages_played_till_first_time", Singleton<FlurryStatistics>.Instance.VisitedPanels[0].ToString());
+        parameters.Add("stages_played_till_first_time", Singleton<FlurryStatistics>.Instance.VisitedPanels[(int)FlurryStatistics.PanelID.Enum.BACK].ToString());
         FlurryHelper.LogEvent("nav_back", parameters);
 
         // Team and challenge panels return to team selection, and the main tabs are restored.
@@ -488,13 +486,11 @@ public class OutTourView : MonoBehaviour
             this.BottomUI.SetActive(false);
             for (int i = 0; i < this.MainMenuTabs.Length; i++)
             {
-                GameObject gameObject = this.MainMenuTabs[i];
-                gameObject.SetActive(true);
+                this.MainMenuTabs[i].SetActive(true);
             }
             for (int j = 0; j < this.TeamMenuTabs.Length; j++)
             {
-                GameObject gameObject2 = this.TeamMenuTabs[j];
-                gameObject2.SetActive(false);
+                this.TeamMenuTabs[j].SetActive(false);
             }
             this.ChallengePanel.GetComponent<ChallengesPanel>().challengesSub.ClearList();
             // The sprite alpha is cleared by hand as well as through Set(false), so that no
@@ -605,27 +601,27 @@ public class OutTourView : MonoBehaviour
         // Panels with no entry here get no help, but the tutorial step and the sound still run.
         if (this.CurrentPanel == this.LeaguePanel)
         {
-            HelpController.Instance.ShowPanel(0, this.helpOpenedByClick);
+            HelpController.Instance.ShowPanel(HelpIndices.LEAGUE_LIST, this.helpOpenedByClick);
         }
         else if (this.CurrentPanel == this.TeamPickPanel)
         {
-            HelpController.Instance.ShowPanel(3, this.helpOpenedByClick);
+            HelpController.Instance.ShowPanel(HelpIndices.TEAM_PICK, this.helpOpenedByClick);
         }
         else if (this.CurrentPanel == this.TeamPanel)
         {
             // The rider-detail popup gets its own help page.
             if (this.TeamPanel.GetComponent<TeamPanel>().IsDetailsPopupVisible())
             {
-                HelpController.Instance.ShowPanel(11, this.helpOpenedByClick);
+                HelpController.Instance.ShowPanel(HelpIndices.CYCLIST_DETAIL, this.helpOpenedByClick);
             }
             else
             {
-                HelpController.Instance.ShowPanel(9, this.helpOpenedByClick);
+                HelpController.Instance.ShowPanel(HelpIndices.TEAM, this.helpOpenedByClick);
             }
         }
         else if (this.CurrentPanel == this.ChallengePanel)
         {
-            HelpController.Instance.ShowPanel(8, this.helpOpenedByClick);
+            HelpController.Instance.ShowPanel(HelpIndices.CHALLENGES, this.helpOpenedByClick);
         }
         this.helpOpenedByClick = true;
     }

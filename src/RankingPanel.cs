@@ -275,7 +275,7 @@ public class RankingPanel : MonoBehaviour
                 }
             }
         }
-        HelpController.Instance.ShowPanel((int)HelpPanel.RANKINGS, false);
+        HelpController.Instance.ShowPanel(HelpIndices.RANKING, false);
     }
 
     public void YellowRankClicked()

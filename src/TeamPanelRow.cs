@@ -130,11 +130,11 @@ public class TeamPanelRow : MonoBehaviour
         // The popup is one shared object that is shown and filled, not instantiated. Setting
         // parent lets it reach back to this row.
         detailsPopupPrefab.SetActive(true);
-        var rdpp = detailsPopupPrefab.GetComponent<RiderDetailsPopup>();
-        rdpp.Populate(CyclistData);
-        rdpp.parent = this;
+        var popup = detailsPopupPrefab.GetComponent<RiderDetailsPopup>();
+        popup.Populate(CyclistData);
+        popup.parent = this;
         isDetailsPopupVisible = true;
-        HelpController.Instance.ShowPanel(11);
+        HelpController.Instance.ShowPanel(HelpIndices.CYCLIST_DETAIL);
     }
 
     public void SetHighlightedEnergyBar()
