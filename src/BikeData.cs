@@ -228,13 +228,7 @@ public class BikeData : ScriptableObject
 
         // Stars run from 1 to 5: with _total 30 and MAX_TOTAL 120 it gives 30*4/120 = 1, plus 1 =
         // 2; a full bike gives 5.
-        float floatResult = (_total * 4.0f) / MAX_TOTAL; //score atual * 4 estrelas / score maximo
-
-        int intResult = (int)floatResult;
-
-
-
-        return intResult + 1;
+        return (int)((_total * 4.0f) / MAX_TOTAL) + 1; //score atual * 4 estrelas / score maximo
 
     }
 
@@ -518,13 +512,13 @@ public class BikeData : ScriptableObject
     {
 
         bool fullyUpgraded = true;
-        bool allWithStageOne = true;
-        bool anyParts_over_lvl1 = false;
-        bool anyParts_over_lvl2 = false;
-        bool anyParts_over_lvl3 = false;
-        bool anyParts_over_lvl4 = false;
-        bool anyParts_over_lvl5 = false;
-        bool anyParts_over_lvl6 = false;
+        bool allPartsUpgradedAtLeastOnce = true;
+        bool atLeastOneBikePartAtLevel2 = false;
+        bool atLeastOneBikePartAtLevel3 = false;
+        bool atLeastOneBikePartAtLevel4 = false;
+        bool atLeastOneBikePartAtLevel5 = false;
+        bool atLeastOneBikePartAtLevel6 = false;
+        bool atLeastOneBikePartAtLevel7 = false;
 
 
         for (int i = 0; i < NUM_SECTIONS; ++i)
@@ -534,32 +528,32 @@ public class BikeData : ScriptableObject
 
             // Becomes false if any section is still at level 1 or lower.
             if (GetCurrentLevel((BikePartType)i) <= 1)
-                allWithStageOne = false;
+                allPartsUpgradedAtLeastOnce = false;
 
             if (GetCurrentLevel((BikePartType)i) >= 2)
-                anyParts_over_lvl1 = true;
+                atLeastOneBikePartAtLevel2 = true;
 
             if (GetCurrentLevel((BikePartType)i) >= 3)
-                anyParts_over_lvl2 = true;
+                atLeastOneBikePartAtLevel3 = true;
 
             if (GetCurrentLevel((BikePartType)i) >= 4)
-                anyParts_over_lvl3 = true;
+                atLeastOneBikePartAtLevel4 = true;
 
             if (GetCurrentLevel((BikePartType)i) >= 5)
-                anyParts_over_lvl4 = true;
+                atLeastOneBikePartAtLevel5 = true;
 
             if (GetCurrentLevel((BikePartType)i) >= 6)
-                anyParts_over_lvl5 = true;
+                atLeastOneBikePartAtLevel6 = true;
 
             if (GetCurrentLevel((BikePartType)i) >= 7)
-                anyParts_over_lvl6 = true;
+                atLeastOneBikePartAtLevel7 = true;
         }
 
 
-        Singleton<ChallengeManager>.Instance.CheckChallengesRelatedToBike(fullyUpgraded, allWithStageOne, anyParts_over_lvl1,
-                                                                            anyParts_over_lvl2, anyParts_over_lvl3,
-                                                                            anyParts_over_lvl4, anyParts_over_lvl5,
-                                                                            anyParts_over_lvl6);
+        Singleton<ChallengeManager>.Instance.CheckChallengesRelatedToBike(fullyUpgraded, allPartsUpgradedAtLeastOnce, atLeastOneBikePartAtLevel2,
+                                                                            atLeastOneBikePartAtLevel3, atLeastOneBikePartAtLevel4,
+                                                                            atLeastOneBikePartAtLevel5, atLeastOneBikePartAtLevel6,
+                                                                            atLeastOneBikePartAtLevel7);
     }
 
     public bool IsPartPurchasable(BikePartType part)

@@ -166,18 +166,18 @@ public class Credits : MonoBehaviour {
         go.transform.position = new Vector3(0, 0, 0);
         go.transform.localPosition = new Vector3(0, positionY, 0);
 
-        UILabel db1 = go.GetComponent<UILabel>();
-        db1.overflowMethod = UILabel.Overflow.ResizeHeight;
-        db1.text = Localization.Localize(creditsName);
-        db1.spacingX = 7;
-        db1.pivot = UIWidget.Pivot.Center;
+        UILabel label = go.GetComponent<UILabel>();
+        label.overflowMethod = UILabel.Overflow.ResizeHeight;
+        label.text = Localization.Localize(creditsName);
+        label.spacingX = 7;
+        label.pivot = UIWidget.Pivot.Center;
 
         // Returns the y below this label's printed height, so the next label starts under it.
-        positionY -= db1.printedSize.y;
+        positionY -= label.printedSize.y;
 
         // Colliders are taller than the text so presses near a line still pause the scroll; big
         // labels get 1.5x, others 4x.
-        go.GetComponent<BoxCollider>().size = new Vector3(db1.localSize.x, db1.localSize.y * (creditsName.Contains("BIG_LABEL") ? 1.5f : 4.0f), 1.0f);
+        go.GetComponent<BoxCollider>().size = new Vector3(label.localSize.x, label.localSize.y * (creditsName.Contains("BIG_LABEL") ? 1.5f : 4.0f), 1.0f);
 
         UIEventListener.Get(go).onPress += onPress;
 

@@ -84,7 +84,7 @@ public class EtapeDetailPanel : MonoBehaviour
 		// EtapeDataList is zero-based while etape ids start at 1.
 		EtapeData data = Singleton<GameDataManager>.Instance.EtapeDataList[etapeId-1];
 		
-		DateTimeFormatInfo info2 = new  DateTimeFormatInfo();
+		DateTimeFormatInfo dateFormat = new  DateTimeFormatInfo();
 		
 		
 		
@@ -151,13 +151,13 @@ public class EtapeDetailPanel : MonoBehaviour
 			// Data uses 1..7 with 7 for Sunday; DayOfWeek uses 0 for Sunday, so 7 maps to 0. Zero
 			// means no day and leaves the label unchanged.
 			DayOfWeek dow = (DayOfWeek)((data.DayOfTheWeek != 7) ? data.DayOfTheWeek : 0);
-				dayLabel.text = Localization.instance.Get("ID_" + info2.GetDayName(dow).ToUpper());
+				dayLabel.text = Localization.instance.Get("ID_" + dateFormat.GetDayName(dow).ToUpper());
 		}
 		
 		if (data.Month != 0)
 		{
 			// Month 1..12; zero leaves the previous label text.
-			dateLabel.text = Localization.instance.Get("ID_" + info2.GetMonthName(data.Month).ToString().ToUpper()) + " " + data.DayOfTheMonth; 
+			dateLabel.text = Localization.instance.Get("ID_" + dateFormat.GetMonthName(data.Month).ToString().ToUpper()) + " " + data.DayOfTheMonth; 
 		}
 		
 		isLoaded = true;

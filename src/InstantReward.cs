@@ -32,45 +32,44 @@ public class InstantReward : MonoBehaviour
         tween.method = UITweener.Method.EaseIn;
         // Each timer matches its tween's duration and starts the next stage when it runs out, so
         // durations must change in pairs.
-        timer1 = 1.5f;
+        translateTimer = 1.5f;
     }
 
-    float timer1;
-    float timer2;
-    float timer3;
-    float timer4;
-    float timer5;
+    float translateTimer;
+    float scaleUpTimer;
+    float scaleDownTimer;
+    float fadeTimer;
 
     void Update()
     {
-        if (timer1 > 0)
+        if (translateTimer > 0)
         {
-            timer1 -= Time.deltaTime;
-            if (timer1 <= 0)
+            translateTimer -= Time.deltaTime;
+            if (translateTimer <= 0)
             {
                OnTranslateFinish();
             }
         }
-        if (timer2 > 0)
+        if (scaleUpTimer > 0)
         {
-            timer2 -= Time.deltaTime;
-            if (timer2 <= 0)
+            scaleUpTimer -= Time.deltaTime;
+            if (scaleUpTimer <= 0)
             {
                 OnScaleUpFinish();
             }
         }
-        if (timer3 > 0)
+        if (scaleDownTimer > 0)
         {
-            timer3 -= Time.deltaTime;
-            if (timer3 <= 0)
+            scaleDownTimer -= Time.deltaTime;
+            if (scaleDownTimer <= 0)
             {
                 OnScaleDownFinish();
             }
         }
-        if (timer4 > 0)
+        if (fadeTimer > 0)
         {
-            timer4 -= Time.deltaTime;
-            if (timer4 <= 0)
+            fadeTimer -= Time.deltaTime;
+            if (fadeTimer <= 0)
             {
                 OnFadeFinish();
             }
@@ -87,20 +86,20 @@ public class InstantReward : MonoBehaviour
         coinsSprite.alpha = 0;
 
         coinsSpriteWithGlow.transform.localScale = new Vector3(1.4f, 1.4f, 1);
-        var tweenToScaleUp = TweenScale.Begin(coinsSpriteWithGlow.gameObject, .15f, new Vector3(2f, 2f, 1));
-        timer2 = 0.15f;
+        TweenScale.Begin(coinsSpriteWithGlow.gameObject, .15f, new Vector3(2f, 2f, 1));
+        scaleUpTimer = 0.15f;
     }
 
     void OnScaleUpFinish()
     {
-        var tweenToScaleDown = TweenScale.Begin(coinsSpriteWithGlow.gameObject, .15f, new Vector3(1.2f, 1.2f, 1));
-        timer3 = 0.15f;
+        TweenScale.Begin(coinsSpriteWithGlow.gameObject, .15f, new Vector3(1.2f, 1.2f, 1));
+        scaleDownTimer = 0.15f;
     }
 
     void OnScaleDownFinish()
     {
-        var tween = TweenAlpha.Begin(coinsSpriteWithGlow.gameObject, 0.3f, 0f);
-        timer4 = 0.3f;
+        TweenAlpha.Begin(coinsSpriteWithGlow.gameObject, 0.3f, 0f);
+        fadeTimer = 0.3f;
     }
 
     void OnFadeFinish()

@@ -156,40 +156,40 @@ public class TeamPanel : MonoBehaviour
     {
         var count = 0;
         TeamPanelRowList.Clear();
-        foreach (var curentCyclist in CurrentTeam.CyclistsDataList)
+        foreach (var cyclist in CurrentTeam.CyclistsDataList)
         {
-            var cyllistRow = Instantiate(teamRowPrefab) as GameObject;
+            var cyclistRow = Instantiate(teamRowPrefab) as GameObject;
 
-            cyllistRow.transform.parent = grid.transform;
-            cyllistRow.transform.localPosition = Vector3.zero;
-            cyllistRow.transform.localScale = Vector3.one;
+            cyclistRow.transform.parent = grid.transform;
+            cyclistRow.transform.localPosition = Vector3.zero;
+            cyclistRow.transform.localScale = Vector3.one;
 
-            var tpr = cyllistRow.GetComponent<TeamPanelRow>();
+            var row = cyclistRow.GetComponent<TeamPanelRow>();
             // TeamPanel must be set before SetCyclist, because SetEnergy calls back into this
             // panel.
-            tpr.TeamPanel = this;
+            row.TeamPanel = this;
             // The row is not in the list yet, so the redistribution pass started here skips it.
             // The pass after the loop covers every row.
-            tpr.SetCyclist(curentCyclist);
-            tpr.detailsPopupPrefab = RiderDetailPopup;
-            if (detailsMode) tpr.GetComponent<TeamPanelRow>().AddEnergyButton.gameObject.SetActive(false);
+            row.SetCyclist(cyclist);
+            row.detailsPopupPrefab = RiderDetailPopup;
+            if (detailsMode) row.AddEnergyButton.gameObject.SetActive(false);
 
             // Tutorial highlights: the first row shows the bar, star and details button, the
             // second the add button, and the third the rider type.
             if (count == 0)
             {
-                tpr.SetHighlightedEnergyBar();
-                tpr.SetHighlightedStar();
-                tpr.SetHighlightedDetailsButton();
+                row.SetHighlightedEnergyBar();
+                row.SetHighlightedStar();
+                row.SetHighlightedDetailsButton();
             }
             else
             {
-                if (count == 1) tpr.SetHighlightedEnergyButton();
+                if (count == 1) row.SetHighlightedEnergyButton();
                 else
-                    if (count == 2) tpr.SetHighlightedCyclistType();
+                    if (count == 2) row.SetHighlightedCyclistType();
             }
 
-            TeamPanelRowList.Add(tpr);
+            TeamPanelRowList.Add(row);
 
             count++;
         }

@@ -100,11 +100,11 @@ public class TeamSelectionPanel : MonoBehaviour
 
         for (var i = 0; i < teams.Count; i++)
         {
-            var sp = NGUITools.AddChild(ScrollPointsPanel.gameObject, ScrollPointPrefab);
+            var scrollPoint = NGUITools.AddChild(ScrollPointsPanel.gameObject, ScrollPointPrefab);
             // Dots sit 50 units apart, centred, 50 above the bottom of the root's minimum height.
             // Four teams give x = -100, -50, 0, 50.
-            sp.transform.localPosition = new Vector3(-(teams.Count * 50) / 2 + i * 50, -root.minimumHeight / 2 + 50);
-            scrollButtons[i] = sp.GetComponent<UIToggle>();
+            scrollPoint.transform.localPosition = new Vector3(-(teams.Count * 50) / 2 + i * 50, -root.minimumHeight / 2 + 50);
+            scrollButtons[i] = scrollPoint.GetComponent<UIToggle>();
             // A shared group keeps only one dot switched on.
             scrollButtons[i].group = 10;
         }
@@ -129,8 +129,7 @@ public class TeamSelectionPanel : MonoBehaviour
     {
         currentTeam = 0;
 
-        var teamDataDictionart = GameDataManager.Instance.TeamDataDictionary;
-        teams = teamDataDictionart.Select(item => item.Value).ToList();
+        teams = GameDataManager.Instance.TeamDataDictionary.Select(item => item.Value).ToList();
 
         teams = teams.FindAll(t => t.Category == league);
 
