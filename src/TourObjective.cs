@@ -78,40 +78,40 @@ public class TourObjective : ScriptableObject
                 {
                     // The Cyclist object still holds the jersey flags from before the stage, while
                     // cyclistData holds the updated ones. A null result makes the next line throw.
-                    Cyclist oldJersey = GameplayController.Instance.GetCyclistById(cyclistData.CyclistId);
-                    if (oldJersey.data.CyclistId == cyclistData.CyclistId)
+                    Cyclist cyclist = GameplayController.Instance.GetCyclistById(cyclistData.CyclistId);
+                    if (cyclist.data.CyclistId == cyclistData.CyclistId)
                     {
-                        return oldJersey.HadYellowJersey && cyclistData.IsYellowJersey;
+                        return cyclist.HadYellowJersey && cyclistData.IsYellowJersey;
                     }
                 }
                 break;
             case PlayerObjectiveType.DEFEND_POLKA:
                 if (justFinishedEtape > 1 && GameplayController.Instance != null)
                 {
-                    Cyclist oldJersey = GameplayController.Instance.GetCyclistById(cyclistData.CyclistId);
-                    if (oldJersey.data.CyclistId == cyclistData.CyclistId)
+                    Cyclist cyclist = GameplayController.Instance.GetCyclistById(cyclistData.CyclistId);
+                    if (cyclist.data.CyclistId == cyclistData.CyclistId)
                     {
-                        return oldJersey.HadPolkaJersey && cyclistData.IsPolkaJersey;
+                        return cyclist.HadPolkaJersey && cyclistData.IsPolkaJersey;
                     }
                 }
                 break;
             case PlayerObjectiveType.DEFEND_GREEN:
                 if (justFinishedEtape > 1 && GameplayController.Instance != null)
                 {
-                    Cyclist oldJersey = GameplayController.Instance.GetCyclistById(cyclistData.CyclistId);
-                    if (oldJersey.data.CyclistId == cyclistData.CyclistId)
+                    Cyclist cyclist = GameplayController.Instance.GetCyclistById(cyclistData.CyclistId);
+                    if (cyclist.data.CyclistId == cyclistData.CyclistId)
                     {
-                        return oldJersey.HadGreenJersey && cyclistData.IsGreenJersey;
+                        return cyclist.HadGreenJersey && cyclistData.IsGreenJersey;
                     }
                 }
                 break;
             case PlayerObjectiveType.DEFEND_WHITE:
                 if (justFinishedEtape > 1 && GameplayController.Instance != null)
                 {
-                    Cyclist oldJersey = GameplayController.Instance.GetCyclistById(cyclistData.CyclistId);
-                    if (oldJersey.data.CyclistId == cyclistData.CyclistId)
+                    Cyclist cyclist = GameplayController.Instance.GetCyclistById(cyclistData.CyclistId);
+                    if (cyclist.data.CyclistId == cyclistData.CyclistId)
                     {
-                        return oldJersey.HadWhiteJersey && cyclistData.IsWhiteJersey;
+                        return cyclist.HadWhiteJersey && cyclistData.IsWhiteJersey;
                     }
                 }
                 break;
