@@ -167,19 +167,19 @@ public class AICyclistStrategy : CyclistStrategy
         
         // 4
         EtapeTerrainType terrainType = map.EtapeData.TerrainType;
-        if (terrainType == EtapeTerrainType.PLAINS)
+        if (terrainType == EtapeTerrainType.LIGHT_TERRAIN)
         {
             input[4] = 0.0;
         }
-        else if (terrainType == EtapeTerrainType.ACCIDENTAL)
+        else if (terrainType == EtapeTerrainType.KAROO)
         {
             input[4] = 0.25;
         }
-        else if (terrainType == EtapeTerrainType.FLAT_MOUNTAINS)
+        else if (terrainType == EtapeTerrainType.HARD_TERRAIN)
         {
             input[4] = 0.50;
         }
-        else if (terrainType == EtapeTerrainType.MOUNTAINS_DESCENTS)
+        else if (terrainType == EtapeTerrainType.VERY_HARD_TERRAIN)
         {
             input[4] = 0.75;
         }

@@ -220,7 +220,7 @@ public class ChallengesPanel : MonoBehaviour
         Singleton<FlurryStatistics>.Instance.PanelVisited(13);
 
         Dictionary<string, string> param = new Dictionary<string, string>();
-        if (Singleton<GameDataManager>.Instance.Player != null && Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory != LeagueCategory.UNKNOWN)
+        if (Singleton<GameDataManager>.Instance.Player != null && Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory != LeagueCategory.NONE)
         {
             // Builds an id such as "tourXstageN" from the first letter of the league category and
             // the stage id minus 4; a stage id of 5 gives "stage1".

@@ -237,7 +237,7 @@ public class ChallengesSubpanel : MonoBehaviour
 
         Singleton<FlurryStatistics>.Instance.PanelVisited(panelIdNumber);
         Dictionary<string, string> param = new Dictionary<string, string>();
-        if (Singleton<GameDataManager>.Instance.Player != null && Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory != LeagueCategory.UNKNOWN)
+        if (Singleton<GameDataManager>.Instance.Player != null && Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory != LeagueCategory.NONE)
         {
             param.Add("stage_tour_ID", "tour" + Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory.ToString()[0] + "stage" + (Singleton<GameDataManager>.Instance.Player.CurrentEtapeId - 4));
         }

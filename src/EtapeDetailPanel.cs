@@ -63,7 +63,7 @@ public class EtapeDetailPanel : MonoBehaviour
 		Singleton<FlurryStatistics>.Instance.PanelVisited(28);
 		Dictionary<string, string> info = new Dictionary<string, string>();
 		
-		if (Singleton<GameDataManager>.Instance.Player != null && Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory != LeagueCategory.INVALID) {
+		if (Singleton<GameDataManager>.Instance.Player != null && Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory != LeagueCategory.NONE) {
 			// The tour part is the first character of the league name; stage is the etape id minus
 			// 4, e.g. etape 9 logs stage5.
 			info.Add("stage_tour_ID","tour" + Singleton<GameDataManager>.Instance.Player.CurrentLeagueCategory.ToString()[0] + "stage" + (Singleton<GameDataManager>.Instance.Player.CurrentEtapeId-4));

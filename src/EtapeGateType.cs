@@ -4,7 +4,6 @@
 public enum EtapeGateType
 {
     GATE_TYPE_NONE,
-    NONE = GATE_TYPE_NONE,
     GATE_TYPE_START_LINE,
     GATE_TYPE_FINISH_LINE,
     GATE_TYPE_RESTOCK,

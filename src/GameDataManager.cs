@@ -97,7 +97,7 @@ public class GameDataManager : Singleton< GameDataManager > {
 		this.Player.Team = null;
 		this.Player.CurrentEtapeId = 5;
 		this.Player.EnergyPointsAvailable = 0;
-		this.Player.CurrentLeagueCategory = LeagueCategory.ANY;
+		this.Player.CurrentLeagueCategory = LeagueCategory.NONE;
 		
 		DataSaver.SavePlayer( false );
 	}
@@ -120,7 +120,7 @@ public class GameDataManager : Singleton< GameDataManager > {
 			this.NumberOfTutorialEtapes = 0;
 			
 			foreach( EtapeData etapeData in this.EtapeDataList ) {
-				if ( etapeData.Type == EtapeType.ETAPE_NORMAL_TUTORIAL ) {
+				if ( etapeData.Type == EtapeType.ETAPE_TUTORIAL ) {
 					this.NumberOfTutorialEtapes++;
 				}
 			}

@@ -327,11 +327,11 @@ public class GameplayControllerHandlerNormal : GameplayControllerHandlerGeneric
 	{
 		foreach(CyclistData each in Singleton<GameDataManager>.Instance.Player.Team.CyclistsDataList)
 		{
-			Singleton<TourObjectivesManager>.Instance.VerifyObjectiveTrigger(PlayerObjectiveEvent.FINISH_ETAPE, each, Adapter.Map.EtapeData.EtapeTourId, EtapeGateType.NONE, Adapter.Cyclists.IndexOf(GetCyclistById(each.CyclistId)));
+			Singleton<TourObjectivesManager>.Instance.VerifyObjectiveTrigger(PlayerObjectiveEvent.FINISH_ETAPE, each, Adapter.Map.EtapeData.EtapeTourId, EtapeGateType.GATE_TYPE_NONE, Adapter.Cyclists.IndexOf(GetCyclistById(each.CyclistId)));
 			
 			if(Adapter.Map.EtapeData.EtapeTourId == Singleton<GameDataManager>.Instance.GetNumberOfNormalEtapes())
 			{
-				Singleton<TourObjectivesManager>.Instance.VerifyObjectiveTrigger(PlayerObjectiveEvent.FINISH_TOUR, each, Adapter.Map.EtapeData.EtapeTourId, EtapeGateType.NONE, Singleton<StatisticsHelper>.Instance.GetYellowIndex(GetCyclistById(each.CyclistId)));
+				Singleton<TourObjectivesManager>.Instance.VerifyObjectiveTrigger(PlayerObjectiveEvent.FINISH_TOUR, each, Adapter.Map.EtapeData.EtapeTourId, EtapeGateType.GATE_TYPE_NONE, Singleton<StatisticsHelper>.Instance.GetYellowIndex(GetCyclistById(each.CyclistId)));
 			}
 		}
 	}

@@ -139,11 +139,11 @@ public class GameplayControllerHandlerTimetrial : GameplayControllerHandlerGener
 	
 	protected override void HandlingTourObjectives()
 	{
-		Singleton<TourObjectivesManager>.Instance.VerifyObjectiveTrigger(PlayerObjectiveEvent.FINISH_ETAPE, this.Adapter.Cyclists[0].data, this.Adapter.Map.EtapeData.EtapeTourId, EtapeGateType.NONE, Adapter.Map.LastGateData.Ranking.IndexOf(Adapter.Cyclists[0].data.CyclistId));
+		Singleton<TourObjectivesManager>.Instance.VerifyObjectiveTrigger(PlayerObjectiveEvent.FINISH_ETAPE, this.Adapter.Cyclists[0].data, this.Adapter.Map.EtapeData.EtapeTourId, EtapeGateType.GATE_TYPE_NONE, Adapter.Map.LastGateData.Ranking.IndexOf(Adapter.Cyclists[0].data.CyclistId));
 		
 		if(Adapter.Map.EtapeData.EtapeTourId == Singleton<GameDataManager>.Instance.GetNumberOfNormalEtapes())
 		{
-			Singleton<TourObjectivesManager>.Instance.VerifyObjectiveTrigger(PlayerObjectiveEvent.FINISH_TOUR, this.Adapter.Cyclists[0].data, Adapter.Map.EtapeData.EtapeTourId, EtapeGateType.NONE, GameDataManager.Instance.CyclistDataList.ToList().OrderBy(c => c.TotalTime).ToList().IndexOf(Adapter.Cyclists[0].data));
+			Singleton<TourObjectivesManager>.Instance.VerifyObjectiveTrigger(PlayerObjectiveEvent.FINISH_TOUR, this.Adapter.Cyclists[0].data, Adapter.Map.EtapeData.EtapeTourId, EtapeGateType.GATE_TYPE_NONE, GameDataManager.Instance.CyclistDataList.ToList().OrderBy(c => c.TotalTime).ToList().IndexOf(Adapter.Cyclists[0].data));
 		}
 	}
 	

@@ -1,12 +1,9 @@
 /// <summary>
-/// League of a team, an objective or the player's tour; ANY (and its aliases) is "no league yet".
+/// League of a team, an objective or the player's tour; NONE is "no league yet" (an objective of any league).
 /// </summary>
 public enum LeagueCategory
 {
-    ANY = -1,
-    NONE = ANY,
-    UNKNOWN = ANY,
-    INVALID = ANY,
+    NONE = -1,
     BRONZE = 0,
     SILVER = 1,
     GOLD = 2,

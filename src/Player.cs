@@ -130,7 +130,7 @@ public class Player {
         TutorialSkipped = false;
         UsedDrinkAtLeastOnce = false;
         UsedGelAtLeastOnce = false;
-        CurrentLeagueCategory = LeagueCategory.ANY;
+        CurrentLeagueCategory = LeagueCategory.NONE;
         Money = 0;
         EnergyPointsAvailable = 0;
         Team = null;
