@@ -26,8 +26,7 @@ public static class ColorHelper
         float green = (HexToInt(hexColor[3]) + HexToInt(hexColor[2]) * 16) / 255.0f;
         float blue = (HexToInt(hexColor[5]) + HexToInt(hexColor[4]) * 16) / 255.0f;
 
-        Color color = new Color() { r = red, g = green, b = blue, a = 1 };
-        return color;
+        return new Color() { r = red, g = green, b = blue, a = 1 };
     }
 
     /// <summary>

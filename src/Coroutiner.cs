@@ -6,32 +6,32 @@ using UnityEngine;
 /// </summary>
 public class Coroutiner
 {
-    public static Coroutine StartCoroutine(IEnumerator iterationResult)
+    public static Coroutine StartCoroutine(IEnumerator routine)
     {
         // Start a new thread control object
         GameObject controllerContainer = new GameObject("Coroutiner");
         CoroutinerInstance behavior = controllerContainer.AddComponent(typeof(CoroutinerInstance)) as CoroutinerInstance;
 
         // Call function and pass the iteration result
-        return behavior.ProcessWork(iterationResult);
+        return behavior.ProcessWork(routine);
 
     }
 }
 
 public class CoroutinerInstance : MonoBehaviour
 {
-    public Coroutine ProcessWork(IEnumerator iterationResult)
+    public Coroutine ProcessWork(IEnumerator routine)
     {
-        return StartCoroutine(DestroyWhenComplete(iterationResult));
+        return StartCoroutine(DestroyWhenComplete(routine));
     }
 
     /// <summary>
     /// The host object is destroyed only after the routine ends. A routine that never ends leaves
     /// it in place.
     /// </summary>
-    public IEnumerator DestroyWhenComplete(IEnumerator iterationResult)
+    public IEnumerator DestroyWhenComplete(IEnumerator routine)
     {
-        yield return StartCoroutine(iterationResult);
+        yield return StartCoroutine(routine);
         Destroy(gameObject);
     }
 }

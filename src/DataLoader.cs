@@ -9,8 +9,7 @@ using UnityEngine;
 public static class DataLoader {
     public static string LoadDataVersion() {
         if (ES2.Exists("DataVersion")) {
-            string dataVersion = ES2.Load<string>("DataVersion");
-            return dataVersion;
+            return ES2.Load<string>("DataVersion");
         }
         return string.Empty;
     }
@@ -40,7 +39,7 @@ public static class DataLoader {
             newPlayer.CurrentEtapeId = 5;
             newPlayer.Money = 0;
             newPlayer.EnergyPointsAvailable = 0;
-            newPlayer.CurrentLeagueCategory = LeagueCategory.ANY;
+            newPlayer.CurrentLeagueCategory = LeagueCategory.NONE;
             newPlayer.CurrentTutorialId = 0;
 
             newPlayer.UnlockedLeagues = new Dictionary<LeagueCategory, bool>();
@@ -137,7 +136,7 @@ public static class DataLoader {
             currentObjective.Type               = PlayerObjectiveType.WIN_ETAPE;
             currentObjective.ValidationNumber   = 1;
             currentObjective.EtapeNumber        = 0;
-            currentObjective.TeamCategory       = LeagueCategory.ANY;
+            currentObjective.TeamCategory       = LeagueCategory.NONE;
             currentObjective.LocalizationID     = "ID_OBJECTIVES_WIN_ETAPE";
             currentObjective.IconName           = "objective_icon_arrival";
             currentObjective.CashReward         = 1000;
@@ -419,7 +418,7 @@ public static class DataLoader {
 						sreader.ReadLine();
 						string[] elevationLines = sreader.ReadLine().Split(',');
 						int[] values = new int[elevationLines.Length];
-						int actual = 1;
+						int next = 1;
 						int height = 0;
 						values[0] = height;
 						
@@ -439,15 +438,15 @@ public static class DataLoader {
 								--height;
 							else if (tile == MapRoadType.HARD_DESC)
 								height-=2;
-							values[actual] = height;
-							actual++;
+							values[next] = height;
+							next++;
 						}
 						
 						etapeData.RawData = values;
 						
 						string[] gateLines = sreader.ReadLine().Split(',');
 						for(int i = 0; i < gateLines.Length - 1; ++i) {
-							EtapeGateType addGateType = EtapeGateType.NONE;
+							EtapeGateType addGateType = EtapeGateType.GATE_TYPE_NONE;
 							
 							int gateVal = int.Parse(gateLines[i]);
 							switch (gateVal) {
@@ -475,7 +474,7 @@ public static class DataLoader {
 								break;
 							}
 
-							if (addGateType != EtapeGateType.NONE) {
+							if (addGateType != EtapeGateType.GATE_TYPE_NONE) {
 								EtapeGateData addGateData = ScriptableObject.CreateInstance<EtapeGateData>();
 								addGateData.Type = addGateType;
 								addGateData.TilePosition = i;
@@ -603,17 +602,17 @@ public static class DataLoader {
         TextAsset gopoParamsFile = (TextAsset)Resources.Load("Data/Parameters/GapOverPeloton", typeof(TextAsset));
         string[,] grid = CsvReader.SplitCsvGrid(gopoParamsFile.text);
 
-		// Rows 1 to 3 hold the parameters, and each row's two values come from columns 1 and 2.
-		// Some terrain types share one array instance, so changing one of them changes the other
-		// too.
-		int[] arradvantage = new int[] { Int32.Parse(grid[1,1]), Int32.Parse(grid[1,2]) };
-		int[] arrlevelad = new int[] { Int32.Parse(grid[2,1]), Int32.Parse(grid[2,2]) };
-		int[] arrlevelmd = new int[] { Int32.Parse(grid[3,1]), Int32.Parse(grid[3,2]) };
-		values[(int)EtapeTerrainType.HARD_TERRAIN] = arradvantage;
-		values[(int)EtapeTerrainType.TIME_TRIAL] = arradvantage;
-		values[(int)EtapeTerrainType.LIGHT_TERRAIN] = arrlevelad;
-		values[(int)EtapeTerrainType.KAROO] = arrlevelmd;
-		values[(int)EtapeTerrainType.VERY_HARD_TERRAIN] = arrlevelmd;
+		// Columns 1 to 3 (Hard, Light, Karoo) hold the parameters, each column's two thresholds in
+		// rows 1 and 2. Some terrain types share one array instance, so changing one of them
+		// changes the other too.
+		int[] hardThresholds = new int[] { Int32.Parse(grid[1,1]), Int32.Parse(grid[1,2]) };
+		int[] lightThresholds = new int[] { Int32.Parse(grid[2,1]), Int32.Parse(grid[2,2]) };
+		int[] karooThresholds = new int[] { Int32.Parse(grid[3,1]), Int32.Parse(grid[3,2]) };
+		values[(int)EtapeTerrainType.HARD_TERRAIN] = hardThresholds;
+		values[(int)EtapeTerrainType.TIME_TRIAL] = hardThresholds;
+		values[(int)EtapeTerrainType.LIGHT_TERRAIN] = lightThresholds;
+		values[(int)EtapeTerrainType.KAROO] = karooThresholds;
+		values[(int)EtapeTerrainType.VERY_HARD_TERRAIN] = karooThresholds;
 		return values;
     }
     
@@ -621,8 +620,8 @@ public static class DataLoader {
         TextAsset logicAsset = (TextAsset) Resources.Load("Data/Cyclists/cyclistLogic", typeof(TextAsset));
         string[,] grid = CsvReader.SplitCsvGrid(logicAsset.text);
 
-        // Action types are used directly as indices, so the array has one extra slot. Slot 0 and
-        // any type above 7 stay null.
+        // Action types are used directly as indices, so the array has one extra slot. Slot 0 stays
+        // null.
         CyclistActionData[] cyclistActionsLoadedData = new CyclistActionData[System.Enum.GetValues(typeof(CyclistActionType)).Length + 1];
 
         // The first index is the action (table row) and the second is the column. Timing values

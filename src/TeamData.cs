@@ -22,8 +22,7 @@ public class TeamData : ScriptableObject
 			}
 			// Integer average of Reactiveness, truncated: 7, 8 and 8 give 7. An empty list throws
 			// DivideByZeroException.
-			int media = total/CyclistsDataList.Count;
-			return media;
+			return total/CyclistsDataList.Count;
 		}
 	}
 	
