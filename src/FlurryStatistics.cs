@@ -134,7 +134,7 @@ public class FlurryStatistics : Singleton<FlurryStatistics>
             _LastPlayedDate = LoadStatisticDateTime("LastPlayedDate");
             // Days since the stored date, taken before LastPlayedDate is replaced by the current
             // time.
-            DaysPlayedSinceLastSession = (int)System.Math.Abs((DateTime.Now - _LastPlayedDate).Days);
+            DaysPlayedSinceLastSession = System.Math.Abs((DateTime.Now - _LastPlayedDate).Days);
             // Assigned through the property, so DaysPlayed can go up and both values are saved.
             LastPlayedDate = DateTime.Now;
             LastStageBest = LoadStatisticInt("LastStageBest");
@@ -345,53 +345,53 @@ public class FlurryStatistics : Singleton<FlurryStatistics>
     /// </summary>
     public void SetLastStageBest()
     {
-        int yellow = 200;
-        int overall = 200;
+        int bestRankingPlace = 200;
+        int bestStagePlace = 200;
 
         for (int i = 0; i < StatisticsHelper.Instance.YellowRanking.Length; i++)
         {
-            if ((StatisticsHelper.Instance.YellowRanking[i] is CyclistPlayer) && (yellow > i))
+            if ((StatisticsHelper.Instance.YellowRanking[i] is CyclistPlayer) && (bestRankingPlace > i))
             {
-                yellow = i;
+                bestRankingPlace = i;
             }
         }
 
         for (int i = 0; i < StatisticsHelper.Instance.GreenRanking.Length; i++)
         {
-            // All four ranking loops update the same yellow value, so OverallBest is the player's
-            // best place across all jersey rankings.
-            if ((StatisticsHelper.Instance.GreenRanking[i] is CyclistPlayer) && (yellow > i))
+            // All four ranking loops update the same value, so OverallBest is the player's best
+            // place across all jersey rankings.
+            if ((StatisticsHelper.Instance.GreenRanking[i] is CyclistPlayer) && (bestRankingPlace > i))
             {
-                yellow = i;
+                bestRankingPlace = i;
             }
         }
 
         for (int i = 0; i < StatisticsHelper.Instance.PolkaRanking.Length; i++)
         {
-            if ((StatisticsHelper.Instance.PolkaRanking[i] is CyclistPlayer) && (yellow > i))
+            if ((StatisticsHelper.Instance.PolkaRanking[i] is CyclistPlayer) && (bestRankingPlace > i))
             {
-                yellow = i;
+                bestRankingPlace = i;
             }
         }
 
         for (int i = 0; i < StatisticsHelper.Instance.WhiteRanking.Length; i++)
         {
-            if ((StatisticsHelper.Instance.WhiteRanking[i] is CyclistPlayer) && (yellow > i))
+            if ((StatisticsHelper.Instance.WhiteRanking[i] is CyclistPlayer) && (bestRankingPlace > i))
             {
-                yellow = i;
+                bestRankingPlace = i;
             }
         }
 
         for (int i = 0; i < GameplayController.Instance.Cyclists.Count; i++)
         {
-            if ((GameplayController.Instance.Cyclists[i] is CyclistPlayer) && (overall > i))
+            if ((GameplayController.Instance.Cyclists[i] is CyclistPlayer) && (bestStagePlace > i))
             {
-                overall = i;
+                bestStagePlace = i;
             }
         }
 
-        OverallBest = yellow + 1;
-        LastStageBest = overall + 1;
+        OverallBest = bestRankingPlace + 1;
+        LastStageBest = bestStagePlace + 1;
 
         SaveStatistic("LastStageBest", string.Empty + LastStageBest);
         SaveStatistic("OverallBest", string.Empty + OverallBest);
