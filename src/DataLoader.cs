@@ -596,7 +596,7 @@ public static class DataLoader {
 	// CAUTION!!! This function hardly relies on the 15th and 16th row in etapes.csv to be aligned with the EtapeTerrainType !!!
 	public static int[][] LoadGapOverPelotonParameters()
 	{
-		// The array has one slot per terrain type. Terrain types not assigned below stay null.
+		// The array has one slot per terrain type; each is assigned below.
 		int[][] values = new int[ System.Enum.GetValues( typeof(EtapeTerrainType) ).Length ][];
         
         TextAsset gopoParamsFile = (TextAsset)Resources.Load("Data/Parameters/GapOverPeloton", typeof(TextAsset));
